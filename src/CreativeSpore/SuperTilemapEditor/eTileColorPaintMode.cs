@@ -1,0 +1,11 @@
+namespace CreativeSpore.SuperTilemapEditor
+{
+    public enum eTileColorPaintMode
+    {
+        /// <summary>
+        /// Tile is 0 and is the default.
+        /// </summary>
+        Tile,
+        Vertex,
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+namespace Multiverse.LORLEDOR.Map
+{
+    /// <summary>
+    /// Random node; arrival and leaving need no extra handling.
+    /// </summary>
+    public class Obj_RandomLand_Node : Obj_Base_Node
+    {
+        protected override void OnArrivalHere()
+        {
+        }
+
+        protected override void OnLeaveHere()
+        {
+        }
+    }
+}

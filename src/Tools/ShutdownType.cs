@@ -1,0 +1,12 @@
+namespace Multiverse.Tools
+{
+	/// <summary>
+	/// None is 0, so the default is no shutdown.
+	/// </summary>
+	public enum ShutdownType
+	{
+		None,
+		Restart,
+		Quit
+	}
+}
