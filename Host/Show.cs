@@ -1,0 +1,55 @@
+// `show`: prints the hierarchy of the loaded scenes, or of the object NAME: names, active state,
+// position, and what each part displays.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host {
+    public static class Show {
+        public static void Print(TextWriter o, string name) {
+            o.WriteLine("scene " + SceneManager.GetActiveScene().name + ", frame " + Time.frameCount + ", time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture));
+            if (name == null) { foreach (GameObject root in Engine.Roots()) Print(o, root.transform, 0); return; }
+            Transform found = Find(name);
+            if (found == null) o.WriteLine("No object named " + name);
+            else Print(o, found, 0);
+        }
+
+        /// <summary>An object by name or path, active or not, in any loaded scene.</summary>
+        public static Transform Find(string name) {
+            foreach (GameObject root in Engine.Roots()) {
+                Transform t = root.name == name ? root.transform : Search(root.transform, name);
+                if (t != null) return t;
+            }
+            return null;
+        }
+
+        static Transform Search(Transform t, string name) {
+            Transform byPath = name.Contains("/") ? t.Find(name) : null;
+            if (byPath != null) return byPath;
+            foreach (Transform c in t) {
+                if (c.name == name) return c;
+                Transform r = Search(c, name);
+                if (r != null) return r;
+            }
+            return null;
+        }
+
+        static void Print(TextWriter o, Transform t, int depth) {
+            string line = new string(' ', depth * 2) + t.name + (t.gameObject.activeSelf ? "" : " [inactive]") + " " + Format(t.position);
+            o.WriteLine(line + Describe(t.gameObject));
+            foreach (Transform c in t) Print(o, c, depth + 1);
+        }
+
+        static string Format(Vector3 v) {
+            return string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##}, {2:0.##})", v.x, v.y, v.z);
+        }
+
+        /// <summary>What the object's parts display.</summary>
+        static string Describe(GameObject go) {
+            return "";
+        }
+    }
+}
