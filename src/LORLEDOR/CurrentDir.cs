@@ -1,0 +1,18 @@
+namespace Multiverse.LORLEDOR
+{
+	/// <summary>
+	/// The eight facing directions, clockwise from Down as AnimationController.GetAnimEightDirByVector
+	/// counts them; the int is the animator's "Direction" value.
+	/// </summary>
+	public enum CurrentDir
+	{
+		Down,
+		DownRight,
+		Right,
+		UpRight,
+		Up,
+		UpLeft,
+		Left,
+		DownLeft
+	}
+}
