@@ -106,7 +106,7 @@ namespace Multiverse.LORLEDOR
                     }
                     else if (_obj is Obj_Base_NPC)
                     {
-                        (_obj as Obj_Base_NPC).DoDamage(m_Damage, _direction);
+                        (_obj as Obj_Base_NPC).DoDamage(m_Damage, _direction, 0, 0);
                     }
                     else if (!(other.GetComponentInParent<LORLEDOR_Object>() is Obj_Base_NPC) && !(_obj is Obj_Gold)&& !(_obj is Obj_Base_Item))
                     {
@@ -131,7 +131,7 @@ namespace Multiverse.LORLEDOR
                     }
                     else if (_obj is Obj_Base_NPC)
                     {
-                        (_obj as Obj_Base_NPC).DoDamage(m_Damage, _direction);
+                        (_obj as Obj_Base_NPC).DoDamage(m_Damage, _direction, 0, 0);
                     }
                 }
                 else

@@ -2,6 +2,7 @@ using UnityEngine;
 using BehaviorDesigner;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
+using Tooltip = BehaviorDesigner.Runtime.Tasks.TooltipAttribute;
 
 namespace Multiverse.LORLEDOR
 {

@@ -2,6 +2,8 @@ using LumenWorks.Framework.IO.Csv;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Multiverse.LORLEDOR.Map;
+using Multiverse.LORLEDOR.UI;
 using UnityEngine;
 using XLua;
 

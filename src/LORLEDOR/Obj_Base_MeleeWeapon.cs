@@ -324,7 +324,7 @@ namespace Multiverse.LORLEDOR
                             GameObject hiteffect = Instantiate(this.m_hitEffect, other.transform.position, _dir, other.transform);//产生的特效
                             Destroy(hiteffect, 1f);
                             MonoSingleton<AudioManager>.Instance.PlaySound("HurtBody");
-                            if (m_attackEffect == AttackEffect.Knock)
+                            if (m_attackEffect == AttackEffect.KnockBack)
                             {
                                 // Knockback direction is flattened to the ground plane and
                                 // normalized.

@@ -221,7 +221,7 @@ namespace Multiverse.LORLEDOR
 		/// </summary>
 		public virtual void Die()
 		{
-			MonoSingleton<EventManager>.Instance.DispatchEvent("KillNPC");
+			MonoSingleton<EventManager>.Instance.DispatchEvent("KillNPC", null);
 			m_isRival = false;
 			m_isDead = true;
 			// The object is destroyed dieDisappearTime seconds after death, 4 by default, so the

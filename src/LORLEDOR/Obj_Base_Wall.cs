@@ -2,6 +2,7 @@ using LumenWorks.Framework.IO.Csv;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Multiverse.LORLEDOR.Map;
 using System.Linq;
 using UnityEngine;
 using XLua;

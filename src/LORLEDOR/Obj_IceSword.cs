@@ -118,7 +118,7 @@ namespace Multiverse.LORLEDOR
                                 GameObject _tempEffect = GameObject.Instantiate(m_hitEffect, other.transform.position, _quaternion, other.transform);
                                 GameObject.Destroy(_tempEffect, 1f);
                                 AudioManager.Instance.PlaySound("HurtBody");
-                                if (m_attackEffect == AttackEffect.Knock)
+                                if (m_attackEffect == AttackEffect.KnockBack)
                                 {
                                     _knockBackDir = new Vector3(_knockBackDir.x, 0, _knockBackDir.z).normalized;
                                     _monster.DoKnockBack(m_knockBackDistance, _knockBackDir);

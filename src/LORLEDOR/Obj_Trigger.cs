@@ -10,7 +10,7 @@ namespace Multiverse.LORLEDOR
 			// be told apart.
 			if (MonoSingleton<global::Multiverse.LORLEDOR.Map.MapEditor>.Instance.m_editPattern)
 			{
-				if (this.triggerType == TriggerType.BossOneOpenDoor)
+				if (this.triggerType == TriggerType.BossCloseDoor)
 				{
 					base.GetSpriteRenderer().color = Color.green;
 				}
@@ -26,7 +26,7 @@ namespace Multiverse.LORLEDOR
 		/// </summary>
 		private void OnTriggerEnter(Collider other)
 		{
-			if (other.transform.root.CompareTag("Player") && this.triggerType == TriggerType.BossOneOpenDoor)
+			if (other.transform.root.CompareTag("Player") && this.triggerType == TriggerType.BossCloseDoor)
 			{
 				MonoSingleton<global::Multiverse.LORLEDOR.ActionManager>.Instance.ActionBossOneCloseDoor(base.transform.position);
 				Destroy(base.gameObject);

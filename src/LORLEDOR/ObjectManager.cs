@@ -364,7 +364,7 @@ namespace Multiverse.LORLEDOR {
                     }
                     if (_obj is Obj_Base_Decorator_Breakable)
                     {
-                        if (_spriteType == SpriteType.Null)
+                        if (_spriteType == SpriteType.NULL)
                         {
                             _matchObjectList.Add(_obj.transform);
                             _count--;
@@ -400,7 +400,7 @@ namespace Multiverse.LORLEDOR {
                         }
                     }
 
-                    if (_spriteType == SpriteType.Null)
+                    if (_spriteType == SpriteType.NULL)
                     {
                         _matchObjectList.Add(_obj.transform);
                         _count--;

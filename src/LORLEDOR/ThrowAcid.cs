@@ -3,6 +3,7 @@ using System.Collections;
 using BehaviorDesigner;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
+using Tooltip = BehaviorDesigner.Runtime.Tasks.TooltipAttribute;
 using UnityEngine.AI;
 using DG.Tweening;
 

@@ -42,7 +42,7 @@ namespace Multiverse.LORLEDOR.Map
                     // used, not the hit point.
                     if (NavMesh.SamplePosition(_temp, out hit, 100, -1))
                     {
-                        if (MapGlobalModelBase.Instance.CanContain((int)_temp.x, (int)_temp.z, 1, 1, new SpriteType[2] { SpriteType.Ground_Grass_Grass, SpriteType.Ground_Ground_Ground_Earth }))
+                        if (MapGlobalModelBase.Instance.CanContain((int)_temp.x, (int)_temp.z, 1, 1, new SpriteType[2] { SpriteType.Ground_Grass_Grass, SpriteType.Ground_Ground_Ground_Earth }, 1))
                         {
                             m_player.position = _temp;
                             return;

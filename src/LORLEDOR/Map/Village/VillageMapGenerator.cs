@@ -733,8 +733,8 @@ namespace Multiverse.LORLEDOR.Map.Village {
             base.GenerateTerrain();
 
             foreach (TerrianConfig _config in m_villageMapGenerateConfig.CustomTerrian) {
-                // Only Feature and Earth configs enter here. Any other type is logged.
-                if (_config.TerrainType == TerrainType.Feature || _config.TerrainType == TerrainType.Earth) {
+                // Only Lake and Earth configs enter here. Any other type is logged.
+                if (_config.TerrainType == TerrainType.Lake || _config.TerrainType == TerrainType.Earth) {
 
                     int GenerateNum = _config.GenerateNum;
                     int TerrainMinLength = _config.TerrainMinLength;
