@@ -49,7 +49,12 @@ namespace Host {
 
         /// <summary>What the object's parts display.</summary>
         static string Describe(GameObject go) {
-            return "";
+            string s = "";
+            SpriteRenderer sr = go.GetComponent<SpriteRenderer>();
+            if (sr != null) s += " sprite=" + (sr.sprite != null ? sr.sprite.name : "none") + (sr.enabled ? "" : " (hidden)");
+            AudioSource audio = go.GetComponent<AudioSource>();
+            if (audio != null) s += " audio=" + (audio.clip != null ? audio.clip.name : "none") + (audio.isPlaying ? " playing" : " stopped");
+            return s;
         }
     }
 }
