@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using BehaviorDesigner.Runtime;
-using Daydreamer.FiniteStateMachine;
 using Ez.Pooly;
 
 

@@ -1,9 +1,7 @@
 using System.Collections;
 using UnityEngine;
-using LORLEDOR.Animation;
 using BehaviorDesigner.Runtime;
 using DG.Tweening;
-using TMPro;
 using Ez.Pooly;
 using Multiverse.LORLEDOR.UI;
 namespace Multiverse.LORLEDOR

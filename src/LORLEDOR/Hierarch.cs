@@ -1,10 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using LORLEDOR.Animation;
 using BehaviorDesigner.Runtime;
 using DG.Tweening;
-using HutongGames.PlayMaker;
 using Multiverse.LORLEDOR.UI;
 
 namespace Multiverse.LORLEDOR

@@ -1,4 +1,3 @@
-using PathologicalGames;
 using Multiverse.LORLEDOR;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using XLua;
 using LumenWorks.Framework.IO.Csv;
 using Multiverse.LORLEDOR;
 using Multiverse.LORLEDOR.UI;

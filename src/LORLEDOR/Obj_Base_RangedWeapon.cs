@@ -1,5 +1,4 @@
 using UnityEngine;
-using LORLEDOR.DataModel;
 
 namespace Multiverse.LORLEDOR {
 	/// <summary>

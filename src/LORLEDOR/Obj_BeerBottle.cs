@@ -1,7 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using LORLEDOR.DataModel;
-using Multiverse.Animator;
 
 namespace Multiverse.LORLEDOR {
 	/// <summary>

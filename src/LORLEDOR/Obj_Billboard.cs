@@ -1,6 +1,5 @@
 using LumenWorks.Framework.IO.Csv;
 using UnityEngine;
-using XLua;
 
 namespace Multiverse.LORLEDOR
 {

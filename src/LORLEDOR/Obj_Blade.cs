@@ -1,6 +1,4 @@
 using UnityEngine;
-using LORLEDOR.DataModel;
-using Multiverse.Animator;
 using Multiverse.LORLEDOR.UI;
 
 namespace Multiverse.LORLEDOR {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using LORLEDOR.DataModel;
-using Multiverse.Animator;
 
 namespace Multiverse.LORLEDOR {/// <summary>
 						 /// 回旋镖

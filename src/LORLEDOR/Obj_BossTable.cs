@@ -1,5 +1,4 @@
 using UnityEngine;
-using XLua;
 using LumenWorks.Framework.IO.Csv;
 using Multiverse.LORLEDOR;
 using Multiverse.LORLEDOR.UI;

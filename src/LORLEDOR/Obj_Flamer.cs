@@ -1,5 +1,4 @@
 using Ez.Pooly;
-using Multiverse.LORLEDOR.Enums;
 using Multiverse.LORLEDOR.UI;
 using System;
 using UnityEngine;

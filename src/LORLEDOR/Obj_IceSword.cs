@@ -1,5 +1,4 @@
 using Ez.Pooly;
-using Multiverse.LORLEDOR.Global.Script;
 using Multiverse.LORLEDOR.UI;
 using System;
 using System.Collections;

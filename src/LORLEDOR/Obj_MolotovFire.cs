@@ -1,4 +1,3 @@
-using Multiverse.LORLEDOR.Enums;
 using UnityEngine;
 
 namespace Multiverse.LORLEDOR

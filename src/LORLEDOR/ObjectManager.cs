@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using Multiverse.LORLEDOR.Map.SO;
 using Multiverse.LORLEDOR.Map;
 namespace Multiverse.LORLEDOR {
    public class ObjectManager:MonoSingleton<ObjectManager>

@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using Multiverse.LORLEDOR.UI;
-using com.ootii.Messages;
 using System;
 
 namespace Multiverse.LORLEDOR

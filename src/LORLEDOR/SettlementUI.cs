@@ -1,4 +1,3 @@
-using PathologicalGames;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using Multiverse.LORLEDOR;
 using Multiverse.LORLEDOR.UI;
-using PathologicalGames;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -1,7 +1,5 @@
 using System;
 using DG.Tweening;
-using Multiverse.LORLEDOR.Collection;
-using Multiverse.LORLEDOR.Creature;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -1,0 +1,130 @@
+// Stand-in for BehaviorDesigner (BehaviorDesigner.Runtime): the Behavior component (BehaviorTree is
+// the one put on objects) with its store of shared variables (GetVariable, SetVariable,
+// SetVariableValue), EnableBehavior/DisableBehavior and events (SendEvent, RegisterEvent).
+// Behaviour-tree assets are not written: the Host gives the component its variables, and may give it
+// tasks, which it then runs while enabled, each on its own: OnStart when it starts, OnUpdate once a
+// frame (in the component's Update), OnEnd when it returns Success or Failure, and again from OnStart
+// the next frame. Bind joins a task to this owner; Tick runs one step of a task by hand.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using BehaviorDesigner.Runtime.Tasks;
+
+namespace BehaviorDesigner.Runtime {
+    public abstract class Behavior : MonoBehaviour {
+        /// <summary>Start running at Start (otherwise only on EnableBehavior).</summary>
+        public bool startWhenEnabled = true;
+        /// <summary>The variable store (copied with the object by Instantiate).</summary>
+        public List<SharedVariable> variables = new List<SharedVariable>();
+        /// <summary>The tasks run while the behaviour runs (copied with the object; bound when it starts).</summary>
+        public List<Task> tasks = new List<Task>();
+
+        [NonSerialized] bool m_running, m_paused;
+        [NonSerialized] readonly List<Task> m_bound = new List<Task>();
+        [NonSerialized] readonly Dictionary<string, List<System.Action>> m_events = new Dictionary<string, List<System.Action>>();
+
+        // ---- variables ----
+        public SharedVariable GetVariable(string name) {
+            foreach (SharedVariable v in variables) if (v != null && v.Name == name) return v;
+            return null;
+        }
+
+        /// <summary>Adds the variable under this name, or puts it in place of the one of that name (tasks linked to the old one follow).</summary>
+        public void SetVariable(string name, SharedVariable item) {
+            if (item == null) return;
+            item.Name = name;
+            item.IsShared = true;
+            int i = variables.FindIndex(v => v != null && v.Name == name);
+            if (i >= 0) variables[i] = item; else variables.Add(item);
+            foreach (Task t in m_bound) SharedFieldLinker.Link(t, this);
+        }
+
+        /// <summary>Sets the value of the variable of that name; a new name gets the Shared type of the value.</summary>
+        public void SetVariableValue(string name, object value) {
+            SharedVariable v = GetVariable(name);
+            if (v != null) { v.SetValue(value); return; }
+            v = SharedFieldLinker.ForValue(value);
+            if (v == null) {
+                Debug.LogWarning("Behavior " + this.name + ": no variable '" + name + "' and no shared type for " + (value == null ? "null" : value.GetType().Name));
+                return;
+            }
+            v.SetValue(value);
+            SetVariable(name, v);
+        }
+
+        // ---- running ----
+        void Start() { if (startWhenEnabled) EnableBehavior(); }
+
+        void Update() {
+            if (!m_running || m_paused) return;
+            foreach (Task t in tasks.ToArray()) Tick(t);
+        }
+
+        /// <summary>Starts the tasks (or resumes them after DisableBehavior(true)).</summary>
+        public void EnableBehavior() {
+            if (m_running) { m_paused = false; return; }
+            m_running = true;
+            m_paused = false;
+            foreach (Task t in tasks.ToArray()) if (t != null && t.m_owner != this) Bind(t);
+        }
+
+        /// <summary>Stops the tasks (a running task gets OnEnd), or with pause only holds them where they are.</summary>
+        public void DisableBehavior(bool pause = false) {
+            if (!m_running) return;
+            if (pause) { m_paused = true; return; }
+            m_running = false;
+            m_paused = false;
+            foreach (Task t in tasks.ToArray()) {
+                if (t == null || !t.m_running) continue;
+                t.m_running = false;
+                try { t.OnEnd(); } catch (Exception e) { Engine.LogException(e); }
+            }
+        }
+
+        /// <summary>Joins a task to this owner: its transform, GetComponent... are this object's, and its
+        /// shared fields are linked to the variables of the same name (the field's variable Name, or
+        /// else the field's own name); unlinked null ones get an empty variable. OnAwake runs once.</summary>
+        public void Bind(Task task) {
+            if (task == null) return;
+            task.m_owner = this;
+            SharedFieldLinker.Link(task, this);
+            if (!m_bound.Contains(task)) m_bound.Add(task);
+            if (task.m_awoken) return;
+            task.m_awoken = true;
+            try { task.OnAwake(); } catch (Exception e) { Engine.LogException(e); }
+        }
+
+        /// <summary>One step of a task: OnStart if it is not running yet, OnUpdate, and OnEnd when it is done.</summary>
+        public TaskStatus Tick(Task task) {
+            if (task == null) return TaskStatus.Inactive;
+            if (task.m_owner != this) Bind(task);
+            try {
+                if (!task.m_running) { task.m_running = true; task.OnStart(); }
+                TaskStatus status = task.OnUpdate();
+                if (status != TaskStatus.Running) { task.m_running = false; task.OnEnd(); }
+                return status;
+            } catch (Exception e) {
+                Engine.LogException(e);
+                task.m_running = false;
+                return TaskStatus.Failure;
+            }
+        }
+
+        // ---- events ----
+        public void SendEvent(string name) {
+            if (!m_events.TryGetValue(name, out var handlers)) return;
+            foreach (System.Action h in handlers.ToArray()) {
+                try { h(); } catch (Exception e) { Engine.LogException(e); }
+            }
+        }
+        public void RegisterEvent(string name, System.Action handler) {
+            if (!m_events.TryGetValue(name, out var handlers)) m_events[name] = handlers = new List<System.Action>();
+            handlers.Add(handler);
+        }
+        public void UnregisterEvent(string name, System.Action handler) {
+            if (m_events.TryGetValue(name, out var handlers)) handlers.Remove(handler);
+        }
+    }
+
+    public class BehaviorTree : Behavior { }
+}
