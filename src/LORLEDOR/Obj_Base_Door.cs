@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Multiverse.LORLEDOR.Map;
 using Multiverse.LORLEDOR.UI;
 using UnityEngine;
-using XLua;
 
 namespace Multiverse.LORLEDOR
 {

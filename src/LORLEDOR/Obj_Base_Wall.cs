@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Multiverse.LORLEDOR.Map;
 using System.Linq;
 using UnityEngine;
-using XLua;
 
 namespace Multiverse.LORLEDOR
 {
