@@ -322,6 +322,87 @@ namespace Multiverse.LORLEDOR.Map {
         }
 
         /// <summary>
+        /// 查找含有任务目标的房间prefab
+        /// Looks through every variant (BuildingData) of the building XML for those that hold at
+        /// least _minCount (at least 1) objects named _targetName: StaticObject nodes of the
+        /// StaticLayer (child 1) for an Item target, DynamicObject nodes of the DynamicLayer
+        /// (child 2) for NPC_Target and NPC_Dispatch. A node's name is compared the way
+        /// LoadBuildingPrefabsData marks task targets: its SpriteName parsed as a SpriteType, whose
+        /// name must equal _targetName. One of the matching variants is picked at random and its
+        /// BuildingType, size (Width, Height) and 0-based index among the BuildingData nodes of
+        /// its BuildingSize (the index LoadBuildingPrefabsData takes) are returned. Returns false,
+        /// with Default, zero and -1, when no variant matches or the target type is Building.
+        /// </summary>
+        public bool GetBuildingPrefabIndexByObject(string _targetName, TaskTargetType _type, out BuildingType _subType, out Vector2 _subSize, out int _prefabIndex, int _minCount) {
+            _subType = BuildingType.Default;
+            _subSize = Vector2.zero;
+            _prefabIndex = -1;
+
+            int layerIndex;
+            switch(_type) {
+                case TaskTargetType.Item:
+                    layerIndex = 1;
+                    break;
+                case TaskTargetType.NPC_Target:
+                case TaskTargetType.NPC_Dispatch:
+                    layerIndex = 2;
+                    break;
+                default:
+                    Debug.LogError("Unknow task target type " + _type);
+                    return false;
+            }
+            if(string.IsNullOrEmpty(_targetName)) {
+                return false;
+            }
+            if(!m_isInitBuildingXmlDoc) {
+                LoadOrUnloadBuildingXML(true);
+            }
+
+            int minCount = _minCount > 1 ? _minCount : 1;
+            List<BuildingType> tmp_typeList = new List<BuildingType>();
+            List<XmlElement> tmp_sizeList = new List<XmlElement>();
+            List<int> tmp_indexList = new List<int>();
+            foreach(XmlElement type_child in m_buildingXmlDoc.SelectSingleNode("MapData").ChildNodes) {
+                BuildingType tmp_buildingType;
+                if(!Enum.TryParse(type_child.GetAttribute("BuildingType"), out tmp_buildingType)) {
+                    continue;
+                }
+                foreach(XmlElement size_child in type_child.ChildNodes) {
+                    int buildingIndex = 0;
+                    foreach(XmlElement data_child in size_child.ChildNodes) {
+                        int count = 0;
+                        if(data_child.ChildNodes.Count > layerIndex) {
+                            foreach(XmlNode tmpNode in data_child.ChildNodes[layerIndex].ChildNodes) {
+                                SpriteType tmpSpriteType;
+                                if(tmpNode.Attributes != null && tmpNode.Attributes["SpriteName"] != null
+                                    && Enum.TryParse(tmpNode.Attributes["SpriteName"].Value, out tmpSpriteType)
+                                    && _targetName.Equals(tmpSpriteType.ToString())) {
+                                    count++;
+                                }
+                            }
+                        }
+                        if(count >= minCount) {
+                            tmp_typeList.Add(tmp_buildingType);
+                            tmp_sizeList.Add(size_child);
+                            tmp_indexList.Add(buildingIndex);
+                        }
+                        buildingIndex++;
+                    }
+                }
+            }
+            if(tmp_indexList.Count == 0) {
+                return false;
+            }
+
+            // 多个房间符合时随机挑选一个
+            int tmp_choice = UnityEngine.Random.Range(0, tmp_indexList.Count);
+            _subType = tmp_typeList[tmp_choice];
+            _subSize = new Vector2(Convert.ToInt32(tmp_sizeList[tmp_choice].GetAttribute("Width")), Convert.ToInt32(tmp_sizeList[tmp_choice].GetAttribute("Height")));
+            _prefabIndex = tmp_indexList[tmp_choice];
+            return true;
+        }
+
+        /// <summary>
         /// Returns the 0-based position of the element among its siblings by walking back through
         /// previous siblings; null input gives -1.
         /// </summary>
