@@ -1,11 +1,13 @@
 // `show`: prints the hierarchy of the loaded scenes, or of the object NAME: names, active state,
 // position, and what each part displays.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 namespace Host {
     public static class Show {
@@ -49,7 +51,25 @@ namespace Host {
 
         /// <summary>What the object's parts display.</summary>
         static string Describe(GameObject go) {
-            return "";
+            var parts = new List<string>();
+            foreach (Component c in go.GetComponents<Component>()) {
+                switch (c) {
+                    case Text t: parts.Add(Quote(t.text) + Alpha(t)); break;
+                    case Image i: parts.Add("sprite " + (i.sprite != null ? i.sprite.name : "none") + (i.fillAmount < 1f ? " fill " + Number(i.fillAmount) : "") + Alpha(i)); break;
+                    case Button b: if (!b.interactable) parts.Add("button not interactable"); break;
+                    case Toggle t: parts.Add("isOn " + (t.isOn ? "true" : "false")); break;
+                    case InputField f: parts.Add("input " + Quote(f.text)); break;
+                    case Dropdown d: parts.Add("dropdown " + d.value + (d.value < d.options.Count ? " " + Quote(d.options[d.value].text) : "")); break;
+                }
+            }
+            return parts.Count == 0 ? "" : " " + string.Join(", ", parts);
+        }
+
+        static string Quote(string s) { return "\"" + (s ?? "").Replace("\n", "\\n") + "\""; }
+        static string Number(float f) { return f.ToString("0.##", CultureInfo.InvariantCulture); }
+        static string Alpha(Graphic g) {
+            float a = g.color.a * g.canvasRenderer.GetAlpha();
+            return a < 1f ? " alpha " + Number(a) : "";
         }
     }
 }
