@@ -379,10 +379,12 @@ namespace UnityEngine {
                 if (!mb.m_destroyed && mb.m_started && mb.isActiveAndEnabled) Call(mb, name);
         }
 
-        /// <summary>Calls a message on every live behaviour of a type that declares it (Render hooks use it for OnPostRender).</summary>
-        public static void CallOnAll<T>(string name) where T : Component {
-            foreach (MonoBehaviour mb in s_behaviours.ToArray())
-                if (!mb.m_destroyed && mb.isActiveAndEnabled && mb.GetComponent<T>() != null) Call(mb, name);
+        /// <summary>OnPostRender, which Unity sends to the scripts on each enabled camera after it renders.</summary>
+        static void PostRender() {
+            foreach (Camera cam in FindAll(typeof(Camera), false))
+                if (cam.enabled)
+                    foreach (Component c in cam.gameObject.m_components.ToArray())
+                        if (c is MonoBehaviour mb && !mb.m_destroyed && mb.isActiveAndEnabled) Call(mb, "OnPostRender");
         }
 
         static void RunStarts() {
@@ -507,6 +509,7 @@ namespace UnityEngine {
             AfterUpdate?.Invoke();
             CallAll("LateUpdate");
             Render?.Invoke();
+            PostRender();
             ResumeCoroutines(Phase.EndOfFrame);
             ProcessDestroyQueue();
             ProcessPendingLoad();

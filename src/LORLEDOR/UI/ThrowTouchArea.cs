@@ -39,7 +39,7 @@ namespace Multiverse.LORLEDOR.UI
             {
                 if (m_isDoubleTap && OnDoubleTapHolding != null)
                 {
-                    OnDoubleTapHolding(true);
+                    OnDoubleTapHolding.Invoke(true);
                 }
             }
             if (m_isDragging)
@@ -49,7 +49,7 @@ namespace Multiverse.LORLEDOR.UI
                 if (!m_dontCallEvent)
                 {
                     if (OnJoystickDrag != null)
-                        OnJoystickDrag(JoystickAxis);
+                        OnJoystickDrag.Invoke(JoystickAxis);
                 }
             }
         }
