@@ -58,7 +58,6 @@ namespace UnityEngine {
     }
 
     public class AsyncOperation : YieldInstruction {
-        internal Action m_complete;
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
         public int priority { get; set; }

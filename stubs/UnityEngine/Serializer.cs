@@ -39,7 +39,7 @@ namespace UnityEngine {
             for (Type t = type; t != null && !s_core.Contains(t) && !IsBcl(t); t = t.BaseType) {
                 bool stub = t.Assembly == s_stubs;
                 foreach (FieldInfo f in t.GetFields(Fields)) {
-                    if (f.IsLiteral || f.IsInitOnly || f.IsNotSerialized || f.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false) && !stub) continue;
+                    if (f.IsLiteral || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false) && !stub) continue;
                     if (stub || (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && IsSerializableType(f.FieldType)) list.Add(f);
                 }
             }
