@@ -52,6 +52,7 @@ namespace Host {
         /// <summary>What the object's parts display.</summary>
         static string Describe(GameObject go) {
             var parts = new List<string>();
+            if (go.transform is RectTransform rt && rt.localScale != Vector3.one) parts.Add("scale " + Number(rt.localScale.x) + " x " + Number(rt.localScale.y));
             foreach (Component c in go.GetComponents<Component>()) {
                 switch (c) {
                     case Text t: parts.Add(Quote(t.text) + Alpha(t)); break;
@@ -61,6 +62,8 @@ namespace Host {
                     case InputField f: parts.Add("input " + Quote(f.text)); break;
                     case SpriteRenderer sr: parts.Add("sprite=" + (sr.sprite != null ? sr.sprite.name : "none") + (sr.enabled ? "" : " (hidden)")); break;
                     case AudioSource audio: parts.Add("audio=" + (audio.clip != null ? audio.clip.name : "none") + (audio.isPlaying ? " playing" : " stopped")); break;
+                    case Camera cam: if (cam.orthographic) parts.Add("size " + Number(cam.orthographicSize)); break;
+                    case Multiverse.LORLEDOR.PlayerController pc: if (pc.CurrRoleFSMMgr != null) parts.Add("HP " + pc.CurrentHp + "/" + pc.TotalHp + ", " + pc.CurrRoleFSMMgr.CurrRoleStateEnum); break;
                     case Dropdown d: parts.Add("dropdown " + d.value + (d.value < d.options.Count ? " " + Quote(d.options[d.value].text) : "")); break;
                 }
             }

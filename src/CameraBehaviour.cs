@@ -26,6 +26,7 @@ public class CameraBehaviour : MonoSingleton<CameraBehaviour>
         }
         // Each "Attack" event triggers a shake. The listener is added even in Start_Scene, where
         // following is disabled.
+        EventManager.Instance.AddEvent(m_event1);
         EventManager.Instance.AddEventListener(m_event1, CarmeraShake);
     }
 

@@ -1,6 +1,8 @@
 // The game's persistent managers: the canvas prefab (persistent through DontDestroyOnLoad) holds them
 // under its child "Managers", so they live through every scene as the canvas does. The managers of a
 // level (MapManagement, ObjectManager...) belong to Main_Scene instead.
+using System.Collections.Generic;
+using System.Linq;
 using Multiverse.LORLEDOR;
 using UnityEngine;
 
@@ -14,7 +16,11 @@ namespace Host {
             Build.Object<TimeManager>("TimeManager", t);
             Build.Object<Common>("Common", t);
             Build.Object<SettlementManager>("SettlementManager", t);
-            Build.Object<AudioManager>("AudioManager", t);
+            AudioManager audio = Build.Object<AudioManager>("AudioManager", t);
+            audio.m_audioSource = audio.gameObject.AddComponent<AudioSource>();
+            // The clips of the menus' jobs: lobby music, level music, the player's hurt and death.
+            Build.Dict(audio.AudioClipDictionary, new[] { "PickCharacterBgm", "Main_BGM", "Dead", "Hurt1" }
+                .Select(n => new KeyValuePair<string, AudioClip>(n, new AudioClip(n))));
             Build.Object<TaskManager>("TaskManager", t);
             Build.Object<DialogueManager>("DialogueManager", t);
             Build.Object<DropManager>("DropManager", t);

@@ -28,10 +28,8 @@ namespace Multiverse.LORLEDOR
 
         private void Start()
         {
-            // The names registered here and the ones listened to differ: "Kill" is registered,
-            // "KillNPC" is subscribed.
             EventManager.Instance.AddEvent("Break");
-            EventManager.Instance.AddEvent("Kill");
+            EventManager.Instance.AddEvent("KillNPC");
             EventManager.Instance.AddEvent("ReceiveDamage");
             EventManager.Instance.AddEvent("FinishTask");
             EventManager.Instance.AddEvent("ReceiveGold");

@@ -131,13 +131,12 @@ namespace Multiverse.LORLEDOR
         }
 
         /// <summary>
-        /// Peek throws on an empty stack, so call this only while a panel is open. It matches on
-        /// the GameObject name set in GetUIBase.
+        /// An empty stack matches no name. It matches on the GameObject name set in GetUIBase.
         /// </summary>
         public bool CompareUIStack(string UIName)
         {
-            UIBase topUI = m_UIStack.Peek();
-            if (topUI.transform.gameObject.name == UIName)
+            UIBase topUI = PeekUIPanel();
+            if (topUI != null && topUI.transform.gameObject.name == UIName)
             {
                 return true;
             }

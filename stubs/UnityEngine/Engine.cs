@@ -39,7 +39,9 @@ namespace UnityEngine {
         static readonly List<(string name, Action build)> s_builders = new List<(string, Action)>();
         internal static SceneData s_activeScene = new SceneData("", -1);
         internal static readonly SceneData s_ddol = new SceneData("DontDestroyOnLoad", -1);
-        static (SceneData scene, AsyncOperation op)? s_pendingLoad;
+        // A LoadScene waits for the end of the frame; a LoadSceneAsync loads meanwhile and activates
+        // when allowed, even after a LoadScene asked for in between (a loading screen's way).
+        static (SceneData scene, AsyncOperation op)? s_pendingLoad, s_pendingAsync;
 
         /// <summary>Registers the builder of a scene; its build index is the order of registration.</summary>
         public static void RegisterScene(string name, Action build) { s_builders.Add((name, build)); }
@@ -59,7 +61,10 @@ namespace UnityEngine {
             finally { EndDefer(); }
             SceneManager.RaiseLoaded(new Scene(s_activeScene));
         }
-        internal static void RequestLoad(string name, AsyncOperation op) { s_pendingLoad = (new SceneData(name, BuildIndex(name)), op); }
+        internal static void RequestLoad(string name, AsyncOperation op) {
+            var load = (new SceneData(name, BuildIndex(name)), op);
+            if (op == null) s_pendingLoad = load; else s_pendingAsync = load;
+        }
 
         /// <summary>All root objects of the loaded scenes, DontDestroyOnLoad ones last.</summary>
         public static List<GameObject> Roots() {
@@ -72,7 +77,7 @@ namespace UnityEngine {
             DestroyGameObjects(s_objects.Where(g => !g.m_destroyed && g.m_transform.m_parent == null).ToList());
             s_objects.Clear(); s_behaviours.Clear(); s_byType.Clear(); s_assignable.Clear(); s_findCache.Clear();
             s_coroutines.Clear(); s_invokers.Clear(); s_destroyQueue.Clear(); s_deferred.Clear();
-            s_deferDepth = 0; s_assetDepth = 0; s_dead = 0; s_fixedAccumulator = 0; s_pendingLoad = null;
+            s_deferDepth = 0; s_assetDepth = 0; s_dead = 0; s_fixedAccumulator = 0; s_pendingLoad = null; s_pendingAsync = null;
             s_activeScene = new SceneData("", -1);
             Exceptions.Clear();
             QuitRequested = false;
@@ -526,15 +531,18 @@ namespace UnityEngine {
         }
 
         static void ProcessPendingLoad() {
-            if (s_pendingLoad == null) return;
-            var (scene, op) = s_pendingLoad.Value;
-            if (op != null) {
-                if (op.progress < 0.9f) { op.progress = Mathf.Min(0.9f, op.progress + 0.3f); return; }
-                if (!op.allowSceneActivation) return;
+            if (s_pendingLoad != null) {
+                SceneData scene = s_pendingLoad.Value.scene;
+                s_pendingLoad = null;
+                LoadScene(scene.name);
             }
-            s_pendingLoad = null;
-            LoadScene(scene.name);
-            op?.Finish();
+            if (s_pendingAsync == null) return;
+            var (next, op) = s_pendingAsync.Value;
+            if (op.progress < 0.9f) { op.progress = Mathf.Min(0.9f, op.progress + 0.3f); return; }
+            if (!op.allowSceneActivation) return;
+            s_pendingAsync = null;
+            LoadScene(next.name);
+            op.Finish();
         }
     }
 }

@@ -61,9 +61,18 @@ namespace UnityEngine {
             if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
             if (t.IsValueType || typeof(Object).IsAssignableFrom(t)) return null;
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
-            object o = Engine.CreateInstance(t);
+            object o = NewPlain(t);
             FillDefaults(o, depth + 1);
             if (o is ISerializationCallbackReceiver r) r.OnAfterDeserialize();
+            return o;
+        }
+
+        /// <summary>A serialized plain object. Its finalizer is not run: Unity's Mono ignores an exception
+        /// thrown there, where .NET ends the process (MapDataManager's unsubscribes from the Map it was
+        /// given in Init, which a serialized copy never was).</summary>
+        static object NewPlain(Type t) {
+            object o = Engine.CreateInstance(t);
+            GC.SuppressFinalize(o);
             return o;
         }
 
@@ -84,7 +93,7 @@ namespace UnityEngine {
             }
             if (depth > 10 || IsBcl(t)) return t.IsValueType ? v : null;
             if (v is ISerializationCallbackReceiver before) before.OnBeforeSerialize();
-            object target = t.IsValueType ? v : Engine.CreateInstance(t);
+            object target = t.IsValueType ? v : NewPlain(t);
             CopyFields(v, ref target, map, depth + 1);
             if (target is ISerializationCallbackReceiver r) r.OnAfterDeserialize();
             return target;

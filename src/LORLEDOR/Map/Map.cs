@@ -145,7 +145,7 @@ namespace Multiverse.LORLEDOR.Map
                 Globe.nextSceneName = "Main_Scene";
                 SceneManager.LoadScene("Loading_Scene");
                 UIController.Instance.PushUIPanel("LoadingUI", null);
-                SettlementManager.Instance.Init();
+                SettlementManager.Instance.InitLevel(sceneType.ToString());
             }
         }
 

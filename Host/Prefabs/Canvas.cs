@@ -1,0 +1,285 @@
+// The persistent canvas prefab (LoadResources.m_list[1]) and the panel prefabs of its UIController.
+//
+// "Canvas": Canvas (screen space overlay) + CanvasScaler (scale with a 960 x 640 reference, which
+// DynamicAdjustUI matches to width or height) + GraphicRaycaster + DynamicAdjustUI, and the game's
+// UIController (UIObjectDict: one prefab asset a panel, see Panels()), UIManager and HUDManager.
+// Its children:
+//   Controller    UIController.m_controller: the play HUD, hidden in the menu scenes. Hud() builds
+//                 the pieces UIManager (and SettlementUI's reset) need to exist; the player-control HUD
+//                 proper (touch areas, attack buttons, inventories...) is issue 10's Host/Prefabs/Hud.cs,
+//                 called from Hud() (see there).
+//   RestartUI, Text, OptionsGroup, TaskPlane/TaskTable   UIManager's other fields.
+//   CharacterManager   the lobby's character choice: Character holds "Lobby" and "Vampire" (Lobby.cs,
+//                 Player.cs); persistent with the canvas, as it instantiates the persistent Lobby once.
+//   Managers      Managers.Create (Host/Prefabs/Managers.cs).
+// UIController instantiates each panel under the canvas the first time it is pushed, renamed to its key.
+//
+// Getting the live canvas: UIController.Instance.transform (or UIManager.Instance.canvas).
+using System.Collections.Generic;
+using Multiverse.LORLEDOR;
+using Multiverse.LORLEDOR.Map;
+using Multiverse.LORLEDOR.UI;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host {
+    public static class CanvasPrefab {
+        static GameObject s_prefab;
+
+        /// <summary>The prefab asset, built once per world (Scenes.ResetStatics forgets it).</summary>
+        public static GameObject Prefab() {
+            if (s_prefab == null) s_prefab = Engine.BuildAsset(Make);
+            return s_prefab;
+        }
+
+        internal static void Forget() { s_prefab = null; }
+
+        static GameObject Make() {
+            var go = new GameObject("Canvas", typeof(RectTransform));
+            Transform t = go.transform;
+            Canvas canvas = go.AddComponent<Canvas>();
+            canvas.renderMode = RenderMode.ScreenSpaceOverlay;
+            CanvasScaler scaler = go.AddComponent<CanvasScaler>();
+            scaler.uiScaleMode = CanvasScaler.ScaleMode.ScaleWithScreenSize;
+            scaler.referenceResolution = new Vector2(960, 640);
+            go.AddComponent<GraphicRaycaster>();
+            go.AddComponent<DynamicAdjustUI>();
+
+            UIController uic = go.AddComponent<UIController>();
+            UIManager uim = go.AddComponent<UIManager>();
+            HUDManager hud = go.AddComponent<HUDManager>();
+            Host.Build.Set(hud, "m_canvasTransform", t);
+            uim.canvas = canvas;
+
+            GameObject controller = Host.Build.Rect("Controller", t, 960, 640).gameObject;
+            Stretch(controller);
+            uic.m_controller = controller.transform;
+            Hud(controller.transform, uim);
+
+            uim.m_restartUI = Host.Build.Text("RestartUI", t, "你死了", 400, 80).transform;
+            uim.m_text = Host.Build.Text("Text", t, "", 600, 60);
+            Host.Build.Set(uim, "m_optionsGroup", Host.Build.Rect("OptionsGroup", t, 300, 300));
+            RectTransform taskPlane = Host.Build.Rect("TaskPlane", t, 300, 400);
+            uim.TaskPlane = taskPlane;
+            uim.m_taskTable = TaskTable(taskPlane);
+
+            CharacterManager characters = Host.Build.Object<CharacterManager>("CharacterManager", t);
+            Host.Build.Dict(characters.Character, new Dictionary<string, GameObject> {
+                { "Lobby", LobbyPrefab.Prefab() },
+                { "Vampire", PlayerPrefab.Prefab() },
+            });
+
+            GameObject managers = Managers.Create(t);
+            HudPools(managers);
+
+            Host.Build.Dict(uic.UIObjectDict, Panels());
+            return go;
+        }
+
+        static void Stretch(GameObject go) {
+            var rt = (RectTransform)go.transform;
+            rt.anchorMin = Vector2.zero; rt.anchorMax = Vector2.one;
+            rt.sizeDelta = Vector2.zero;
+        }
+
+        // ---------------- the panels (UIController.UIObjectDict) ----------------
+        static Dictionary<string, GameObject> Panels() {
+            return new Dictionary<string, GameObject> {
+                { "StartUI", Panel<StartUI>("StartUI", StartPanel) },
+                { "OptionUI", Panel<OptionUI>("OptionUI", OptionPanel) },
+                { "LobbyUI", Panel<LobbyUI>("LobbyUI", LobbyPanel) },
+                { "IntroductionUI", Panel<IntroductionUI>("IntroductionUI", IntroductionPanel) },
+                { "LoadingUI", Panel<AsyncLoadScene>("LoadingUI", LoadingPanel) },
+                { "SettlementUI", Panel<SettlementUI>("SettlementUI", SettlementPanel) },
+                { "BigmapUI", Panel<BigmapController>("BigmapUI", BigmapPanel) },
+                { "MapUI", Panel<MapUI>("MapUI", MapPanel.Create) },
+            };
+        }
+
+        /// <summary>A full-screen panel prefab with its UIBase; fill adds the contents.</summary>
+        static GameObject Panel<T>(string name, System.Action<GameObject> fill) where T : UIBase {
+            return Engine.BuildAsset(() => {
+                GameObject go = Host.Build.Rect(name, null, 960, 640).gameObject;
+                Stretch(go);
+                go.AddComponent<T>();
+                fill(go);
+                return go;
+            });
+        }
+
+        static void StartPanel(GameObject go) {
+            StartUI ui = go.GetComponent<StartUI>();
+            Text startText = Host.Build.Text("StartText", go.transform, "点击屏幕开始", 960, 640);
+            Button unfold = startText.gameObject.AddComponent<Button>();
+            unfold.targetGraphic = startText;
+            unfold.onClick.AddPersistentListener(ui.ShowButtonGroup);
+            RectTransform group = Host.Build.Rect("ButtonGroup", go.transform, 300, 300);
+            Host.Build.Button("StartGame", group, ui.StartGame);
+            Host.Build.Button("Option", group, ui.ToOptionUI);
+            Host.Build.Button("Fold", group, ui.HideButtonGroup);
+            Host.Build.Set(ui, "m_buttonGroup", group);
+            Host.Build.Set(ui, "m_startText", startText);
+        }
+
+        static void OptionPanel(GameObject go) {
+            Host.Build.Text("OptionTitle", go.transform, "选项");
+            Host.Build.Button("OptionBack", go.transform, go.GetComponent<OptionUI>().BackToStartUI);
+        }
+
+        static void LobbyPanel(GameObject go) {
+            Host.Build.Button("LobbyBack", go.transform, go.GetComponent<LobbyUI>().BackToStartScene);
+        }
+
+        static void IntroductionPanel(GameObject go) {
+            IntroductionUI ui = go.GetComponent<IntroductionUI>();
+            Host.Build.Text("IntroductionText", go.transform, "Vampire");
+            Host.Build.Button("CompleteSelect", go.transform, ui.CompletecSelect);
+            Host.Build.Button("BackToLobby", go.transform, ui.BackToLobby);
+        }
+
+        static void LoadingPanel(GameObject go) {
+            AsyncLoadScene ui = go.GetComponent<AsyncLoadScene>();
+            Host.Build.Set(ui, "m_loadingSlider", Host.Build.Image("LoadingBar", go.transform, "LoadingBar", 600, 20));
+            Host.Build.Set(ui, "m_loadingText", Host.Build.Text("LoadingText", go.transform, "0%"));
+        }
+
+        static void SettlementPanel(GameObject go) {
+            SettlementUI ui = go.GetComponent<SettlementUI>();
+            Host.Build.Set(ui, "m_settlementText", Host.Build.Text("SettlementText", go.transform, "", 600, 300));
+            Host.Build.Set(ui, "m_nextLevelButton", Host.Build.Button("NextLevel", go.transform, ui.JumpToNextLevel));
+            Host.Build.Set(ui, "m_backButton", Host.Build.Button("BackToTown", go.transform, ui.BackToStartScene));
+            Host.Build.Set(ui, "m_resurgenceButton", Host.Build.Button("Resurgence", go.transform, ui.DoResurgence));
+        }
+
+        static void BigmapPanel(GameObject go) {
+            Camera camera = Host.Build.Object<Camera>("BigmapCamera", go.transform);
+            camera.orthographic = true;
+            camera.transform.rotation = Quaternion.Euler(90, 0, 0);
+            camera.transform.position = new Vector3(0, CameraPrefab.Height, 0);
+            go.GetComponent<BigmapController>().m_bigmapCamera = camera;
+        }
+
+        // ---------------- the HUD that UIManager needs to exist ----------------
+        /// <summary>The play HUD under the controller. These are the objects UIManager's Awake, Start,
+        /// SetPlayer and Init touch, each with the fields its own Awake/Start read: blank placeholders.
+        /// Issue 10 builds the real player-control HUD in Host/Prefabs/Hud.cs; replace this body's
+        /// pieces with its call, keeping the UIManager fields set.</summary>
+        static void Hud(Transform controller, UIManager uim) {
+            uim.m_playerAndBossInfoUI = PlayerInfo(controller);
+            uim.m_normalAttackButton = Host.Build.Image("NormalAttack", controller).gameObject.AddComponent<AttackButton>();
+            uim.m_strongAttackButton = Host.Build.Image("StrongAttack", controller).gameObject.AddComponent<AttackButton>();
+            uim.m_autoFireButton = Host.Build.Image("AutoFire", controller).gameObject.AddComponent<AttackButton>();
+            uim.m_throwButton = Host.Build.Image("Throw", controller).gameObject.AddComponent<AttackButton>();
+            DodgeButton dodge = Host.Build.Image("Dodge", controller).gameObject.AddComponent<DodgeButton>();
+            dodge.m_coolDownImage = Host.Build.Image("DodgeCoolDown", dodge.transform);
+            Host.Build.Set(uim, "m_dodgeButton", dodge);
+            SkillButton skill = Host.Build.Image("Skill", controller).gameObject.AddComponent<SkillButton>();
+            skill.m_coolDownImage = Host.Build.Image("SkillCoolDown", skill.transform);
+            Host.Build.Set(uim, "m_skillButton", skill);
+            uim.m_weaponInventory = WeaponInventory(controller);
+            uim.m_itemInventory = ItemInventory(controller);
+            uim.m_weaponButtons = new WeaponButton[0];
+            uim.m_itemButtons = new ItemButton[0];
+
+            // The one button for pick, buy and interact (PlayerInteractive → UIManager.Show*Button).
+            Image pick = Host.Build.Image("PickButton", controller, "Pick");
+            PickButton pickButton = pick.gameObject.AddComponent<PickButton>();
+            Host.Build.Set(pickButton, "m_buttonImage", pick);
+            Button pickTap = pick.gameObject.AddComponent<Button>();
+            pickTap.targetGraphic = pick;
+            pickTap.onClick.AddPersistentListener(pickButton.DoFunction);
+            uim.m_pickButton = pickButton;
+
+            DragViewAreaControllor drag = Host.Build.Image("DragViewArea", controller, null, 960, 640).gameObject.AddComponent<DragViewAreaControllor>();
+            drag.gameObject.SetActive(false);
+            uim.m_dragViewArea = drag;
+            GameObject minimap = Host.Build.Object("Minimap", controller);
+            minimap.AddComponent<Camera>().orthographic = true;
+            MinimapController minimapController = minimap.AddComponent<MinimapController>();
+            minimapController.m_minimap = Host.Build.Image("MinimapView", controller).gameObject;
+            minimap.SetActive(false);
+            uim.m_minimap = minimapController;
+
+            // The stage goal (reset by SettlementUI.BackToStartScene, set up by Main_SceneAwake).
+            TargetController target = Host.Build.Rect("TargetPanel", controller, 300, 100).gameObject.AddComponent<TargetController>();
+            Host.Build.Set(target, "m_targetTips", Host.Build.Text("TargetTips", target.transform));
+            Host.Build.Set(target, "m_returnShipButtom", Host.Build.Button("ReturnShip", target.transform, target.OnClick_ReturnShip).gameObject);
+            GameObject energy = Host.Build.Image("EnergyCollection", target.transform).gameObject;
+            Host.Build.Set(target, "m_energyCollection", energy);
+            Host.Build.Set(target, "m_currentEnergy", Host.Build.Image("CurrentEnergy", energy.transform).transform);
+            Host.Build.Set(target, "m_taskButton", Host.Build.Button("TaskButton", target.transform, uim.ShowTaskPlane).transform);
+        }
+
+        static PlayerAndBossInfoUI PlayerInfo(Transform controller) {
+            PlayerAndBossInfoUI info = Host.Build.Rect("PlayerAndBossInfo", controller, 400, 100).gameObject.AddComponent<PlayerAndBossInfoUI>();
+            Transform t = info.transform;
+            Host.Build.Set(info, "m_currentPlayerHpUI", Host.Build.Image("PlayerHp", t, "Hp").transform);
+            Transform bossHp = Host.Build.Image("BossHp", t, "BossHpBack").transform;
+            Host.Build.Set(info, "m_totalBossHpUI", bossHp);
+            Host.Build.Set(info, "m_currentBossHpUI", Host.Build.Image("BossHpCurrent", bossHp, "BossHp").transform);
+            Host.Build.Set(info, "m_bossName", Host.Build.Text("BossName", t));
+            Host.Build.Set(info, "m_bossIconImage", Host.Build.Image("BossIcon", t));
+            Host.Build.Set(info, "m_moneyAmount", Host.Build.Text("Money", t, "0"));
+            Host.Build.Set(info, "m_playerSkillIcon", Host.Build.Image("SkillIcon", t));
+            Host.Build.Set(info, "m_skillTime", Host.Build.Text("SkillTime", t));
+            return info;
+        }
+
+        static WeaponInventory WeaponInventory(Transform controller) {
+            WeaponInventory inventory = Host.Build.Image("WeaponInventory", controller).gameObject.AddComponent<WeaponInventory>();
+            Transform t = inventory.transform;
+            inventory.m_weaponIcon = Host.Build.Image("WeaponIcon", t);
+            Host.Build.Set(inventory, "m_durabilityText", Host.Build.Text("WeaponDurability", t));
+            inventory.m_UIWedigetImage = Host.Build.Image("WeaponSlots", t);
+            inventory.m_weaponIntroduction = Host.Build.Rect("WeaponIntroduction", t).gameObject;
+            Host.Build.Set(inventory, "m_touchArea", Host.Build.Image("WeaponTouchArea", t));
+            Host.Build.Set(inventory, "m_draggingImage", Host.Build.Image("WeaponDragging", t));
+            return inventory;
+        }
+
+        static ItemInventory ItemInventory(Transform controller) {
+            ItemInventory inventory = Host.Build.Image("ItemInventory", controller).gameObject.AddComponent<ItemInventory>();
+            Transform t = inventory.transform;
+            Host.Build.Image("Icon", t, "Item");
+            Host.Build.Text("ItemDurability", t);
+            inventory.m_UIWedigetImage = Host.Build.Image("ItemSlots", t);
+            inventory.m_itemIntroduction = Host.Build.Rect("ItemIntroduction", t).gameObject;
+            inventory.m_expandButton = Host.Build.Button("ItemExpand", t, inventory.OnClickExpandButton).gameObject;
+            Host.Build.Set(inventory, "m_draggingImage", Host.Build.Image("ItemDragging", t));
+            return inventory;
+        }
+
+        static TaskTableController TaskTable(Transform taskPlane) {
+            TaskTableController table = Host.Build.Object<TaskTableController>("TaskTable", taskPlane);
+            table.content = Host.Build.Rect("Content", taskPlane, 300, 400).gameObject;
+            table.m_mainTaskItem = Engine.BuildAsset(() => {
+                GameObject row = Host.Build.Rect("MainTaskItem", null, 300, 100).gameObject;
+                row.AddComponent<MainTaskItem>();
+                return row;
+            });
+            table.m_rewardTaskItem = Engine.BuildAsset(() => {
+                GameObject row = Host.Build.Rect("RewardTaskItem", null, 300, 100).gameObject;
+                row.AddComponent<RewardTaskItem>();
+                return row;
+            });
+            return table;
+        }
+
+        /// <summary>The pooled HUD pieces that the player's damage and healing spawn through HUDManager:
+        /// the floating text and the dialog (PlayerController.DoDamageToSelf, ChangeHp). Issue 10 adds
+        /// the head effects.</summary>
+        static void HudPools(GameObject managers) {
+            var pooly = managers.GetComponentInChildren<Ez.Pooly.Pooly>();
+            foreach (string name in new[] { "HUDText", "HUDDialog" }) {
+                GameObject prefab = Engine.BuildAsset(() => {
+                    GameObject go = Host.Build.Rect(name, null, 200, 40).gameObject;
+                    ShowHUD show = go.AddComponent<ShowHUD>();
+                    Host.Build.Set(show, "m_text", Host.Build.Text("Text", go.transform));
+                    Host.Build.Set(show, "m_positionSmoothing", 10f);
+                    return go;
+                });
+                pooly.items.Add(new Ez.Pooly.Pooly.Item { itemName = name, prefab = prefab });
+            }
+        }
+    }
+}

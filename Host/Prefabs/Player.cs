@@ -1,0 +1,125 @@
+// The player prefab (CharacterManager.Character["Vampire"]) as far as the menus' jobs need it:
+// CharacterManager.GeneratePlayer instantiates it, UIManager.SetPlayer wires its AttackEvent and the
+// bare-hand weapon into the HUD, PlayerController.Start builds its state machine, and it can take
+// damage, die and be resurrected (SettlementUI). Issue 10 completes it (weapons, throw, skills...).
+//
+// "Player" (tag Player, layer Player): Rigidbody (drag), CapsuleCollider, PlayerController,
+//   AttackEvent, AnimationController + Animator, AnimationEvent, HpControl.
+//   Body          the body sprite (AnimationController.m_body).
+//   Arm           AnimationEvent.m_arm, AttackEvent.m_parentOfHand:
+//     Hand          AttackEvent.m_hand (the attack hand)
+//     LeftHand, RightHand   AttackEvent.m_leftHand / m_rightHand
+//       Punch       Obj_Punch, the starting weapon (AttackEvent.Weapon / m_weapon), BoxCollider, Animator
+//   HUD           PlayerController.m_HUDTransform (where floating texts and dialogs appear)
+//   HP            HpControl's bar (Fade, Current under the background)
+//   ThrowPoint    PlayerController.m_throwPointSprite
+//   Interactive   PlayerInteractive with a trigger sphere (PlayerController.m_playerInteract)
+using Multiverse.LORLEDOR;
+using UnityEngine;
+
+namespace Host {
+    public static class PlayerPrefab {
+        static GameObject s_prefab;
+
+        /// <summary>The prefab asset, built once per world (Scenes.ResetStatics forgets it).</summary>
+        public static GameObject Prefab() {
+            if (s_prefab == null) s_prefab = Build.Prefab("Player", Fill);
+            return s_prefab;
+        }
+
+        internal static void Forget() { s_prefab = null; }
+
+        static void Fill(GameObject go) {
+            Transform t = go.transform;
+            go.tag = "Player";
+            go.layer = LayerMask.NameToLayer("Player");
+            Rigidbody body = go.AddComponent<Rigidbody>();
+            body.drag = 10;
+            CapsuleCollider capsule = go.AddComponent<CapsuleCollider>();
+            capsule.radius = 0.3f;
+            capsule.height = 1f;
+
+            Animator animator = go.AddComponent<Animator>();
+            PlayerController pc = go.AddComponent<PlayerController>();
+            go.GetComponent<SpriteRenderer>().sprite = new Sprite("Vampire");
+            AttackEvent attack = go.AddComponent<AttackEvent>();
+            AnimationController ac = go.AddComponent<AnimationController>();
+            AnimationEvent animationEvent = go.AddComponent<AnimationEvent>();
+            HpControl hp = go.AddComponent<HpControl>();
+
+            GameObject bodySprite = Build.Object("Body", t);
+            bodySprite.AddComponent<SpriteRenderer>().sprite = new Sprite("Vampire_Body");
+            Build.Set(ac, "m_animator", animator);
+            Build.Set(ac, "m_body", bodySprite);
+            Build.Set(ac, "flicherMaterial", new Material(Shader.Find("ColorFlicher")));
+            Build.Set(ac, "superArmorMaterial", new Material(Shader.Find("SuperArmor")));
+
+            GameObject arm = Build.Object("Arm", t);
+            arm.AddComponent<SpriteRenderer>().sprite = new Sprite("Vampire_Arm");
+            Build.Set(animationEvent, "m_arm", arm);
+            GameObject hand = Hand("Hand", arm.transform);
+            GameObject left = Hand("LeftHand", arm.transform);
+            GameObject right = Hand("RightHand", arm.transform);
+            attack.m_hand = hand;
+            attack.m_leftHand = left;
+            attack.m_rightHand = right;
+            Obj_Punch punch = Punch(right.transform);
+            attack.Weapon = punch.gameObject;
+            attack.m_weapon = punch;
+
+            GameObject hud = Build.Object("HUD", t);
+            hud.transform.localPosition = new Vector3(0, 0, 1);
+            Build.Set(pc, "m_HUDTransform", hud.transform);
+
+            GameObject bar = Build.Object("HP", t);
+            bar.AddComponent<SpriteRenderer>().sprite = new Sprite("HpBackground");
+            GameObject fade = Build.Object("Fade", bar.transform);
+            fade.AddComponent<SpriteRenderer>().sprite = new Sprite("HpFade");
+            GameObject current = Build.Object("Current", bar.transform);
+            current.AddComponent<SpriteRenderer>().sprite = new Sprite("HpCurrent");
+            Build.Set(hp, "m_HPBackGround", bar.transform);
+            Build.Set(hp, "m_HPFade", fade.transform);
+            Build.Set(hp, "m_currentHP", current.transform);
+
+            GameObject throwPoint = Build.Object("ThrowPoint", t);
+            SpriteRenderer throwSprite = throwPoint.AddComponent<SpriteRenderer>();
+            throwSprite.sprite = new Sprite("ThrowPoint");
+            Build.Set(pc, "m_throwPointSprite", throwSprite);
+            Build.Set(pc, "m_defaultThrowSprite", throwSprite.sprite);
+            Build.Set(pc, "m_boomerangThrowSprite", new Sprite("BoomerangThrowPoint"));
+
+            GameObject interactive = Build.Object("Interactive", t);
+            SphereCollider reach = interactive.AddComponent<SphereCollider>();
+            reach.isTrigger = true;
+            reach.radius = 1f;
+            pc.m_playerInteract = interactive.AddComponent<PlayerInteractive>();
+
+            pc.AnimationController = ac;
+            pc.m_weaponTr = arm.transform;
+            pc.m_bloodEffect = Build.Prefab("BloodEffect", blood => blood.AddComponent<SpriteRenderer>().sprite = new Sprite("Blood"));
+            Build.Set(pc, "m_totalHp", 100);
+        }
+
+        static GameObject Hand(string name, Transform arm) {
+            GameObject hand = Build.Object(name, arm);
+            hand.AddComponent<SpriteRenderer>().sprite = new Sprite("Vampire_" + name);
+            return hand;
+        }
+
+        static Obj_Punch Punch(Transform rightHand) {
+            GameObject go = Build.Object("Punch", rightHand);
+            go.transform.localPosition = new Vector3(0, 0, 0.1f);
+            BoxCollider box = go.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            go.AddComponent<Animator>();
+            Obj_Punch punch = go.AddComponent<Obj_Punch>();
+            SpriteRenderer fist = go.GetComponent<SpriteRenderer>();
+            fist.sprite = new Sprite("Punch");
+            fist.enabled = false;
+            Build.Set(punch, "m_handSpriteRenderer", fist);
+            punch.m_minDamage = 3;
+            punch.m_maxDamage = 6;
+            return punch;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+// ResetStatics: sets back the statics that outlive scene loads, as a new run of the program has them:
+// the game's own (one line each) and the Host's prefab caches. Add yours here.
+using Multiverse.LORLEDOR;
+
+namespace Host {
+    public static partial class Scenes {
+        static partial void ResetStatics() {
+            LoadResources.s_isCloneCamera = false;
+            LoadResources.s_isCloneCanvas = false;
+            Globe.nextSceneName = null;
+
+            CameraPrefab.Forget();
+            CanvasPrefab.Forget();
+            PlayerPrefab.Forget();
+            LobbyPrefab.Forget();
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Multiverse.LORLEDOR;
+using Multiverse.LORLEDOR.UI;
+using UnityEngine;
+
+namespace LORLEDOR.Tests {
+    /// <summary>What the tests type into the Host, and the start of a run as a player makes it.</summary>
+    public static class Run {
+        static readonly Host.Commands s_commands = new Host.Commands(TextWriter.Null);
+
+        /// <summary>Runs Host commands, one a string ("tap StartGame", "frames 10"...).</summary>
+        public static void Type(params string[] lines) {
+            foreach (string line in lines) s_commands.Run(line);
+        }
+
+        /// <summary>Start_Scene, then the title's start button: the Vampire stands in the lobby, the
+        /// play HUD shows, the camera follows. Returns the player.</summary>
+        public static PlayerController StartRun() {
+            Engine.LoadScene("Start_Scene");
+            Type("frames 3", "tap StartText", "frames 15", "tap StartGame", "frames 3");
+            return UIManager.Instance.m_playerController;
+        }
+
+        /// <summary>Parts that throw until another issue delivers them: the data managers' XML files
+        /// (Resources, issue 7) and the world map's nodes (issue 8). Empty them once those have landed.</summary>
+        static readonly string[] s_pending = { "DialogueManager.Awake", "DropManager.LoadDropTableXml", "TaskManager.Start", "MapDataManager.GenerateMap" };
+
+        /// <summary>The exceptions the game's code threw into the engine, but those of the pending parts.</summary>
+        public static List<Exception> Exceptions() {
+            return Engine.Exceptions.Where(e => !s_pending.Any(p => (e.StackTrace ?? "").Contains(p))).ToList();
+        }
+    }
+}
