@@ -62,6 +62,7 @@ namespace Host {
                     case SpriteRenderer sr: parts.Add("sprite=" + (sr.sprite != null ? sr.sprite.name : "none") + (sr.enabled ? "" : " (hidden)")); break;
                     case AudioSource audio: parts.Add("audio=" + (audio.clip != null ? audio.clip.name : "none") + (audio.isPlaying ? " playing" : " stopped")); break;
                     case Dropdown d: parts.Add("dropdown " + d.value + (d.value < d.options.Count ? " " + Quote(d.options[d.value].text) : "")); break;
+                    case Data data: parts.Add("items " + data.GetItemList().Count + ", react formulas " + data.GetReactFormulas().Count); break;
                 }
             }
             return parts.Count == 0 ? "" : " " + string.Join(", ", parts);

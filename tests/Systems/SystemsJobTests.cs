@@ -1,0 +1,165 @@
+using System.Collections;
+using System.IO;
+using System.Linq;
+using Host;
+using Multiverse.LORLEDOR;
+using Multiverse.LORLEDOR.UI;
+using Multiverse.Tools;
+using Multiverse.Tools.Debugger;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace LORLEDOR.Tests.Systems {
+    /// <summary>The systems' jobs (J45-J50), each started from Host.Systems.Stage (the canvas with its
+    /// managers, a player and the level's ObjectManager) loaded as a scene, then driven as the game does.</summary>
+    public class SystemsJobTests : World {
+        static SystemsJobTests() { Engine.RegisterScene("Systems_Stage", Host.Systems.Stage); }
+
+        readonly Commands m_host = new Commands(TextWriter.Null);
+        PlayerController Player { get { return UIManager.Instance.m_playerController; } }
+
+        void Start() {
+            Engine.LoadScene("Systems_Stage");
+            Engine.Step(2);
+        }
+
+        [Fact]
+        public void J45_TasksAreHandedOutCountedAndRewarded() {
+            Start();
+            TaskManager.Instance.DistributeMainTask();   // as MapManagement.GenerateSceneTarget does for an EventLand
+            Task task = TaskManager.Instance.m_taskDictionary.Values.Single();
+            Text row = UIManager.Instance.m_taskTable.content.GetComponentInChildren<Text>(true);
+            Assert.Equal("任务：" + task.Name, row.text.Split('\n')[0]);
+            Assert.EndsWith(":0/1     ", row.text);
+            Assert.Equal(task.Id, TaskManager.Instance.m_targetList.Single().m_taskId);
+
+            // The event its target sends when it dies or breaks (e.g. Obj_OxygenGenerator.DoBreak).
+            string condition = task.taskConditions[0].m_conditionID;
+            EventManager.Instance.DispatchEvent(condition, new Hashtable { { "TaskID", "Main99" }, { "TaskEventArgs", new TaskEventArgs(condition, 1) } });
+            Assert.Contains(task, TaskManager.Instance.m_taskDictionary.Values);
+            EventManager.Instance.DispatchEvent(condition, new Hashtable { { "TaskID", task.Id }, { "TaskEventArgs", new TaskEventArgs(condition, 1) } });
+            Assert.Equal(task.m_talkContent[0], row.text.Split('\n')[2]);
+            Assert.Empty(TaskManager.Instance.m_taskDictionary);
+            Assert.NotNull(UIManager.Instance.m_itemInventory.m_object);   // TaskDrop1: an item and 5-10 gold
+            Assert.InRange(Player.Money, 5, 10);
+
+            TaskManager.Instance.DistributeBossFightTask();
+            Engine.Step();
+            Assert.Equal("Boss10", TaskManager.Instance.m_taskDictionary.Keys.Single());
+            Assert.StartsWith("任务：教主", UIManager.Instance.m_taskTable.content.GetComponentInChildren<Text>(true).text);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void J46_NpcsTalkInBubblesFromTheDialogueXml() {
+            Start();
+            Transform head = new GameObject("FarmerHUD").transform;
+            Transform bubble = DialogueManager.Instance.ShowInteractDialogue(head, "Farmer", "default", "default", 1f);
+            Assert.Equal("今年的收成不错。", bubble.GetComponentInChildren<Text>().text);
+            Assert.Equal("Canvas", bubble.parent.name);
+            Transform lastWords = DialogueManager.Instance.ShowTaskDialogue(head, "Believer", "side", "0", "1", "Target", "lastWords", 8f);
+            Assert.Equal("教主会为我报仇的……", lastWords.GetComponentInChildren<Text>().text);
+            Assert.Null(DialogueManager.Instance.ShowReactDialogue(head, "Farmer", "nothing"));
+            Engine.Step(70);   // the bubble fades for its 1 s, then goes back to the pool
+            Assert.False(bubble.gameObject.activeSelf);
+            Assert.True(lastWords.gameObject.activeSelf);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void J47_LootIsRolledAroundAPositionPickedUpAndRewardedStraightIntoTheInventory() {
+            Start();
+            Random.InitState(7);
+            DropManager.Instance.DropItemByName("Box", new Vector3(10, 0, 10));   // as Obj_Box breaking
+            Transform[] drops = ObjectManager.Instance.m_staticLayer.Cast<Transform>().ToArray();
+            Assert.All(drops, d => Assert.True(Mathf.Abs(d.position.x - 10) <= 2 && Mathf.Abs(d.position.z - 10) <= 2));
+            Assert.All(drops.Where(d => !d.GetComponent<Obj_Gold>()), d => Assert.NotNull(d.GetComponentInChildren<DropCollider>()));
+            Obj_Gold gold = drops.Select(d => d.GetComponent<Obj_Gold>()).Single(g => g != null);
+
+            Player.transform.position = gold.transform.position;   // the player walks onto the gold
+            Engine.Step(2);
+            Assert.True(gold == null);
+            Assert.InRange(Player.Money, 1, 5);
+
+            m_host.Run("tap RandomReward");   // the debugger's cheat: Common.RandomReward → RewardItemByName("TaskDrop1")
+            LORLEDOR_Object reward = UIManager.Instance.m_itemInventory.m_object;
+            Assert.Contains(reward.GetName(), new[] { "AidKit", "Hide" });
+            Assert.True(reward.GetComponent<Obj_Base_Item>().hasPicked);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void J48_SoundsEffectsAndSpritesByName() {
+            Start();
+            AudioSource main = AudioManager.Instance.m_audioSource;
+            Assert.True(main.clip.name == "PickCharacterBgm" && main.loop && main.isPlaying);
+            UIManager.Instance.TriggerEvent(UIEvent.TimeScale, 0.5f);
+            Assert.Equal(0.5f, main.pitch);
+
+            GameObject fire = FXManager.Instance.CreateFX("Fire", Vector3.one, Player.transform);
+            Engine.Step();
+            AudioSource fireChannel = AudioManager.Instance.m_fireAudioSource;
+            Assert.True(fireChannel.clip.name == "Effect_Burn_fire_loop" && fireChannel.isPlaying);
+            Object.Destroy(fire);
+            Engine.Step();
+            Assert.False(fireChannel.isPlaying);
+
+            Assert.NotNull(EffectManager.Instance.GetEffectByName("Dizzy").GetComponent<AbnormalState>());
+            Sprite gold = SpriteManager.Instance.GetSpriteByName("Item", "Gold02");
+            Assert.Equal("Gold02(Clone)", gold.name);
+            Assert.Same(gold, SpriteManager.Instance.GetSpriteByName("Gold02"));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void J49_TypedCheatCodesReachCommonAndTheDebuggerIsRegistered() {
+            Start();
+            DebuggerComponent debugger = GameEntry.GetComponent<DebuggerComponent>();
+            Assert.NotNull(debugger);
+            m_host.Run("type CheatCode Addmoney 50");
+            m_host.Run("type CheatCode addmoney 50");
+            m_host.Run("type CheatCode Addmoney");
+            m_host.Run("type CheatCode");
+            Assert.Equal(50, Player.Money);
+            Player.ChangeHp(-30);
+            m_host.Run("type CheatCode Addhp 20");
+            Assert.Equal(90, Player.CurrentHp);
+            m_host.Run("tap LockHp");
+            Assert.True(Common.Instance.m_isLockHp);
+
+            GameEntry.Shutdown(ShutdownType.Restart);
+            Engine.Step();
+            Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+            Assert.NotSame(debugger, GameEntry.GetComponent<DebuggerComponent>());
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        class Stats : Ez.PropertyReader {
+            public string Kind = "Box";
+            public int Hp { get; set; }
+        }
+
+        [Fact]
+        public void PropertyReaderGetsAndSetsMembersByName() {
+            var stats = new Stats();
+            stats.setValue("Hp", 7);
+            Assert.Equal(7, stats.getValue("Hp"));
+            Assert.Contains(stats.getFields(), v => v.name == "Kind" && v.type == typeof(string));
+            Assert.Contains(stats.getProperties(), v => v.name == "Hp" && v.type == typeof(int));
+        }
+
+        [Fact]
+        public void J50_ItemAndReactionTablesComeFromTheCsvFiles() {
+            Start();
+            Data data = Data.Instance;
+            Assert.Equal("AidKit", data.GetNameById(1));
+            Assert.Equal("Tachi", data.GetNameById(101));
+            Assert.True(data.IsUnlockById(2));
+            Assert.False(data.IsUnlockById(3));
+            Assert.Equal("Empty", data.GetReactResult("Water", "SpitFire"));
+            Assert.Null(data.GetReactResult("Water", "Water"));
+        }
+    }
+}
