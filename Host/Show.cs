@@ -65,6 +65,7 @@ namespace Host {
                     case Camera cam: if (cam.orthographic) parts.Add("size " + Number(cam.orthographicSize)); break;
                     case Multiverse.LORLEDOR.PlayerController pc: if (pc.CurrRoleFSMMgr != null) parts.Add("HP " + pc.CurrentHp + "/" + pc.TotalHp + ", " + pc.CurrRoleFSMMgr.CurrRoleStateEnum); break;
                     case Dropdown d: parts.Add("dropdown " + d.value + (d.value < d.options.Count ? " " + Quote(d.options[d.value].text) : "")); break;
+                    case Data data: parts.Add("items " + data.GetItemList().Count + ", react formulas " + data.GetReactFormulas().Count); break;
                 }
             }
             return parts.Count == 0 ? "" : " " + string.Join(", ", parts);

@@ -24,9 +24,9 @@ namespace LORLEDOR.Tests {
             return UIManager.Instance.m_playerController;
         }
 
-        /// <summary>Parts that throw until another issue delivers them: the data managers' XML files
-        /// (Resources, issue 7) and the world map's nodes (issue 8). Empty them once those have landed.</summary>
-        static readonly string[] s_pending = { "DialogueManager.Awake", "DropManager.LoadDropTableXml", "TaskManager.Start", "MapDataManager.GenerateMap" };
+        /// <summary>Parts that throw until another issue delivers them: the world map's nodes (issue 8).
+        /// Empty it once that has landed.</summary>
+        static readonly string[] s_pending = { "MapDataManager.GenerateMap" };
 
         /// <summary>The exceptions the game's code threw into the engine, but those of the pending parts.</summary>
         public static List<Exception> Exceptions() {

@@ -8,7 +8,7 @@
 //                 the pieces UIManager (and SettlementUI's reset) need to exist; the player-control HUD
 //                 proper (touch areas, attack buttons, inventories...) is issue 10's Host/Prefabs/Hud.cs,
 //                 called from Hud() (see there).
-//   RestartUI, Text, OptionsGroup, TaskPlane/TaskTable   UIManager's other fields.
+//   RestartUI, Text, OptionsGroup, TaskButton/TaskPlane (TaskList.cs)   UIManager's other fields.
 //   CharacterManager   the lobby's character choice: Character holds "Lobby" and "Vampire" (Lobby.cs,
 //                 Player.cs); persistent with the canvas, as it instantiates the persistent Lobby once.
 //   Managers      Managers.Create (Host/Prefabs/Managers.cs).
@@ -59,9 +59,7 @@ namespace Host {
             uim.m_restartUI = Host.Build.Text("RestartUI", t, "你死了", 400, 80).transform;
             uim.m_text = Host.Build.Text("Text", t, "", 600, 60);
             Host.Build.Set(uim, "m_optionsGroup", Host.Build.Rect("OptionsGroup", t, 300, 300));
-            RectTransform taskPlane = Host.Build.Rect("TaskPlane", t, 300, 400);
-            uim.TaskPlane = taskPlane;
-            uim.m_taskTable = TaskTable(taskPlane);
+            TaskList.Create(t, uim);
 
             CharacterManager characters = Host.Build.Object<CharacterManager>("CharacterManager", t);
             Host.Build.Dict(characters.Character, new Dictionary<string, GameObject> {
@@ -69,8 +67,7 @@ namespace Host {
                 { "Vampire", PlayerPrefab.Prefab() },
             });
 
-            GameObject managers = Managers.Create(t);
-            HudPools(managers);
+            Managers.Create(t);
 
             Host.Build.Dict(uic.UIObjectDict, Panels());
             return go;
@@ -207,7 +204,7 @@ namespace Host {
             GameObject energy = Host.Build.Image("EnergyCollection", target.transform).gameObject;
             Host.Build.Set(target, "m_energyCollection", energy);
             Host.Build.Set(target, "m_currentEnergy", Host.Build.Image("CurrentEnergy", energy.transform).transform);
-            Host.Build.Set(target, "m_taskButton", Host.Build.Button("TaskButton", target.transform, uim.ShowTaskPlane).transform);
+            Host.Build.Set(target, "m_taskButton", Host.Build.Button("TargetTaskButton", target.transform, uim.ShowTaskPlane).transform);
         }
 
         static PlayerAndBossInfoUI PlayerInfo(Transform controller) {
@@ -247,39 +244,6 @@ namespace Host {
             inventory.m_expandButton = Host.Build.Button("ItemExpand", t, inventory.OnClickExpandButton).gameObject;
             Host.Build.Set(inventory, "m_draggingImage", Host.Build.Image("ItemDragging", t));
             return inventory;
-        }
-
-        static TaskTableController TaskTable(Transform taskPlane) {
-            TaskTableController table = Host.Build.Object<TaskTableController>("TaskTable", taskPlane);
-            table.content = Host.Build.Rect("Content", taskPlane, 300, 400).gameObject;
-            table.m_mainTaskItem = Engine.BuildAsset(() => {
-                GameObject row = Host.Build.Rect("MainTaskItem", null, 300, 100).gameObject;
-                row.AddComponent<MainTaskItem>();
-                return row;
-            });
-            table.m_rewardTaskItem = Engine.BuildAsset(() => {
-                GameObject row = Host.Build.Rect("RewardTaskItem", null, 300, 100).gameObject;
-                row.AddComponent<RewardTaskItem>();
-                return row;
-            });
-            return table;
-        }
-
-        /// <summary>The pooled HUD pieces that the player's damage and healing spawn through HUDManager:
-        /// the floating text and the dialog (PlayerController.DoDamageToSelf, ChangeHp). Issue 10 adds
-        /// the head effects.</summary>
-        static void HudPools(GameObject managers) {
-            var pooly = managers.GetComponentInChildren<Ez.Pooly.Pooly>();
-            foreach (string name in new[] { "HUDText", "HUDDialog" }) {
-                GameObject prefab = Engine.BuildAsset(() => {
-                    GameObject go = Host.Build.Rect(name, null, 200, 40).gameObject;
-                    ShowHUD show = go.AddComponent<ShowHUD>();
-                    Host.Build.Set(show, "m_text", Host.Build.Text("Text", go.transform));
-                    Host.Build.Set(show, "m_positionSmoothing", 10f);
-                    return go;
-                });
-                pooly.items.Add(new Ez.Pooly.Pooly.Item { itemName = name, prefab = prefab });
-            }
         }
     }
 }

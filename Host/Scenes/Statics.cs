@@ -1,6 +1,7 @@
 // ResetStatics: sets back the statics that outlive scene loads, as a new run of the program has them:
 // the game's own (one line each) and the Host's prefab caches. Add yours here.
 using Multiverse.LORLEDOR;
+using Multiverse.Tools;
 
 namespace Host {
     public static partial class Scenes {
@@ -8,6 +9,8 @@ namespace Host {
             LoadResources.s_isCloneCamera = false;
             LoadResources.s_isCloneCanvas = false;
             Globe.nextSceneName = null;
+            // GameEntry's registry of tool components (the debugger registers itself in Awake).
+            GameEntry.Shutdown(ShutdownType.None);
 
             CameraPrefab.Forget();
             CanvasPrefab.Forget();
