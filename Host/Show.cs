@@ -65,6 +65,9 @@ namespace Host {
                     case Camera cam: if (cam.orthographic) parts.Add("size " + Number(cam.orthographicSize)); break;
                     case Multiverse.LORLEDOR.PlayerController pc: if (pc.CurrRoleFSMMgr != null) parts.Add("HP " + pc.CurrentHp + "/" + pc.TotalHp + ", " + pc.CurrRoleFSMMgr.CurrRoleStateEnum); break;
                     case Dropdown d: parts.Add("dropdown " + d.value + (d.value < d.options.Count ? " " + Quote(d.options[d.value].text) : "")); break;
+                    case Multiverse.LORLEDOR.Map.Map m: parts.Add("map at " + m.currentNodePosition + ", selected " + m.selectNodePosition + (m.selectNodeIsAvailableMove ? " (can enter)" : "") + ", scene type " + m.currentSceneType); break;
+                    case Multiverse.LORLEDOR.Map.Obj_Base_Node n: parts.Add("node " + n.nodeData.mapPosition + " " + n.nodeData.nodeType + " → " + string.Join(" ", (n.nodeData.toConnectNodes ?? new List<Multiverse.LORLEDOR.Map.NodeData>()).Select(d => d.mapPosition))); break;
+                    case Multiverse.LORLEDOR.Map.NodeLine l: parts.Add("line " + l.fromMapPosition + " → " + l.toMapPosition + (l.GetComponent<Image>().color == l.passedColor ? " passed" : l.GetComponent<Image>().color == l.availableColor ? " available" : "")); break;
                     case Data data: parts.Add("items " + data.GetItemList().Count + ", react formulas " + data.GetReactFormulas().Count); break;
                 }
             }

@@ -24,9 +24,8 @@ namespace LORLEDOR.Tests {
             return UIManager.Instance.m_playerController;
         }
 
-        /// <summary>Parts that throw until another issue delivers them: the world map's nodes (issue 8).
-        /// Empty it once that has landed.</summary>
-        static readonly string[] s_pending = { "MapDataManager.GenerateMap" };
+        /// <summary>Parts that throw until another issue delivers them (none left).</summary>
+        static readonly string[] s_pending = { };
 
         /// <summary>The exceptions the game's code threw into the engine, but those of the pending parts.</summary>
         public static List<Exception> Exceptions() {

@@ -16,6 +16,7 @@ namespace Host {
             CanvasPrefab.Forget();
             PlayerPrefab.Forget();
             LobbyPrefab.Forget();
+            MapNodes.Forget();
         }
     }
 }
