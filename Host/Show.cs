@@ -63,7 +63,9 @@ namespace Host {
                     case SpriteRenderer sr: parts.Add("sprite=" + (sr.sprite != null ? sr.sprite.name : "none") + (sr.enabled ? "" : " (hidden)")); break;
                     case AudioSource audio: parts.Add("audio=" + (audio.clip != null ? audio.clip.name : "none") + (audio.isPlaying ? " playing" : " stopped")); break;
                     case Camera cam: if (cam.orthographic) parts.Add("size " + Number(cam.orthographicSize)); break;
-                    case Multiverse.LORLEDOR.PlayerController pc: if (pc.CurrRoleFSMMgr != null) parts.Add("HP " + pc.CurrentHp + "/" + pc.TotalHp + ", " + pc.CurrRoleFSMMgr.CurrRoleStateEnum); break;
+                    case Multiverse.LORLEDOR.PlayerController pc: if (pc.CurrRoleFSMMgr != null) parts.Add("HP " + pc.CurrentHp + "/" + pc.TotalHp + ", " + pc.CurrRoleFSMMgr.CurrRoleStateEnum + ", " + pc.CurrRoleFSMMgr.CurrMoveStateEnum + ", facing " + pc.m_lastDir + (pc.isSuckingBlood ? ", sucking blood" : "")); break;
+                    case Multiverse.LORLEDOR.AnimationController ac: { Animator a = ac.GetAnimator(); parts.Add("anim " + (Multiverse.LORLEDOR.CurrentDir)(int)a.GetFloat("Direction") + " action " + a.GetInteger("ActionStatus") + " attack type " + a.GetInteger("AttackType") + (a.GetBool("Attack") ? " +Attack" : "") + (a.GetBool("Dodge") ? " +Dodge" : "") + (a.GetBool("Die") ? " +Die" : "")); } break;
+                    case Multiverse.LORLEDOR.UI.UIManager uim: parts.Add("inputs queued " + (uim.m_inputSequence != null ? uim.m_inputSequence.Count : 0)); break;
                     case Dropdown d: parts.Add("dropdown " + d.value + (d.value < d.options.Count ? " " + Quote(d.options[d.value].text) : "")); break;
                     case Data data: parts.Add("items " + data.GetItemList().Count + ", react formulas " + data.GetReactFormulas().Count); break;
                 }

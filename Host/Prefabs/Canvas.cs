@@ -4,10 +4,8 @@
 // DynamicAdjustUI matches to width or height) + GraphicRaycaster + DynamicAdjustUI, and the game's
 // UIController (UIObjectDict: one prefab asset a panel, see Panels()), UIManager and HUDManager.
 // Its children:
-//   Controller    UIController.m_controller: the play HUD, hidden in the menu scenes. Hud() builds
-//                 the pieces UIManager (and SettlementUI's reset) need to exist; the player-control HUD
-//                 proper (touch areas, attack buttons, inventories...) is issue 10's Host/Prefabs/Hud.cs,
-//                 called from Hud() (see there).
+//   Controller    UIController.m_controller: the play HUD, hidden in the menu scenes: the player's
+//                 controls and information (Host/Prefabs/Hud.cs), the inventories and the stage goal.
 //   RestartUI, Text, OptionsGroup, TaskButton/TaskPlane (TaskList.cs)   UIManager's other fields.
 //   CharacterManager   the lobby's character choice: Character holds "Lobby" and "Vampire" (Lobby.cs,
 //                 Player.cs); persistent with the canvas, as it instantiates the persistent Lobby once.
@@ -156,46 +154,15 @@ namespace Host {
             go.GetComponent<BigmapController>().m_bigmapCamera = camera;
         }
 
-        // ---------------- the HUD that UIManager needs to exist ----------------
-        /// <summary>The play HUD under the controller. These are the objects UIManager's Awake, Start,
-        /// SetPlayer and Init touch, each with the fields its own Awake/Start read: blank placeholders.
-        /// Issue 10 builds the real player-control HUD in Host/Prefabs/Hud.cs; replace this body's
-        /// pieces with its call, keeping the UIManager fields set.</summary>
+        // ---------------- the HUD ----------------
+        /// <summary>The play HUD under the controller: the player's controls and information (Hud.cs), the
+        /// inventories and the stage goal.</summary>
         static void Hud(Transform controller, UIManager uim) {
-            uim.m_playerAndBossInfoUI = PlayerInfo(controller);
-            uim.m_normalAttackButton = Host.Build.Image("NormalAttack", controller).gameObject.AddComponent<AttackButton>();
-            uim.m_strongAttackButton = Host.Build.Image("StrongAttack", controller).gameObject.AddComponent<AttackButton>();
-            uim.m_autoFireButton = Host.Build.Image("AutoFire", controller).gameObject.AddComponent<AttackButton>();
-            uim.m_throwButton = Host.Build.Image("Throw", controller).gameObject.AddComponent<AttackButton>();
-            DodgeButton dodge = Host.Build.Image("Dodge", controller).gameObject.AddComponent<DodgeButton>();
-            dodge.m_coolDownImage = Host.Build.Image("DodgeCoolDown", dodge.transform);
-            Host.Build.Set(uim, "m_dodgeButton", dodge);
-            SkillButton skill = Host.Build.Image("Skill", controller).gameObject.AddComponent<SkillButton>();
-            skill.m_coolDownImage = Host.Build.Image("SkillCoolDown", skill.transform);
-            Host.Build.Set(uim, "m_skillButton", skill);
+            Host.Hud.Create(controller, uim);
             uim.m_weaponInventory = WeaponInventory(controller);
             uim.m_itemInventory = ItemInventory(controller);
             uim.m_weaponButtons = new WeaponButton[0];
             uim.m_itemButtons = new ItemButton[0];
-
-            // The one button for pick, buy and interact (PlayerInteractive → UIManager.Show*Button).
-            Image pick = Host.Build.Image("PickButton", controller, "Pick");
-            PickButton pickButton = pick.gameObject.AddComponent<PickButton>();
-            Host.Build.Set(pickButton, "m_buttonImage", pick);
-            Button pickTap = pick.gameObject.AddComponent<Button>();
-            pickTap.targetGraphic = pick;
-            pickTap.onClick.AddPersistentListener(pickButton.DoFunction);
-            uim.m_pickButton = pickButton;
-
-            DragViewAreaControllor drag = Host.Build.Image("DragViewArea", controller, null, 960, 640).gameObject.AddComponent<DragViewAreaControllor>();
-            drag.gameObject.SetActive(false);
-            uim.m_dragViewArea = drag;
-            GameObject minimap = Host.Build.Object("Minimap", controller);
-            minimap.AddComponent<Camera>().orthographic = true;
-            MinimapController minimapController = minimap.AddComponent<MinimapController>();
-            minimapController.m_minimap = Host.Build.Image("MinimapView", controller).gameObject;
-            minimap.SetActive(false);
-            uim.m_minimap = minimapController;
 
             // The stage goal (reset by SettlementUI.BackToStartScene, set up by Main_SceneAwake).
             TargetController target = Host.Build.Rect("TargetPanel", controller, 300, 100).gameObject.AddComponent<TargetController>();
@@ -205,21 +172,6 @@ namespace Host {
             Host.Build.Set(target, "m_energyCollection", energy);
             Host.Build.Set(target, "m_currentEnergy", Host.Build.Image("CurrentEnergy", energy.transform).transform);
             Host.Build.Set(target, "m_taskButton", Host.Build.Button("TargetTaskButton", target.transform, uim.ShowTaskPlane).transform);
-        }
-
-        static PlayerAndBossInfoUI PlayerInfo(Transform controller) {
-            PlayerAndBossInfoUI info = Host.Build.Rect("PlayerAndBossInfo", controller, 400, 100).gameObject.AddComponent<PlayerAndBossInfoUI>();
-            Transform t = info.transform;
-            Host.Build.Set(info, "m_currentPlayerHpUI", Host.Build.Image("PlayerHp", t, "Hp").transform);
-            Transform bossHp = Host.Build.Image("BossHp", t, "BossHpBack").transform;
-            Host.Build.Set(info, "m_totalBossHpUI", bossHp);
-            Host.Build.Set(info, "m_currentBossHpUI", Host.Build.Image("BossHpCurrent", bossHp, "BossHp").transform);
-            Host.Build.Set(info, "m_bossName", Host.Build.Text("BossName", t));
-            Host.Build.Set(info, "m_bossIconImage", Host.Build.Image("BossIcon", t));
-            Host.Build.Set(info, "m_moneyAmount", Host.Build.Text("Money", t, "0"));
-            Host.Build.Set(info, "m_playerSkillIcon", Host.Build.Image("SkillIcon", t));
-            Host.Build.Set(info, "m_skillTime", Host.Build.Text("SkillTime", t));
-            return info;
         }
 
         static WeaponInventory WeaponInventory(Transform controller) {

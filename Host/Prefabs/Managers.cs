@@ -80,9 +80,9 @@ namespace Host {
             Build.Set(sprites, "m_spriteAtlasPath", "SpriteAtlas/");
         }
 
-        /// <summary>The weapon prefabs by name, as far as the loot needs them (issue 12 adds the rest).</summary>
+        /// <summary>The weapon prefabs by name: the loot's (Pickups.cs) and the player's jobs' (Weapons.cs; issue 12 adds the rest).</summary>
         static void WeaponPrefabs(WeaponManager weapons) {
-            Build.Dict(weapons.m_weaponPrefabDictionary, Pickups.Weapons());
+            Build.Dict(weapons.m_weaponPrefabDictionary, Pickups.Weapons().Concat(Weapons.Prefabs()));
         }
 
         /// <summary>Data's tables, imported from the CSV files as the editor's import does (SetData), then kept
@@ -93,10 +93,10 @@ namespace Host {
             data.SetData(DATAIMPORT.ReactFormulaTable, Path.Combine(folder, "ReactFormulaTable.csv"));
         }
 
-        /// <summary>The HUD's pool items (floating texts, dialog bubbles, head effects), in the Pooly's item list as
+        /// <summary>The pool items of the HUD (floating texts, dialog bubbles, head effects) and of the weapons, in the Pooly's item list as
         /// its inspector holds them (Pooly.Register needs a Pooly in a scene; this one may be in the canvas prefab).</summary>
         static void Pools(Ez.Pooly.Pooly pooly) {
-            foreach (var item in Effects.HudPools())
+            foreach (var item in Effects.HudPools().Concat(Weapons.Pools()))
                 pooly.items.Add(new Ez.Pooly.Pooly.Item { itemName = item.Key, prefab = item.Value });
         }
     }

@@ -1,24 +1,35 @@
-// The player prefab (CharacterManager.Character["Vampire"]) as far as the menus' jobs need it:
-// CharacterManager.GeneratePlayer instantiates it, UIManager.SetPlayer wires its AttackEvent and the
-// bare-hand weapon into the HUD, PlayerController.Start builds its state machine, and it can take
-// damage, die and be resurrected (SettlementUI). Issue 10 completes it (weapons, throw, skills...).
+// The player prefab (CharacterManager.Character["Vampire"]): CharacterManager.GeneratePlayer
+// instantiates it, UIManager.SetPlayer wires its AttackEvent and the bare-hand weapon into the HUD,
+// PlayerController.Start builds its state machine.
 //
 // "Player" (tag Player, layer Player): Rigidbody (drag), CapsuleCollider, PlayerController,
 //   AttackEvent, AnimationController + Animator, AnimationEvent, HpControl.
-//   Body          the body sprite (AnimationController.m_body).
-//   Arm           AnimationEvent.m_arm, AttackEvent.m_parentOfHand:
-//     Hand          AttackEvent.m_hand (the attack hand)
+//   Body          the body sprite (AnimationController.m_body)
+//   Shadow        the shadow under the feet
+//   Arm           AnimationEvent.m_arm, PlayerController.m_weaponTr (the arm turns toward the aim):
+//     Hand          AttackEvent.m_hand (the attack hand; AttackEvent.m_parentOfHand is its parent)
 //     LeftHand, RightHand   AttackEvent.m_leftHand / m_rightHand
-//       Punch       Obj_Punch, the starting weapon (AttackEvent.Weapon / m_weapon), BoxCollider, Animator
+//       Punch       Obj_Punch, the starting weapon (AttackEvent.Weapon / m_weapon), trigger box, Animator
+//   ChargeEffect  PlayerController.m_chargeAnimator, shown while charging
 //   HUD           PlayerController.m_HUDTransform (where floating texts and dialogs appear)
 //   HP            HpControl's bar (Fade, Current under the background)
 //   ThrowPoint    PlayerController.m_throwPointSprite
 //   Interactive   PlayerInteractive with a trigger sphere (PlayerController.m_playerInteract)
+//
+// The animator controller asset is not rebuilt (the stand-in Animator has no graph and no clips).
+// Its state machine behaviours are joined to the states that hold them, so that they run when a
+// state is played: AttackBeginAnimationEvent on "Attack", MeleeAttackEnd and
+// GetInputSequenceAnimationEvent on "AttackDelay" (the swing's recovery, where a queued input is
+// replayed), AttackEndAnimationEvent on "ShootEnd". The clips' own events (AttackEvent.DoThrowAttack,
+// Obj_Punch.EndAttack, Obj_NailGun.DOHoldGun...) and the Attack/Dodge transitions that consume those
+// triggers have no stand-in: the tests play those steps as the clips would.
 using Multiverse.LORLEDOR;
 using UnityEngine;
 
 namespace Host {
     public static class PlayerPrefab {
+        /// <summary>The player's walking speed (units per second).</summary>
+        public const float MoveSpeed = 5f;
         static GameObject s_prefab;
 
         /// <summary>The prefab asset, built once per world (Scenes.ResetStatics forgets it).</summary>
@@ -40,6 +51,10 @@ namespace Host {
             capsule.height = 1f;
 
             Animator animator = go.AddComponent<Animator>();
+            animator.AddBehaviour(ScriptableObject.CreateInstance<AttackBeginAnimationEvent>(), "Attack");
+            animator.AddBehaviour(ScriptableObject.CreateInstance<MeleeAttackEnd>(), "AttackDelay");
+            animator.AddBehaviour(ScriptableObject.CreateInstance<GetInputSequenceAnimationEvent>(), "AttackDelay");
+            animator.AddBehaviour(ScriptableObject.CreateInstance<AttackEndAnimationEvent>(), "ShootEnd");
             PlayerController pc = go.AddComponent<PlayerController>();
             go.GetComponent<SpriteRenderer>().sprite = new Sprite("Vampire");
             AttackEvent attack = go.AddComponent<AttackEvent>();
@@ -51,8 +66,10 @@ namespace Host {
             bodySprite.AddComponent<SpriteRenderer>().sprite = new Sprite("Vampire_Body");
             Build.Set(ac, "m_animator", animator);
             Build.Set(ac, "m_body", bodySprite);
+            Build.Set(ac, "colorFlicherShader", Shader.Find("ColorFlicher"));
             Build.Set(ac, "flicherMaterial", new Material(Shader.Find("ColorFlicher")));
             Build.Set(ac, "superArmorMaterial", new Material(Shader.Find("SuperArmor")));
+            Build.Object("Shadow", t).AddComponent<SpriteRenderer>().sprite = new Sprite("Shadow");
 
             GameObject arm = Build.Object("Arm", t);
             arm.AddComponent<SpriteRenderer>().sprite = new Sprite("Vampire_Arm");
@@ -66,6 +83,11 @@ namespace Host {
             Obj_Punch punch = Punch(right.transform);
             attack.Weapon = punch.gameObject;
             attack.m_weapon = punch;
+
+            GameObject charge = Build.Object("ChargeEffect", t);
+            charge.AddComponent<SpriteRenderer>().sprite = new Sprite("ChargeEffect");
+            pc.m_chargeAnimator = charge.AddComponent<Animator>();
+            charge.SetActive(false);
 
             GameObject hud = Build.Object("HUD", t);
             hud.transform.localPosition = new Vector3(0, 0, 1);
@@ -82,6 +104,7 @@ namespace Host {
             Build.Set(hp, "m_currentHP", current.transform);
 
             GameObject throwPoint = Build.Object("ThrowPoint", t);
+            throwPoint.transform.rotation = Quaternion.Euler(90, 0, 0);
             SpriteRenderer throwSprite = throwPoint.AddComponent<SpriteRenderer>();
             throwSprite.sprite = new Sprite("ThrowPoint");
             Build.Set(pc, "m_throwPointSprite", throwSprite);
@@ -96,6 +119,7 @@ namespace Host {
 
             pc.AnimationController = ac;
             pc.m_weaponTr = arm.transform;
+            pc.m_moveSpeed = MoveSpeed;
             pc.m_bloodEffect = Build.Prefab("BloodEffect", blood => blood.AddComponent<SpriteRenderer>().sprite = new Sprite("Blood"));
             Build.Set(pc, "m_totalHp", 100);
         }
@@ -119,6 +143,8 @@ namespace Host {
             Build.Set(punch, "m_handSpriteRenderer", fist);
             punch.m_minDamage = 3;
             punch.m_maxDamage = 6;
+            punch.m_knockBackDistance = 0.2f;
+            punch.m_hitEffect = Build.Prefab("PunchHit", hit => hit.AddComponent<ParticleSystem>());
             return punch;
         }
     }

@@ -710,15 +710,15 @@ namespace Multiverse.LORLEDOR
         public void DoBreak()
         {
             Debug.Log("die");
-            // HP is set straight to 0 here, and this skips the Die state change that
-            // DoDamageToSelf makes.
+            // HP is set straight to 0 here; the Die state raises UIEvent.Die, as in DoDamageToSelf.
             m_currentHp.Value = 0;
 
-            UIManager.Instance.TriggerEvent(UIEvent.Die);
+            CurrRoleFSMMgr.ChangeRoleState(RoleState.Die);
 
             isChargeComplete = false;
 
-            (m_attackEvent.m_weapon as Obj_Base_Weapon).DieForceEndAttack();
+            if (m_attackEvent.m_weapon is Obj_Base_Weapon)
+                (m_attackEvent.m_weapon as Obj_Base_Weapon).DieForceEndAttack();
             RemoveDistributor();
         }
 
@@ -807,10 +807,9 @@ namespace Multiverse.LORLEDOR
             // -67.5) and becomes -90.
             float oriAngle = GetRotateByVector(_attackDir);
 
-            // The first two ranges overlap between -157.5 and -155.5; values there become -180
-            // because this branch is tested first. Angles of 180 or more from GetRotateByVector
-            // match no range and come back unchanged.
-            if (oriAngle >= -180 && oriAngle < -155.5f)
+            // Angles of 180 or more from GetRotateByVector match no range and come back
+            // unchanged.
+            if (oriAngle >= -180 && oriAngle < -157.5f)
             {
                 oriAngle = -180;
             }
@@ -1026,9 +1025,9 @@ namespace Multiverse.LORLEDOR
             {                
                 if (!spriteRenderers[i].transform.GetComponent<Obj_Punch>())
                 {
-                    // Color takes values from 0 to 1, so 255 is out of range. Alpha 0.5 makes the
-                    // player half transparent. Sprites that have Obj_Punch are left alone.
-                    spriteRenderers[i].color = new Color(255, 255, 255, 0.5f);
+                    // Alpha 0.5 makes the player half transparent. Sprites that have Obj_Punch are
+                    // left alone.
+                    spriteRenderers[i].color = new Color(1, 1, 1, 0.5f);
                 }
             }
         }
@@ -1044,7 +1043,7 @@ namespace Multiverse.LORLEDOR
             {
                 if (!spriteRenderers[i].transform.GetComponent<Obj_Punch>())
                 {
-                    spriteRenderers[i].color = new Color(255, 255, 255, 1);
+                    spriteRenderers[i].color = new Color(1, 1, 1, 1);
                 }
             }
         }
@@ -1236,6 +1235,10 @@ namespace Multiverse.LORLEDOR
                 UIManager.Instance.DetachEvent(UIEvent.Dodge, new UIManager.EventHandler(ToDodge));
                 UIManager.Instance.DetachEvent(UIEvent.Charge, new UIManager.EventHandler(ToCharge));
             }           
+            if (CurrRoleFSMMgr != null && MonoSingleton<EventManager>.Instance != null)
+            {
+                CurrRoleFSMMgr.RemoveDistributor();
+            }
         }
     }
 }

@@ -19,7 +19,7 @@ namespace UnityEngine
 
     public class AnimationCurve
     {
-        readonly List<Keyframe> m_keys = new List<Keyframe>();
+        List<Keyframe> m_keys = new List<Keyframe>();
 
         public AnimationCurve(params Keyframe[] keys) { if (keys != null) this.keys = keys; }
         public AnimationCurve() { }

@@ -264,6 +264,12 @@ namespace Multiverse.LORLEDOR.Player
             return true;
         }
 
+        //移除状态注册的事件
+        public void RemoveDistributor()
+        {
+            (m_RoleStateDic[RoleState.Attack] as RoleStateAttack).RemoveDistributor();
+        }
+
         #endregion
     }
 }

@@ -11,7 +11,7 @@ namespace Multiverse.LORLEDOR.Player
 
         /// <summary>
         /// Listeners are added once per instance, and the manager builds one attack state, so each
-        /// event runs its handler once.
+        /// event runs its handler once; RemoveDistributor takes them off when the player goes.
         /// </summary>
         public RoleStateAttack(RoleFSMManager roleFSMMgr) : base(roleFSMMgr)
         {
@@ -208,6 +208,8 @@ namespace Multiverse.LORLEDOR.Player
 
         public void RemoveDistributor()
         {
+            MonoSingleton<EventManager>.Instance.RemoveEventListener("DoThrow", DoThrowAttack);
+            MonoSingleton<EventManager>.Instance.RemoveEventListener("AttackAnimationFinish", AttackFinish);
         }
 
         //攻击扔出事件

@@ -119,7 +119,7 @@ namespace Multiverse.LORLEDOR.Player
                 if (CurrRoleFSMMgr.CurrRoleCtrl.IsMoving)
                 {
                     // update Animation
-                    CurrRoleFSMMgr.CurrRoleCtrl.AnimationController.SetAnimation(AnimationType.Move, CurrRoleFSMMgr.CurrRoleCtrl.m_moveDir, 0);
+                    CurrRoleFSMMgr.CurrRoleCtrl.AnimationController.SetAnimation(AnimationType.Move, AnimationController.GetAnimEightDirByVector(CurrRoleFSMMgr.CurrRoleCtrl.m_moveDir), 0);
 
                     CurrRoleFSMMgr.CurrRoleCtrl.m_lastDir = AnimationController.GetAnimEightDirByVector(CurrRoleFSMMgr.CurrRoleCtrl.m_moveDir);
 
@@ -172,11 +172,11 @@ namespace Multiverse.LORLEDOR.Player
             Vector2 endDir = new Vector2(dir.x, dir.z);
             if (CurrRoleFSMMgr.CurrRoleCtrl.IsMoving)
             {
-                CurrRoleFSMMgr.CurrRoleCtrl.AnimationController.SetAnimation(AnimationType.Move, endDir, 0);
+                CurrRoleFSMMgr.CurrRoleCtrl.AnimationController.SetAnimation(AnimationType.Move, AnimationController.GetAnimEightDirByVector(endDir), 0);
             }
             else
             {
-                CurrRoleFSMMgr.CurrRoleCtrl.AnimationController.SetAnimation(AnimationType.Idle, endDir, 0);
+                CurrRoleFSMMgr.CurrRoleCtrl.AnimationController.SetAnimation(AnimationType.Idle, AnimationController.GetAnimEightDirByVector(endDir), 0);
 
             }
             // The eight-way direction is stored as this role's last facing, so Idle entered
