@@ -65,6 +65,7 @@ namespace Host {
                     case Camera cam: if (cam.orthographic) parts.Add("size " + Number(cam.orthographicSize)); break;
                     case Multiverse.LORLEDOR.PlayerController pc: if (pc.CurrRoleFSMMgr != null) parts.Add("HP " + pc.CurrentHp + "/" + pc.TotalHp + ", " + pc.CurrRoleFSMMgr.CurrRoleStateEnum); break;
                     case Dropdown d: parts.Add("dropdown " + d.value + (d.value < d.options.Count ? " " + Quote(d.options[d.value].text) : "")); break;
+                    case Multiverse.LORLEDOR.ObjectManager om: parts.Add("map " + om.m_mapWidth + " x " + om.m_mapHeight + string.Concat(new[] { om.m_backGroundLayer, om.m_staticLayer, om.m_dynamicLayer }.Select(l => "; " + l.name + " " + l.childCount + ": " + string.Join(", ", l.Cast<Transform>().GroupBy(c => c.name.Replace("(Clone)", "")).Select(g => g.Key + " " + g.Count()))))); break;
                     case Data data: parts.Add("items " + data.GetItemList().Count + ", react formulas " + data.GetReactFormulas().Count); break;
                 }
             }

@@ -24,6 +24,17 @@ namespace LORLEDOR.Tests {
             return UIManager.Instance.m_playerController;
         }
 
+        /// <summary>A run into a level: StartRun, the kiosk opens the world map, the map enters a node of this
+        /// type (as PresentNode does: Map.EnterScene), and Loading_Scene loads Main_Scene, which builds the
+        /// level. Returns the player.</summary>
+        public static PlayerController EnterLevel(Multiverse.LORLEDOR.Map.SceneType type) {
+            PlayerController player = StartRun();
+            Type("tap PickButton", "frames 2");
+            Multiverse.LORLEDOR.Map.Map.Instance.EnterScene(type);
+            Type("frames 20");
+            return player;
+        }
+
         /// <summary>Parts that throw until another issue delivers them: the world map's nodes (issue 8).
         /// Empty it once that has landed.</summary>
         static readonly string[] s_pending = { "MapDataManager.GenerateMap" };

@@ -176,7 +176,7 @@ namespace Host {
             uim.m_weaponInventory = WeaponInventory(controller);
             uim.m_itemInventory = ItemInventory(controller);
             uim.m_weaponButtons = new WeaponButton[0];
-            uim.m_itemButtons = new ItemButton[0];
+            uim.m_itemButtons = new[] { ItemSlot(controller) };
 
             // The one button for pick, buy and interact (PlayerInteractive → UIManager.Show*Button).
             Image pick = Host.Build.Image("PickButton", controller, "Pick");
@@ -232,6 +232,15 @@ namespace Host {
             Host.Build.Set(inventory, "m_touchArea", Host.Build.Image("WeaponTouchArea", t));
             Host.Build.Set(inventory, "m_draggingImage", Host.Build.Image("WeaponDragging", t));
             return inventory;
+        }
+
+        /// <summary>An item slot of the bag (UIManager.m_itemButtons), which rewards and pickups fill.</summary>
+        static ItemButton ItemSlot(Transform controller) {
+            Image slot = Host.Build.Image("Item0", controller, "Null", 80, 80);
+            Host.Build.Text("Durability", slot.transform, "", 80, 30);
+            ItemButton button = slot.gameObject.AddComponent<ItemButton>();
+            Host.Build.Set(button, "m_draggingImage", Host.Build.Image("ItemSlotDragging", controller, null, 80, 80));
+            return button;
         }
 
         static ItemInventory ItemInventory(Transform controller) {

@@ -16,6 +16,8 @@ namespace Host {
             CanvasPrefab.Forget();
             PlayerPrefab.Forget();
             LobbyPrefab.Forget();
+            MapObjects.Forget();
+            Npcs.Forget();
         }
     }
 }

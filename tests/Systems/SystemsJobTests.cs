@@ -12,22 +12,20 @@ using UnityEngine.UI;
 using Xunit;
 
 namespace LORLEDOR.Tests.Systems {
-    /// <summary>The systems' jobs (J45-J50), each started from Host.Systems.Stage (the canvas with its
-    /// managers, a player and the level's ObjectManager) loaded as a scene, then driven as the game does.</summary>
+    /// <summary>The systems' jobs (J45-J50), each started as a run starts (Start_Scene, the title's start
+    /// button: the player in the lobby, the persistent canvas with its managers), the loot in a level (the
+    /// custom level, whose ObjectManager the drops go to), then driven as the game does.</summary>
     public class SystemsJobTests : World {
-        static SystemsJobTests() { Engine.RegisterScene("Systems_Stage", Host.Systems.Stage); }
-
         readonly Commands m_host = new Commands(TextWriter.Null);
         PlayerController Player { get { return UIManager.Instance.m_playerController; } }
 
         void Start() {
-            Engine.LoadScene("Systems_Stage");
-            Engine.Step(2);
+            Run.StartRun();
         }
 
         [Fact]
         public void J45_TasksAreHandedOutCountedAndRewarded() {
-            Start();
+            Run.EnterLevel(Multiverse.LORLEDOR.Map.SceneType.PeacefulLand);
             TaskManager.Instance.DistributeMainTask();   // as MapManagement.GenerateSceneTarget does for an EventLand
             Task task = TaskManager.Instance.m_taskDictionary.Values.Single();
             Text row = UIManager.Instance.m_taskTable.content.GetComponentInChildren<Text>(true);
@@ -49,7 +47,7 @@ namespace LORLEDOR.Tests.Systems {
             Engine.Step();
             Assert.Equal("Boss10", TaskManager.Instance.m_taskDictionary.Keys.Single());
             Assert.StartsWith("任务：教主", UIManager.Instance.m_taskTable.content.GetComponentInChildren<Text>(true).text);
-            Assert.Empty(Engine.Exceptions);
+            Assert.Empty(Run.Exceptions());
         }
 
         [Fact]
@@ -58,23 +56,24 @@ namespace LORLEDOR.Tests.Systems {
             Transform head = new GameObject("FarmerHUD").transform;
             Transform bubble = DialogueManager.Instance.ShowInteractDialogue(head, "Farmer", "default", "default", 1f);
             Assert.Equal("今年的收成不错。", bubble.GetComponentInChildren<Text>().text);
-            Assert.Equal("Canvas", bubble.parent.name);
+            Assert.Same(UIManager.Instance.transform, bubble.parent);
             Transform lastWords = DialogueManager.Instance.ShowTaskDialogue(head, "Believer", "side", "0", "1", "Target", "lastWords", 8f);
             Assert.Equal("教主会为我报仇的……", lastWords.GetComponentInChildren<Text>().text);
             Assert.Null(DialogueManager.Instance.ShowReactDialogue(head, "Farmer", "nothing"));
             Engine.Step(70);   // the bubble fades for its 1 s, then goes back to the pool
             Assert.False(bubble.gameObject.activeSelf);
             Assert.True(lastWords.gameObject.activeSelf);
-            Assert.Empty(Engine.Exceptions);
+            Assert.Empty(Run.Exceptions());
         }
 
         [Fact]
         public void J47_LootIsRolledAroundAPositionPickedUpAndRewardedStraightIntoTheInventory() {
-            Start();
+            Run.EnterLevel(Multiverse.LORLEDOR.Map.SceneType.PeacefulLand);
             Random.InitState(7);
-            DropManager.Instance.DropItemByName("Box", new Vector3(10, 0, 10));   // as Obj_Box breaking
-            Transform[] drops = ObjectManager.Instance.m_staticLayer.Cast<Transform>().ToArray();
-            Assert.All(drops, d => Assert.True(Mathf.Abs(d.position.x - 10) <= 2 && Mathf.Abs(d.position.z - 10) <= 2));
+            Transform[] level = ObjectManager.Instance.m_staticLayer.Cast<Transform>().ToArray();
+            DropManager.Instance.DropItemByName("Box", new Vector3(10, 0, 4));   // as Obj_Box breaking
+            Transform[] drops = ObjectManager.Instance.m_staticLayer.Cast<Transform>().Except(level).ToArray();
+            Assert.All(drops, d => Assert.True(Mathf.Abs(d.position.x - 10) <= 2 && Mathf.Abs(d.position.z - 4) <= 2));
             Assert.All(drops.Where(d => !d.GetComponent<Obj_Gold>()), d => Assert.NotNull(d.GetComponentInChildren<DropCollider>()));
             Obj_Gold gold = drops.Select(d => d.GetComponent<Obj_Gold>()).Single(g => g != null);
 
@@ -87,7 +86,7 @@ namespace LORLEDOR.Tests.Systems {
             LORLEDOR_Object reward = UIManager.Instance.m_itemInventory.m_object;
             Assert.Contains(reward.GetName(), new[] { "AidKit", "Hide" });
             Assert.True(reward.GetComponent<Obj_Base_Item>().hasPicked);
-            Assert.Empty(Engine.Exceptions);
+            Assert.Empty(Run.Exceptions());
         }
 
         [Fact]
@@ -110,7 +109,7 @@ namespace LORLEDOR.Tests.Systems {
             Sprite gold = SpriteManager.Instance.GetSpriteByName("Item", "Gold02");
             Assert.Equal("Gold02(Clone)", gold.name);
             Assert.Same(gold, SpriteManager.Instance.GetSpriteByName("Gold02"));
-            Assert.Empty(Engine.Exceptions);
+            Assert.Empty(Run.Exceptions());
         }
 
         [Fact]
@@ -131,7 +130,7 @@ namespace LORLEDOR.Tests.Systems {
             Engine.Step();
             Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
             Assert.NotSame(debugger, GameEntry.GetComponent<DebuggerComponent>());
-            Assert.Empty(Engine.Exceptions);
+            Assert.Empty(Run.Exceptions());
         }
 
         class Stats : Ez.PropertyReader {

@@ -95,7 +95,7 @@ namespace Multiverse.LORLEDOR.Map
                     _spriteType = RandomSearchTable.GetRandomCellType(_spriteType, (int)(_staticObject.m_position.x * _mapGlobalModel.m_mapWidth * _staticObject.m_position.y));
                 }
                 //生成静态物体
-                LORLEDOR_Object obj = m_objectManager.GenerateStaticObjectAndGet(_spriteType.ToString(), new Vector3(_staticObject.m_position.x, 0, _staticObject.m_position.y));
+                LORLEDOR_Object obj = m_objectManager.GenerateStaticObjectAndGet(_spriteType.ToString(), new Vector3(_staticObject.m_position.x, 0, _staticObject.m_position.y), false);
                 if (obj)
                 {
                     obj.SetSpriteOrderInLayer(_staticObject.m_orderInLayer);

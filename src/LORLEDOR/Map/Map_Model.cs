@@ -445,8 +445,8 @@ namespace Multiverse.LORLEDOR.Map
                 otherPos = new Vector2(item.m_minPos.x + item.m_size.x / 2, item.m_minPos.y + item.m_size.y / 2);
 
                 int tryTime = 100;
-                // otherPos is not updated inside the loop, so the while condition stays the same.
-                // The loop ends only on a conflict or after about 100 moves.
+                // The loop ends when the centres are within the spacing on this axis, on a conflict,
+                // or after about 100 moves.
                 while (Mathf.Abs(firstPos.x - otherPos.x) > _spaceBetweenBuildings)
                 {
                     item.m_minPos.x += otherPos.x > firstPos.x ? -step : step;
@@ -461,6 +461,7 @@ namespace Multiverse.LORLEDOR.Map
                     {
                         break;
                     }
+                    otherPos.x = item.m_minPos.x + item.m_size.x / 2;
                 }
                 tryTime = 100;
                 while (Mathf.Abs(firstPos.y - otherPos.y) > _spaceBetweenBuildings)
@@ -477,6 +478,7 @@ namespace Multiverse.LORLEDOR.Map
                     {
                         break;
                     }
+                    otherPos.y = item.m_minPos.y + item.m_size.y / 2;
                 }
             }
         }

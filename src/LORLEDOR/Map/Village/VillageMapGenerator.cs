@@ -741,8 +741,8 @@ namespace Multiverse.LORLEDOR.Map.Village {
                     int TerrainMaxLength = _config.TerrainMaxLength;
                     // Min is clamped to Max so the Random.Range calls below get a valid order.
                     TerrainMinLength = TerrainMinLength < TerrainMaxLength ? TerrainMinLength : TerrainMaxLength;
-                    float disFromCent = _config.DistanceToCenterPercentage / 100;
-                    float disFromBound = _config.DistanceToBoundaryPercentage / 100;
+                    float disFromCent = _config.DistanceToCenterPercentage / 100f;
+                    float disFromBound = _config.DistanceToBoundaryPercentage / 100f;
                     SpriteType feature = SpriteType.NULL;
                     SpriteType[] spriteTypes = null;
                     bool isIsland = false;
@@ -1065,7 +1065,7 @@ namespace Multiverse.LORLEDOR.Map.Village {
                                         // example, an 8×8 forest at density 50 gives 8*8*0.5 = 32
                                         // attempts. Rejected spots are not retried, so fewer trees
                                         // may appear.
-                                        treeAmount = (int)((_configInfo.ForestSize.x * _configInfo.ForestSize.y) * (_configInfo.TreeDensity / 100));
+                                        treeAmount = (int)((_configInfo.ForestSize.x * _configInfo.ForestSize.y) * (_configInfo.TreeDensity / 100f));
                                         for (int i = 0; i < treeAmount; i++) {
                                             _treePosF = new Vector2(UnityEngine.Random.Range((_forestCenter.x - _configInfo.ForestSize.x / 2), (_forestCenter.x + _configInfo.ForestSize.x / 2)),
                                                                     UnityEngine.Random.Range((_forestCenter.y - _configInfo.ForestSize.y / 2), (_forestCenter.y + _configInfo.ForestSize.y / 2)));
@@ -1109,13 +1109,13 @@ namespace Multiverse.LORLEDOR.Map.Village {
                             break;
                         case ForestType.Random:
                             int generateNum = _configInfo.GenerateNum;
-                            float disFromCent = _configInfo.DistanceToCenterPercentage / 100;
-                            float disFromBound = _configInfo.DistanceToBoundaryPercentage / 100;
+                            float disFromCent = _configInfo.DistanceToCenterPercentage / 100f;
+                            float disFromBound = _configInfo.DistanceToBoundaryPercentage / 100f;
                             Vector2 _forestSize = _configInfo.ForestSize;
                             Vector2 _forestPos = Vector2.zero;
                             SpriteType[] spriteTypes = new SpriteType[] { SpriteType.Ground_Grass_Grass, SpriteType.Ground_Ground_Ground_Earth };
 
-                            int _treeAmount = (int)((_forestSize.x * _forestSize.y) * (_configInfo.TreeDensity / 100));
+                            int _treeAmount = (int)((_forestSize.x * _forestSize.y) * (_configInfo.TreeDensity / 100f));
                             // Each forest gets up to GenerateTimeLimit spot attempts.
                             for (; generateNum > 0; generateNum--) {
                                 for (int _timeLimit = _configInfo.GenerateTimeLimit; _timeLimit > 0; _timeLimit--) {

@@ -1,0 +1,25 @@
+// Main_Scene: a level. Main_SceneAwake (built last, so its Awake runs after the managers' own Awake,
+// MapManagement's included) generates the level for Map.Instance.currentSceneType: J5 (generated) or
+// J6 (a custom level). The scene holds the bootstrap (LoadResources with the camera and canvas prefabs,
+// whose static flags keep the persistent ones of a run) and the level's managers (Host/Prefabs/Level.cs).
+// Coming from the world map (J3: Loading_Scene loads it), the run brings the player (CharacterManager.
+// GeneratePlayer in Start_Scene, DontDestroyOnLoad) and the Map with the entered node's scene type.
+// Started directly, nothing brings either, and the game has no other way to make them: Main_SceneAwake
+// reads Map.Instance unconditionally, so the scene then holds a bare "Map" (currentSceneType keeps its
+// default, Village); and there is no player: GeneratePlayer (the lobby's StartGame or CompletecSelect)
+// is the only thing that makes one and hands it to UIManager, and RandomGerneratePosition.RandomLocatePlayer
+// skips the placement when UIManager.m_player is null (its serialized Player field is never read).
+using Multiverse.LORLEDOR.Core;
+using Multiverse.LORLEDOR.Map;
+using UnityEngine;
+
+namespace Host {
+    public static partial class Scenes {
+        static partial void MainScene() {
+            if (Map.Instance == null) Build.Object<Map>("Map");
+            Bootstrap();
+            Level.Create();
+            Build.Object<Main_SceneAwake>("Main_SceneAwake");
+        }
+    }
+}
