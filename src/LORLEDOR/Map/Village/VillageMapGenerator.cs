@@ -474,10 +474,11 @@ namespace Multiverse.LORLEDOR.Map.Village {
                     tmp.Add(model);
                 }
             }
-            // When there is at least one task target and more models than that, the model at index
-            // num is moved to the front. Index 0 is the one placed at the map centre.
+            // When there is at least one task target and more models than that, the last task
+            // target building (index num - 1) is moved to the front. Index 0 is the one placed at
+            // the map centre.
             if (num > 0 && num < tmp.Count) {
-                BuildingModel taskTargetBuilding = tmp[num];
+                BuildingModel taskTargetBuilding = tmp[num - 1];
                 tmp.Remove(taskTargetBuilding);
                 tmp.Insert(0, taskTargetBuilding);
             }
