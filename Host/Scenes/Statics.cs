@@ -17,6 +17,8 @@ namespace Host {
             PlayerPrefab.Forget();
             LobbyPrefab.Forget();
             MapNodes.Forget();
+            MapObjects.Forget();
+            Npcs.Forget();
         }
     }
 }
