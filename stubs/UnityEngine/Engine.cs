@@ -15,7 +15,9 @@ namespace UnityEngine {
         internal sealed class InvokeEntry { public string method; public double time; public float repeat; }
 
         static readonly List<GameObject> s_objects = new List<GameObject>();
-        static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
+        static readonly List<MonoBehaviour> s_unstarted = new List<MonoBehaviour>();
+        static readonly Dictionary<string, List<MonoBehaviour>> s_loop = new Dictionary<string, List<MonoBehaviour>> {
+            { "FixedUpdate", new List<MonoBehaviour>() }, { "Update", new List<MonoBehaviour>() }, { "LateUpdate", new List<MonoBehaviour>() } };
         static readonly Dictionary<Type, List<Component>> s_byType = new Dictionary<Type, List<Component>>();
         static readonly Dictionary<Type, Type[]> s_assignable = new Dictionary<Type, Type[]>();
         static readonly Dictionary<Type, Component> s_findCache = new Dictionary<Type, Component>();
@@ -75,7 +77,7 @@ namespace UnityEngine {
         /// <summary>Empties the world and the clock (for tests): every object goes, scenes stay registered.</summary>
         public static void Reset() {
             DestroyGameObjects(s_objects.Where(g => !g.m_destroyed && g.m_transform.m_parent == null).ToList());
-            s_objects.Clear(); s_behaviours.Clear(); s_byType.Clear(); s_assignable.Clear(); s_findCache.Clear();
+            s_objects.Clear(); s_unstarted.Clear(); foreach (var l in s_loop.Values) l.Clear(); s_byType.Clear(); s_assignable.Clear(); s_findCache.Clear();
             s_coroutines.Clear(); s_invokers.Clear(); s_destroyQueue.Clear(); s_deferred.Clear();
             s_deferDepth = 0; s_assetDepth = 0; s_dead = 0; s_fixedAccumulator = 0; s_pendingLoad = null; s_pendingAsync = null;
             s_activeScene = new SceneData("", -1);
@@ -104,7 +106,11 @@ namespace UnityEngine {
             Type t = c.GetType();
             if (!s_byType.TryGetValue(t, out var list)) { s_byType[t] = list = new List<Component>(); s_assignable.Clear(); }
             list.Add(c);
-            if (c is MonoBehaviour mb) s_behaviours.Add(mb);
+            if (c is MonoBehaviour mb) {
+                s_unstarted.Add(mb);
+                foreach (var loop in s_loop)
+                    if (FindMethod(t, loop.Key, 0) != null) loop.Value.Add(mb);
+            }
         }
 
         internal static T CreateComponent<T>(GameObject go) where T : Component { return (T)CreateComponent(typeof(T), go); }
@@ -285,7 +291,7 @@ namespace UnityEngine {
             if (s_dead < 256) return;
             s_dead = 0;
             s_objects.RemoveAll(g => g.m_destroyed);
-            s_behaviours.RemoveAll(b => b.m_destroyed);
+            foreach (var l in s_loop.Values) l.RemoveAll(b => b.m_destroyed);
             foreach (var list in s_byType.Values) list.RemoveAll(c => c.m_destroyed);
             s_coroutines.RemoveAll(c => c.m_done);
             s_invokers.RemoveAll(b => b.m_destroyed || b.m_invokes.Count == 0);
@@ -379,8 +385,9 @@ namespace UnityEngine {
             }
         }
 
+        /// <summary>Calls a frame message (FixedUpdate, Update, LateUpdate) on the started, enabled behaviours that declare it.</summary>
         static void CallAll(string name) {
-            foreach (MonoBehaviour mb in s_behaviours.ToArray())
+            foreach (MonoBehaviour mb in s_loop[name].ToArray())
                 if (!mb.m_destroyed && mb.m_started && mb.isActiveAndEnabled) Call(mb, name);
         }
 
@@ -393,11 +400,13 @@ namespace UnityEngine {
         }
 
         static void RunStarts() {
-            foreach (MonoBehaviour mb in s_behaviours.ToArray()) {
+            if (s_unstarted.Count == 0) return;
+            foreach (MonoBehaviour mb in s_unstarted.ToArray()) {
                 if (mb.m_started || mb.m_destroyed || !mb.m_awoken || !mb.isActiveAndEnabled) continue;
                 mb.m_started = true;
                 Call(mb, "Start");
             }
+            s_unstarted.RemoveAll(b => b.m_started || b.m_destroyed);
         }
 
         // ---------------- coroutines ----------------
