@@ -7,9 +7,9 @@ using UnityEngine.AI;
 namespace LORLEDOR.Tests.Player {
     /// <summary>Where the player's jobs start, and what they need around the player.</summary>
     public static class PlayerStage {
-        /// <summary>The player standing with the play HUD and the camera following: in Start_Scene's lobby
-        /// (Run.StartRun). Once Main_Scene's builder has landed, starting the jobs in a level is this one line.</summary>
-        public static PlayerController Start() { return Run.StartRun(); }
+        /// <summary>The player standing in a level (Main_Scene, the small custom PeacefulLand) with the play HUD
+        /// and the camera following, reached from Start_Scene through the world map (Run.EnterLevel).</summary>
+        public static PlayerController Start() { return Run.EnterLevel(Multiverse.LORLEDOR.Map.SceneType.PeacefulLand); }
 
         public static Animator Anim(this PlayerController pc) { return pc.AnimationController.GetAnimator(); }
         public static RoleState State(this PlayerController pc) { return pc.CurrRoleFSMMgr.CurrRoleStateEnum; }
