@@ -54,7 +54,8 @@ namespace Host {
             Build.Object<RandomGerneratePosition>("RandomGerneratePosition");
         }
 
-        static ObjectManager Objects() {
+        /// <summary>"ObjectManager" with its layers and prefab dictionaries (the map editor's scene holds one too).</summary>
+        public static ObjectManager Objects() {
             ObjectManager om = Build.Object<ObjectManager>("ObjectManager");
             Transform t = om.transform;
             om.m_backGroundLayer = Build.Object("BackgroundLayer", t).transform;

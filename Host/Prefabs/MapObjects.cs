@@ -36,6 +36,7 @@ namespace Host {
                 { "Box", Prefab<Obj_Box>("Box", "DestructiveObjects", true) },
                 { "StoneWallHalf", Prefab<Obj_StoneWall>("StoneWallHalf", "Wall", true, Wall) },
                 { "StoneWallWhole", Prefab<Obj_StoneWall>("StoneWallWhole", "Wall", true, Wall) },
+                { "StoneWallQuarter", Prefab<Obj_StoneWall>("StoneWallQuarter", "Wall", true, Wall) },
                 { "DoorHorizontal", Prefab<Obj_WoodenDoor>("DoorHorizontal", "Wall", true) },
                 { "Good", Prefab<Obj_Goods>("Good", "DestructiveObjects", true, Good) },
                 { "OxygenBottle", Prefab<Obj_OxygenBottle>("OxygenBottle", "DestructiveObjects", true, Marks) },

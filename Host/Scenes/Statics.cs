@@ -19,6 +19,7 @@ namespace Host {
             MapNodes.Forget();
             MapObjects.Forget();
             Npcs.Forget();
+            EditorUI.Forget();
         }
     }
 }

@@ -221,7 +221,7 @@ namespace Multiverse.LORLEDOR.Map
             else if (EditorOperationEnum.Delete_Wall == _editorOperation.m_editorOperation)
             {
                 Operation_Delete_Wall operation_Delete_Wall = _editorOperation as Operation_Delete_Wall;
-                TileSet tileSet = m_mapEditor.m_tileSetManager.GetTileSetBySpriteName(operation_Delete_Wall.m_newObjList[0].m_spriteName);
+                TileSet tileSet = m_mapEditor.m_tileSetManager.GetTileSetBySpriteName(operation_Delete_Wall.m_deleteObjList[0].m_spriteName);
                 LayerInfo layerInfo = m_mapEditor.m_layerManager.GetLayerInfo(tileSet);
 
                 foreach (LORLEDOR_Object _object in operation_Delete_Wall.m_deleteObjList)
@@ -243,7 +243,7 @@ namespace Multiverse.LORLEDOR.Map
             else if (EditorOperationEnum.DeleteMulti_Wall == _editorOperation.m_editorOperation)
             {
                 Operation_DeleteMulti_Wall operation_DeleteMulti_Wall = _editorOperation as Operation_DeleteMulti_Wall;
-                TileSet tileSet = m_mapEditor.m_tileSetManager.GetTileSetBySpriteName(operation_DeleteMulti_Wall.m_newObjList[0].m_spriteName);
+                TileSet tileSet = m_mapEditor.m_tileSetManager.GetTileSetBySpriteName(operation_DeleteMulti_Wall.m_deleteObjList[0].m_spriteName);
                 LayerInfo layerInfo = m_mapEditor.m_layerManager.GetLayerInfo(tileSet);
 
                 foreach (LORLEDOR_Object _object in operation_DeleteMulti_Wall.m_deleteObjList)
@@ -547,7 +547,7 @@ namespace Multiverse.LORLEDOR.Map
             else if (EditorOperationEnum.Delete_Wall == _editorOperation.m_editorOperation)
             {
                 Operation_Delete_Wall operation_Delete_Wall = _editorOperation as Operation_Delete_Wall;
-                TileSet tileSet = m_mapEditor.m_tileSetManager.GetTileSetBySpriteName(operation_Delete_Wall.m_newObjList[0].m_spriteName);
+                TileSet tileSet = m_mapEditor.m_tileSetManager.GetTileSetBySpriteName(operation_Delete_Wall.m_deleteObjList[0].m_spriteName);
                 LayerInfo layerInfo = m_mapEditor.m_layerManager.GetLayerInfo(tileSet);
 
                 foreach (LORLEDOR_Object _object in operation_Delete_Wall.m_newObjList)
@@ -569,7 +569,7 @@ namespace Multiverse.LORLEDOR.Map
             else if (EditorOperationEnum.DeleteMulti_Wall == _editorOperation.m_editorOperation)
             {
                 Operation_DeleteMulti_Wall operation_DeleteMulti_Wall = _editorOperation as Operation_DeleteMulti_Wall;
-                TileSet tileSet = m_mapEditor.m_tileSetManager.GetTileSetBySpriteName(operation_DeleteMulti_Wall.m_newObjList[0].m_spriteName);
+                TileSet tileSet = m_mapEditor.m_tileSetManager.GetTileSetBySpriteName(operation_DeleteMulti_Wall.m_deleteObjList[0].m_spriteName);
                 LayerInfo layerInfo = m_mapEditor.m_layerManager.GetLayerInfo(tileSet);
 
                 foreach (LORLEDOR_Object _object in operation_DeleteMulti_Wall.m_newObjList)

@@ -222,8 +222,84 @@ namespace Multiverse.LORLEDOR.Map
 		}
 
 		// 菜单栏事件
+		// 0: resize the map to the size fields; 1: save, 2: load, 3: delete the map of the current map type
+		// (a scene by the name field; a building of the building type and the map's size, variant by the
+		// building number field, in the default building file; a building is loaded from the browse
+		// window); 4: the map type or building type changed.
 		public void MenuBarEvent(int _operation)
 		{
+			SaveAndLoadManager saveAndLoadManager = m_mapEditor.m_saveAndLoadManager;
+			int width = m_mapEditor.m_mapWidth;
+			int height = m_mapEditor.m_mapHeight;
+			// An empty building number appends a new variant when saving.
+			int buildingNum = string.IsNullOrEmpty(m_customBuildingNumInputField.text) ? -1 : System.Convert.ToInt32(m_customBuildingNumInputField.text);
+			switch (_operation)
+			{
+				// 改变地图尺寸
+				case 0:
+					width = Mathf.Clamp(System.Convert.ToInt32(m_customMapWidthInputField.text), m_minMapLengh, m_maxMapLengh);
+					height = Mathf.Clamp(System.Convert.ToInt32(m_customMapHeightInputField.text), m_minMapLengh, m_maxMapLengh);
+					m_mapEditor.m_cacheManager.PushUndoOperationStack(new Operation_ChangeMapSize(m_mapEditor.m_mapWidth, m_mapEditor.m_mapHeight, width, height, m_mapEditor.ResizeMap(width, height, true)));
+					break;
+				// 保存
+				case 1:
+					if (m_mapType == MapType.Scene)
+					{
+						saveAndLoadManager.SaveMap(MapType.Scene, m_customSceneNameInputField.text, m_mapEditor.m_backgroundObjectInfoArray, m_mapEditor.m_staticObjectList, m_mapEditor.m_dynamicObjectList, m_mapEditor.m_recordList, width, height);
+					}
+					else
+					{
+						saveAndLoadManager.SaveMap(MapType.Building, saveAndLoadManager.m_mapDefaultName, m_mapEditor.m_backgroundObjectInfoArray, m_mapEditor.m_staticObjectList, m_mapEditor.m_dynamicObjectList, m_mapEditor.m_recordList, width, height, m_buildingType, buildingNum);
+						// The building file changed: it is read again next time.
+						saveAndLoadManager.LoadOrUnloadBuildingXML(false);
+					}
+					break;
+				// 读取
+				case 2:
+					if (m_mapType == MapType.Scene)
+					{
+						if (!saveAndLoadManager.CheckIfMapNameExist(MapType.Scene, m_customSceneNameInputField.text))
+						{
+							Debug.LogError("Cannot find map " + m_customSceneNameInputField.text);
+							return;
+						}
+						m_mapEditor.CleanMapIfBuilded();
+						saveAndLoadManager.LoadMap(MapType.Scene, m_customSceneNameInputField.text, out m_mapEditor.m_backgroundObjectInfoArray, out m_mapEditor.m_staticObjectList, out m_mapEditor.m_dynamicObjectList, out m_mapEditor.m_recordList, ref width, ref height);
+						// The map takes the loaded size; undo gives the old size back before the old map.
+						m_mapEditor.m_cacheManager.PushUndoOperationStack(new Operation_ChangeMapSize(m_mapEditor.m_mapWidth, m_mapEditor.m_mapHeight, width, height, new List<LORLEDOR_Object>()));
+						m_mapEditor.ChangeMapSize(width, height);
+						PushLoadMapCacheInUndoStack(m_mapEditor.m_backgroundObjectInfoArray, m_mapEditor.m_staticObjectList, m_mapEditor.m_dynamicObjectList, width, height);
+					}
+					else
+					{
+						m_browseWindow.SetActive(true);
+						InitBrowseWindow(saveAndLoadManager.GetBuildingPrefabStringInXML(m_buildingTypeNameDictionary));
+					}
+					break;
+				// 删除
+				case 3:
+					if (m_mapType == MapType.Scene)
+					{
+						saveAndLoadManager.DeleteMap(MapType.Scene, m_customSceneNameInputField.text);
+					}
+					else
+					{
+						saveAndLoadManager.DeleteMap(MapType.Building, saveAndLoadManager.m_mapDefaultName, width, height, m_buildingType, buildingNum);
+						saveAndLoadManager.LoadOrUnloadBuildingXML(false);
+					}
+					break;
+				// 地图类型或建筑类型改变
+				case 4:
+					SetMapType();
+					m_saveAndLoad_scene.SetActive(m_mapType == MapType.Scene);
+					m_saveAndLoad_building.SetActive(m_mapType == MapType.Building);
+					break;
+			}
+			// The building panel shows how many variants of its type and size the building file holds.
+			if (m_mapType == MapType.Building)
+			{
+				m_customBuildingCountText.text = saveAndLoadManager.GetBuildingCount(m_buildingType, m_mapEditor.m_mapWidth, m_mapEditor.m_mapHeight, saveAndLoadManager.m_mapDefaultName).ToString();
+			}
 		}
 
 		// 下拉列表选中值改变回调事件

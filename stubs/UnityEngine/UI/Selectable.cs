@@ -2,7 +2,8 @@
 // There are no visuals and no keyboard navigation: a Selectable takes pointer down/up (so, as in
 // Unity, those events stop at it), a Button invokes onClick on a click when it is active and
 // interactable, a Toggle flips on a click, and the value setters fire the change events as Unity's do.
-// A Dropdown shows no list: its value is set by code. An InputField gets its text from code or from
+// A Dropdown opens its option list on a click (a child "Dropdown List" holding a Toggle "Item i: text"
+// per option, as Unity names them); a click on an item sets the value and closes the list. An InputField gets its text from code or from
 // the Host's `type` command (InputFeed.EndEdit), which also ends the edit. A ScrollRect moves its
 // content with a drag, keeping a content larger than the viewport over the whole viewport.
 using System;
@@ -53,7 +54,7 @@ namespace UnityEngine.UI {
         }
     }
 
-    public class Dropdown : Selectable {
+    public class Dropdown : Selectable, IPointerClickHandler {
         [Serializable]
         public class OptionData {
             [SerializeField] string m_Text;
@@ -96,6 +97,34 @@ namespace UnityEngine.UI {
             RefreshShownValue();
         }
         public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
+
+        [NonSerialized] GameObject m_List;
+
+        public virtual void OnPointerClick(PointerEventData eventData) {
+            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) return;
+            Show();
+        }
+
+        /// <summary>Opens the list: one Toggle item per option, on for the selected one.</summary>
+        public void Show() {
+            if (m_List != null) return;
+            m_List = new GameObject("Dropdown List", typeof(RectTransform));
+            m_List.transform.SetParent(transform, false);
+            for (int i = 0; i < m_Options.Count; i++) {
+                int index = i;
+                var item = new GameObject("Item " + i + ": " + m_Options[i].text, typeof(RectTransform));
+                item.transform.SetParent(m_List.transform, false);
+                Toggle toggle = item.AddComponent<Toggle>();
+                toggle.isOn = i == m_Value;
+                toggle.onValueChanged.AddListener(on => { value = index; Hide(); });
+            }
+        }
+
+        public void Hide() {
+            if (m_List == null) return;
+            Object.Destroy(m_List);
+            m_List = null;
+        }
     }
 
     public class InputField : Selectable {
