@@ -72,9 +72,29 @@ namespace Host {
                     case Multiverse.LORLEDOR.Map.NodeLine l: parts.Add("line " + l.fromMapPosition + " → " + l.toMapPosition + (l.GetComponent<Image>().color == l.passedColor ? " passed" : l.GetComponent<Image>().color == l.availableColor ? " available" : "")); break;
                     case Multiverse.LORLEDOR.ObjectManager om: parts.Add("map " + om.m_mapWidth + " x " + om.m_mapHeight + string.Concat(new[] { om.m_backGroundLayer, om.m_staticLayer, om.m_dynamicLayer }.Select(l => "; " + l.name + " " + l.childCount + ": " + string.Join(", ", l.Cast<Transform>().GroupBy(c => c.name.Replace("(Clone)", "")).Select(g => g.Key + " " + g.Count()))))); break;
                     case Data data: parts.Add("items " + data.GetItemList().Count + ", react formulas " + data.GetReactFormulas().Count); break;
+                    case Multiverse.LORLEDOR.UI.WeaponInventory wi: parts.Add("in hand " + Held(wi.m_weapon) + (wi.m_isExpanded ? ", picker open" : "")); break;
+                    case Multiverse.LORLEDOR.UI.WeaponButton wb: parts.Add("slot " + wb.m_index + ": " + Held(wb.m_object)); break;
+                    case Multiverse.LORLEDOR.UI.ItemInventory ii: parts.Add("in hand " + Held(ii.m_object) + (ii.m_isExpanded ? ", bag open" : "")); break;
+                    case Multiverse.LORLEDOR.UI.ItemButton ib: parts.Add("slot " + ib.m_index + ": " + Held(ib.m_object)); break;
+                    case Multiverse.LORLEDOR.UI.PickButton pb: parts.Add(pb.m_object != null ? "offers " + Build.Get(pb, "m_currFunc") + " " + pb.m_object.name : "offers nothing"); break;
+                    case Multiverse.LORLEDOR.Obj_Elevator e: parts.Add(e.isActive ? "exit open" : "exit locked"); break;
+                    case Multiverse.LORLEDOR.Obj_Trigger tr: parts.Add("trigger " + tr.triggerType); break;
+                    case Multiverse.LORLEDOR.Obj_Base_Door door: parts.Add((door.isClosed ? "closed" : "open") + ", durability " + door.m_currDurability + Heat(door)); break;
+                    case Multiverse.LORLEDOR.IBreakable b when c is Multiverse.LORLEDOR.LORLEDOR_Object && !(c is Multiverse.LORLEDOR.Obj_Base_NPC): parts.Add("durability " + b.m_currDurability + "/" + b.m_durability + Heat(c)); break;
                 }
             }
             return parts.Count == 0 ? "" : " " + string.Join(", ", parts);
+        }
+
+        /// <summary>An inventory entry: the object's name (GetName, or its object's) and uses left.</summary>
+        static string Held(Multiverse.LORLEDOR.LORLEDOR_Object o) {
+            if (o == null) return "nothing";
+            string name = o.GetName() ?? ((Multiverse.LORLEDOR.IWeapon)(o as Multiverse.LORLEDOR.IWeapon))?.Name ?? o.name;
+            return name + (o is Multiverse.LORLEDOR.IDurable d ? " x" + d.m_currItemDurability : "");
+        }
+
+        static string Heat(Component c) {
+            return c is Multiverse.LORLEDOR.ICombustible f ? ", temperature " + Number(((Multiverse.LORLEDOR.LORLEDOR_Object)c).temperature) + (f.isBurning ? " burning" : "") : "";
         }
 
         static string Quote(string s) { return "\"" + (s ?? "").Replace("\n", "\\n") + "\""; }

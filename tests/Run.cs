@@ -35,8 +35,8 @@ namespace LORLEDOR.Tests {
             return player;
         }
 
-        /// <summary>Parts that throw until another issue delivers them (none left).</summary>
-        static readonly string[] s_pending = { };
+        /// <summary>Parts that throw until another issue delivers them: a drop's tyrant diglett (issue 13's NPC prefab).</summary>
+        static readonly string[] s_pending = { "GenerateTyrantDiglett" };
 
         /// <summary>The exceptions the game's code threw into the engine, but those of the pending parts.</summary>
         public static List<Exception> Exceptions() {

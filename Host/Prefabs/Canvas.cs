@@ -5,7 +5,7 @@
 // UIController (UIObjectDict: one prefab asset a panel, see Panels()), UIManager and HUDManager.
 // Its children:
 //   Controller    UIController.m_controller: the play HUD, hidden in the menu scenes: the player's
-//                 controls and information (Host/Prefabs/Hud.cs), the inventories and the stage goal.
+//                 controls and information (Host/Prefabs/Hud.cs), the inventories (Inventory.cs) and the stage goal.
 //   RestartUI, Text, OptionsGroup, TaskButton/TaskPlane (TaskList.cs)   UIManager's other fields.
 //   CharacterManager   the lobby's character choice: Character holds "Lobby" and "Vampire" (Lobby.cs,
 //                 Player.cs); persistent with the canvas, as it instantiates the persistent Lobby once.
@@ -159,10 +159,8 @@ namespace Host {
         /// inventories and the stage goal.</summary>
         static void Hud(Transform controller, UIManager uim) {
             Host.Hud.Create(controller, uim);
-            uim.m_weaponInventory = WeaponInventory(controller);
-            uim.m_itemInventory = ItemInventory(controller);
-            uim.m_weaponButtons = new WeaponButton[0];
-            uim.m_itemButtons = new[] { ItemSlot(controller) };
+            Canvas canvas = controller.GetComponentInParent<Canvas>();
+            Inventory.Create(controller, uim, canvas);
 
             // The stage goal (reset by SettlementUI.BackToStartScene, set up by Main_SceneAwake).
             TargetController target = Host.Build.Rect("TargetPanel", controller, 300, 100).gameObject.AddComponent<TargetController>();
@@ -172,39 +170,6 @@ namespace Host {
             Host.Build.Set(target, "m_energyCollection", energy);
             Host.Build.Set(target, "m_currentEnergy", Host.Build.Image("CurrentEnergy", energy.transform).transform);
             Host.Build.Set(target, "m_taskButton", Host.Build.Button("TargetTaskButton", target.transform, uim.ShowTaskPlane).transform);
-        }
-
-        static WeaponInventory WeaponInventory(Transform controller) {
-            WeaponInventory inventory = Host.Build.Image("WeaponInventory", controller).gameObject.AddComponent<WeaponInventory>();
-            Transform t = inventory.transform;
-            inventory.m_weaponIcon = Host.Build.Image("WeaponIcon", t);
-            Host.Build.Set(inventory, "m_durabilityText", Host.Build.Text("WeaponDurability", t));
-            inventory.m_UIWedigetImage = Host.Build.Image("WeaponSlots", t);
-            inventory.m_weaponIntroduction = Host.Build.Rect("WeaponIntroduction", t).gameObject;
-            Host.Build.Set(inventory, "m_touchArea", Host.Build.Image("WeaponTouchArea", t));
-            Host.Build.Set(inventory, "m_draggingImage", Host.Build.Image("WeaponDragging", t));
-            return inventory;
-        }
-
-        /// <summary>An item slot of the bag (UIManager.m_itemButtons), which rewards and pickups fill.</summary>
-        static ItemButton ItemSlot(Transform controller) {
-            Image slot = Host.Build.Image("Item0", controller, "Null", 80, 80);
-            Host.Build.Text("Durability", slot.transform, "", 80, 30);
-            ItemButton button = slot.gameObject.AddComponent<ItemButton>();
-            Host.Build.Set(button, "m_draggingImage", Host.Build.Image("ItemSlotDragging", controller, null, 80, 80));
-            return button;
-        }
-
-        static ItemInventory ItemInventory(Transform controller) {
-            ItemInventory inventory = Host.Build.Image("ItemInventory", controller).gameObject.AddComponent<ItemInventory>();
-            Transform t = inventory.transform;
-            Host.Build.Image("Icon", t, "Item");
-            Host.Build.Text("ItemDurability", t);
-            inventory.m_UIWedigetImage = Host.Build.Image("ItemSlots", t);
-            inventory.m_itemIntroduction = Host.Build.Rect("ItemIntroduction", t).gameObject;
-            inventory.m_expandButton = Host.Build.Button("ItemExpand", t, inventory.OnClickExpandButton).gameObject;
-            Host.Build.Set(inventory, "m_draggingImage", Host.Build.Image("ItemDragging", t));
-            return inventory;
         }
     }
 }

@@ -1,7 +1,8 @@
 // The effect prefabs: FXManager's FX by name (blank particle objects; "Fire" loops its sound through
 // FireFX, "AcidPoor" is the acid puddle's trigger), EffectManager's head effects by EffectType name
 // (AbnormalState with its Animator), and the HUD pool items that HUDManager spawns through Pooly
-// ("HUDText" and "HUDDialog" with ShowHUD, "HUDHeadEffect_" + each HeadEffectType with ShowHeadEffect).
+// ("HUDText" and "HUDDialog" with ShowHUD, "HUDHeadEffect_" + each HeadEffectType with ShowHeadEffect,
+// "OptionButton", an interaction's choice).
 // Built once per world (Assets() checks that the cached prefabs still exist).
 using System.Collections.Generic;
 using Multiverse.LORLEDOR;
@@ -46,6 +47,12 @@ namespace Host {
             s_hudPools = new Dictionary<string, GameObject>();
             s_hudPools["HUDText"] = Build.Prefab("HUDText", go => HudText(go, 0f));
             s_hudPools["HUDDialog"] = Build.Prefab("HUDDialog", go => HudText(go, 10f));
+            // An option of an interaction (UIManager.CreateOptionButton under the options group): a button and its label.
+            s_hudPools["OptionButton"] = Build.Prefab("OptionButton", go => {
+                Build.Set(go.AddComponent<RectTransform>().gameObject.AddComponent<OptionButton>(), "m_text", Build.Text("Label", go.transform, "", 200, 50));
+                go.AddComponent<Image>().sprite = new Sprite("OptionButton");
+                go.AddComponent<Button>().targetGraphic = go.GetComponent<Image>();
+            });
             foreach (string name in System.Enum.GetNames(typeof(HeadEffectType))) {
                 s_hudPools["HUDHeadEffect_" + name] = Build.Prefab("HUDHeadEffect_" + name, go => {
                     go.AddComponent<RectTransform>();

@@ -80,9 +80,9 @@ namespace Host {
             Build.Set(sprites, "m_spriteAtlasPath", "SpriteAtlas/");
         }
 
-        /// <summary>The weapon prefabs by name: the loot's (Pickups.cs) and the player's jobs' (Weapons.cs; issue 12 adds the rest).</summary>
+        /// <summary>The weapon prefabs by name (Weapons.cs).</summary>
         static void WeaponPrefabs(WeaponManager weapons) {
-            Build.Dict(weapons.m_weaponPrefabDictionary, Pickups.Weapons().Concat(Weapons.Prefabs()));
+            Build.Dict(weapons.m_weaponPrefabDictionary, Weapons.Prefabs());
         }
 
         /// <summary>Data's tables, imported from the CSV files as the editor's import does (SetData), then kept

@@ -9,7 +9,8 @@
 //   Arm           AnimationEvent.m_arm, PlayerController.m_weaponTr (the arm turns toward the aim):
 //     Hand          AttackEvent.m_hand (the attack hand; AttackEvent.m_parentOfHand is its parent)
 //     LeftHand, RightHand   AttackEvent.m_leftHand / m_rightHand
-//       Punch       Obj_Punch, the starting weapon (AttackEvent.Weapon / m_weapon), trigger box, Animator
+//       Punch       Obj_Punch, the starting weapon (AttackEvent.Weapon / m_weapon), trigger box, Animator,
+//                   WeaponSpriteSetting
 //   ChargeEffect  PlayerController.m_chargeAnimator, shown while charging
 //   HUD           PlayerController.m_HUDTransform (where floating texts and dialogs appear)
 //   HP            HpControl's bar (Fade, Current under the background)
@@ -140,6 +141,8 @@ namespace Host {
             SpriteRenderer fist = go.GetComponent<SpriteRenderer>();
             fist.sprite = new Sprite("Punch");
             fist.enabled = false;
+            // Swapping back to the bare hand (AttackEvent.EquipWeapon) turns its sorting on as for any weapon.
+            go.AddComponent<WeaponSpriteSetting>().m_spriteRendererInChildSprite = fist;
             Build.Set(punch, "m_handSpriteRenderer", fist);
             punch.m_minDamage = 3;
             punch.m_maxDamage = 6;

@@ -186,13 +186,13 @@ namespace Multiverse.LORLEDOR
             Debug.Log("dadadadad");
             if (null != door)
             {
-                LORLEDOR_Object tmpWall = ObjectManager.Instance.GenerateStaticObjectAndGet(SpriteType.MetalWallHalf_Wall_MetalWall_Horizontal.ToString(), door.transform.position);
+                LORLEDOR_Object tmpWall = ObjectManager.Instance.GenerateStaticObjectAndGet(SpriteType.MetalWallHalf_Wall_MetalWall_Horizontal.ToString(), door.transform.position, false);
                 tmpWall.GetComponent<SpriteRenderer>().sortingOrder = 1000;
                 ObjectManager.Instance.RemoveStaticObject(door);
             }
             else
             {
-                LORLEDOR_Object tmpWall = ObjectManager.Instance.GenerateStaticObjectAndGet(SpriteType.MetalWallHalf_Wall_MetalWall_Horizontal.ToString(), _triggerPosition - new Vector3(0, 0, 1.5f));
+                LORLEDOR_Object tmpWall = ObjectManager.Instance.GenerateStaticObjectAndGet(SpriteType.MetalWallHalf_Wall_MetalWall_Horizontal.ToString(), _triggerPosition - new Vector3(0, 0, 1.5f), false);
                 tmpWall.GetComponent<SpriteRenderer>().sortingOrder = 1000;
             }
 

@@ -158,10 +158,10 @@ namespace Multiverse.LORLEDOR
                 }
 
                 Vector3 dir = _colliders[i].transform.position - transform.position;
-                dir.Normalize();
-                // dir has just been normalized, so its magnitude is 1. The falloff term is
-                // therefore 1 - 1/m_range; with m_range 2 and 100 damage every target takes 50.
+                // The falloff is linear in the distance: with m_range 2 and 100 damage a target 1
+                // away takes 50 and one at the centre 100.
                 int damage = (int)(m_explosionDamge * (1 - dir.magnitude / m_range));
+                dir.Normalize();
                 if (go is PlayerController || go is Obj_Base_NPC)
                 {
                     Vector3 realForce = dir * m_explosionForce;

@@ -46,7 +46,7 @@ namespace Multiverse.LORLEDOR
 
 		public void DoUse(PlayerController _playerCtrl, Action<LORLEDOR_Object> buttonCallBack = null)
 		{
-			if (MonoSingleton<global::Multiverse.LORLEDOR.UI.UIManager>.Instance.m_playerController.CurrRoleFSMMgr.CurrMoveStateEnum.Equals(RoleState.Die))
+			if (MonoSingleton<global::Multiverse.LORLEDOR.UI.UIManager>.Instance.m_playerController.CurrRoleFSMMgr.CurrRoleStateEnum.Equals(RoleState.Die))
 			{
 				return;
 			}

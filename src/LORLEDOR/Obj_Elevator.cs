@@ -43,7 +43,7 @@ namespace Multiverse.LORLEDOR
 
         private void CanClearance(System.Collections.Hashtable _args)
         {
-
+            isActive = true;
         }
 
         public bool DoInteract()

@@ -45,7 +45,7 @@ namespace Multiverse.LORLEDOR
     public void DoUse(PlayerController _playerCtrl, System.Action<LORLEDOR_Object>buttonCallBack=null )
     {
       // A dead player cannot use the potion, and no durability is spent.
-      if (UIManager.Instance.m_playerController.CurrRoleFSMMgr.CurrMoveStateEnum.Equals(RoleState.Die))
+      if (UIManager.Instance.m_playerController.CurrRoleFSMMgr.CurrRoleStateEnum.Equals(RoleState.Die))
       {
         return;
       }

@@ -90,7 +90,7 @@ namespace Multiverse.LORLEDOR
     /// <param name="buttonCallBack"></param>
     public void DoUse(PlayerController _playerCtrl, System.Action<LORLEDOR_Object>buttonCallBack=null)
     {
-      if (UIManager.Instance.m_playerController.CurrRoleFSMMgr.CurrMoveStateEnum.Equals(RoleState.Die))
+      if (UIManager.Instance.m_playerController.CurrRoleFSMMgr.CurrRoleStateEnum.Equals(RoleState.Die))
       {
         return;
       }
@@ -207,7 +207,7 @@ namespace Multiverse.LORLEDOR
         isDoExtend = false;
         GetSpriteRenderer().sprite = hookCloseSprite;
         m_rigidbody.velocity = Vector3.zero;
-        InvokeRepeating("DoShrink", 0, m_updateTime);
+        if (!IsInvoking("DoShrink")) InvokeRepeating("DoShrink", 0, m_updateTime);
         CancelInvoke("DoExtend");
       }
       else if (m_ropeSpriteRenderer.size.y >= m_ropeMaxLength)

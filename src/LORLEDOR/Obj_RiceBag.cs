@@ -5,7 +5,7 @@ namespace Multiverse.LORLEDOR
 {
     public class Obj_RiceBag : LORLEDOR_Object, IInteract
     {
-        public bool isActive { get; set; }
+        public bool isActive { get; set; } = true;
         /// <summary>
         /// Always reports the interaction as handled and offers a single option whose action does
         /// nothing.

@@ -33,7 +33,7 @@ namespace Multiverse.LORLEDOR
         /// </summary>
         public void DoUse(PlayerController _playerCtrl, System.Action<LORLEDOR_Object> buttonCallBack = null)
         {
-            if (MonoSingleton<Multiverse.LORLEDOR.UI.UIManager>.Instance.m_playerController.CurrRoleFSMMgr.CurrMoveStateEnum.Equals(RoleState.Die))
+            if (MonoSingleton<Multiverse.LORLEDOR.UI.UIManager>.Instance.m_playerController.CurrRoleFSMMgr.CurrRoleStateEnum.Equals(RoleState.Die))
             {
                 return;
             }
