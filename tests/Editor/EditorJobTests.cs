@@ -168,10 +168,10 @@ namespace LORLEDOR.Tests.Editor {
 
                 Run.Type("tap Load");
                 Assert.Equal(8, Host.Show.Find("BrowseWindow/Content").childCount);
-                Run.Type("tap BrowseOption(Clone)");                    // the first: 有氧村-住宅 6×6 1
+                Run.Type("tap BrowseOption(Clone)");                    // the first: 有氧村-住宅 6×6 1, as CustomMap_1.xml holds it
                 Assert.False(Active("BrowseWindow"));
                 Assert.Equal(36, ObjectManager.Instance.m_backGroundLayer.childCount);
-                Assert.Equal(20, editor.m_staticObjectList.Count);
+                Assert.Equal(25, editor.m_staticObjectList.Count);
                 Assert.Single(editor.m_dynamicObjectList);
                 // The Believer's Awake looks for the play HUD's player (UIManager), which the editor has not.
                 Assert.All(Run.Exceptions(), e => Assert.Contains("Obj_Base_NPC.Awake", e.StackTrace));
