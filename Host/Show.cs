@@ -71,6 +71,7 @@ namespace Host {
                     case Multiverse.LORLEDOR.Map.Obj_Base_Node n: parts.Add("node " + n.nodeData.mapPosition + " " + n.nodeData.nodeType + " → " + string.Join(" ", (n.nodeData.toConnectNodes ?? new List<Multiverse.LORLEDOR.Map.NodeData>()).Select(d => d.mapPosition))); break;
                     case Multiverse.LORLEDOR.Map.NodeLine l: parts.Add("line " + l.fromMapPosition + " → " + l.toMapPosition + (l.GetComponent<Image>().color == l.passedColor ? " passed" : l.GetComponent<Image>().color == l.availableColor ? " available" : "")); break;
                     case Multiverse.LORLEDOR.ObjectManager om: parts.Add("map " + om.m_mapWidth + " x " + om.m_mapHeight + string.Concat(new[] { om.m_backGroundLayer, om.m_staticLayer, om.m_dynamicLayer }.Select(l => "; " + l.name + " " + l.childCount + ": " + string.Join(", ", l.Cast<Transform>().GroupBy(c => c.name.Replace("(Clone)", "")).Select(g => g.Key + " " + g.Count()))))); break;
+                    case Multiverse.LORLEDOR.Obj_Base_NPC npc: parts.Add(Npcs.Describe(npc)); break;
                     case Data data: parts.Add("items " + data.GetItemList().Count + ", react formulas " + data.GetReactFormulas().Count); break;
                 }
             }

@@ -2,8 +2,9 @@
 //   "ObjectManager"       ObjectManager: the layers the map objects go under (BackgroundLayer,
 //                         StaticLayer, DynamicLayer), "MapBackground_Ground" (the big ground sprite
 //                         MapManagement sets), "ThrowDestiny" (where a thrown item lands), the drop
-//                         trigger and the prefab dictionaries: m_scenePrefabDictionary (MapObjects.cs,
-//                         Npcs.cs) and m_objectPrefabDictionary (the loot of Pickups.cs).
+//                         trigger, the boss's warning disc (m_alarmArea, Npcs.cs) and the prefab
+//                         dictionaries: m_scenePrefabDictionary (MapObjects.cs, Npcs.cs) and
+//                         m_objectPrefabDictionary (the loot of Pickups.cs).
 //   "MapEditor"           MapEditor in play mode (m_editPattern false) with the components it requires:
 //                         TileSetManager (one tile set per atlas, TileSets()), LayerManager (a layer per
 //                         tile set, LayerInfos()), SaveAndLoadManager (the building and scene XML)...
@@ -17,6 +18,7 @@
 //                         navmesh object "NavMesh" (BoxCollider + NavMeshSurface), the editor and
 //                         generator objects, the village ground sprite.
 //   "RandomGerneratePosition"   places the player (UIManager.m_player) once the navmesh is baked.
+//   "PublicSecurityManager"     the police's wanted level (each Policeman joins it in Awake).
 // MapGenerateManager.m_mapGenerateConfig is [HideInInspector] but serialized: the scene holds the village
 // config there, as it must for a first GenerateScene (MapManagement writes the settings into it before
 // InitMapGenerator picks the generator by scene type).
@@ -52,6 +54,7 @@ namespace Host {
             management.m_randomLandSceneSettingList = RandomLandSettings();
 
             Build.Object<RandomGerneratePosition>("RandomGerneratePosition");
+            Build.Object<PublicSecurityManager>("PublicSecurityManager");
         }
 
         static ObjectManager Objects() {
@@ -66,6 +69,7 @@ namespace Host {
             destiny.AddComponent<SphereCollider>().isTrigger = true;
             om.m_throwDestiny = destiny;
             om.m_dropCollider = Pickups.DropCollider();
+            om.m_alarmArea = Npcs.AlarmArea();
             Build.Dict(om.m_scenePrefabDictionary, MapObjects.Prefabs());
             Build.Dict(om.m_objectPrefabDictionary, Pickups.Objects());
             return om;

@@ -93,10 +93,10 @@ namespace Host {
             data.SetData(DATAIMPORT.ReactFormulaTable, Path.Combine(folder, "ReactFormulaTable.csv"));
         }
 
-        /// <summary>The pool items of the HUD (floating texts, dialog bubbles, head effects) and of the weapons, in the Pooly's item list as
+        /// <summary>The pool items of the HUD (floating texts, dialog bubbles, head effects), of the weapons and of the NPCs' menus, in the Pooly's item list as
         /// its inspector holds them (Pooly.Register needs a Pooly in a scene; this one may be in the canvas prefab).</summary>
         static void Pools(Ez.Pooly.Pooly pooly) {
-            foreach (var item in Effects.HudPools().Concat(Weapons.Pools()))
+            foreach (var item in Effects.HudPools().Concat(Weapons.Pools()).Concat(Npcs.Pools()))
                 pooly.items.Add(new Ez.Pooly.Pooly.Item { itemName = item.Key, prefab = item.Value });
         }
     }

@@ -10,7 +10,7 @@
 //   Box               Obj_Box: the random crates (layer DestructiveObjects)
 //   StoneWallHalf, StoneWallWhole   Obj_StoneWall (layer Wall) with its four edge sprites Top, Bottom,
 //                     Left, Right (Obj_Base_Wall.m_top..., changed when a neighbour breaks)
-//   DoorHorizontal    Obj_WoodenDoor (layer Wall)
+//   DoorHorizontal    Obj_WoodenDoor (layer Door: a blow reaches it, and knocks)
 //   Good              Obj_Goods: the shop's glass case, with the goods' sprite and its HUD point
 //   OxygenBottle      Obj_OxygenBottle, OxygenGenerator   Obj_OxygenGenerator (with its BloodBar);
 //                     these three and the NPCs carry the hidden target marks TaskSprite and TaskMinimap
@@ -36,7 +36,7 @@ namespace Host {
                 { "Box", Prefab<Obj_Box>("Box", "DestructiveObjects", true) },
                 { "StoneWallHalf", Prefab<Obj_StoneWall>("StoneWallHalf", "Wall", true, Wall) },
                 { "StoneWallWhole", Prefab<Obj_StoneWall>("StoneWallWhole", "Wall", true, Wall) },
-                { "DoorHorizontal", Prefab<Obj_WoodenDoor>("DoorHorizontal", "Wall", true) },
+                { "DoorHorizontal", Prefab<Obj_WoodenDoor>("DoorHorizontal", "Door", true) },
                 { "Good", Prefab<Obj_Goods>("Good", "DestructiveObjects", true, Good) },
                 { "OxygenBottle", Prefab<Obj_OxygenBottle>("OxygenBottle", "DestructiveObjects", true, Marks) },
                 { "OxygenGenerator", Prefab<Obj_OxygenGenerator>("OxygenGenerator", "DestructiveObjects", true, Generator) },

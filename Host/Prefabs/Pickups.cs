@@ -69,6 +69,8 @@ namespace Host {
         /// <summary>A map object: the component with its SpriteRenderer (showing the sprite) and a unit box.</summary>
         static T Object<T>(GameObject go, string sprite) where T : LORLEDOR_Object {
             T obj = go.AddComponent<T>();
+            // The layers an NPC senses loot on (CanSenseItem).
+            if (obj is Obj_Base_Weapon || obj is Obj_Base_Item) go.layer = LayerMask.NameToLayer(obj is Obj_Base_Weapon ? "Weapons" : "Item");
             SpriteRenderer renderer = go.GetComponent<SpriteRenderer>();
             renderer.sprite = new Sprite(sprite);
             Build.Set(obj, "m_spriteRenderer", renderer);

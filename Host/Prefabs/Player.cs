@@ -3,7 +3,7 @@
 // PlayerController.Start builds its state machine.
 //
 // "Player" (tag Player, layer Player): Rigidbody (drag), CapsuleCollider, PlayerController,
-//   AttackEvent, AnimationController + Animator, AnimationEvent, HpControl.
+//   AttackEvent, AnimationController + Animator, AnimationEvent, HpControl, BuffContainer.
 //   Body          the body sprite (AnimationController.m_body)
 //   Shadow        the shadow under the feet
 //   Arm           AnimationEvent.m_arm, PlayerController.m_weaponTr (the arm turns toward the aim):
@@ -49,6 +49,7 @@ namespace Host {
             CapsuleCollider capsule = go.AddComponent<CapsuleCollider>();
             capsule.radius = 0.3f;
             capsule.height = 1f;
+            go.AddComponent<BuffContainer>();         // the acid puddle's poison (AcidPoor) goes on the player's own object
 
             Animator animator = go.AddComponent<Animator>();
             animator.AddBehaviour(ScriptableObject.CreateInstance<AttackBeginAnimationEvent>(), "Attack");

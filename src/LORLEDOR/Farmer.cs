@@ -86,8 +86,8 @@ namespace Multiverse.LORLEDOR
                 if (CurrentTaskState.Equals(TaskState.UnAccept))
                 {
                     Task task = MonoSingleton<TaskManager>.Instance.FindTaskByTaskID(PublishTaskID);
-                    // Picking the button passes the task to the task table's AddItem.
-                    MonoSingleton<UIManager>.Instance.CreateOptionButton(task.Name, MonoSingleton<UIManager>.Instance.m_taskTable.AddItem,task);
+                    // Picking the button passes the task to the task table's AddItem and marks it accepted.
+                    MonoSingleton<UIManager>.Instance.CreateOptionButton(task.Name, _task => { MonoSingleton<UIManager>.Instance.m_taskTable.AddItem(_task); CurrentTaskState = TaskState.Execute; _task.m_taskPublisher = this; }, task);
                     return true;
                 }
                

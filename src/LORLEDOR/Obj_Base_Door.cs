@@ -94,6 +94,7 @@ namespace Multiverse.LORLEDOR
             boxCollider = GetComponent<BoxCollider>();
             args = new Hashtable();
             args.Add("Door", this);
+            RegisterDistributor();
         }
 
         public void Start()
@@ -160,6 +161,8 @@ namespace Multiverse.LORLEDOR
         /// <param name="_damageAmount"></param>
         public void DoDamageToSelf(int _damageAmount)
         {
+            if (isClosed)
+                MonoSingleton<EventManager>.Instance.DispatchEvent(m_eventType, args);
             // An open door cannot be damaged, and m_isBreakable is never set in this class, so it
             // stays false unless a subclass sets it.
             if (m_isBreakable && isClosed)

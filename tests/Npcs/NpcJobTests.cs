@@ -1,0 +1,367 @@
+using System.Collections.Generic;
+using System.Linq;
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
+using Multiverse.LORLEDOR;
+using Multiverse.LORLEDOR.Map;
+using Multiverse.LORLEDOR.UI;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.UI;
+using Xunit;
+using static LORLEDOR.Tests.Npcs.NpcStage;
+
+namespace LORLEDOR.Tests.Npcs {
+    /// <summary>The NPCs' jobs (J38-J44), each from a level entered as a run enters it. What only an
+    /// animation clip would call (Obj_Base_NPC.Die, DoReleaseSkill, the skills' and the diglett's event
+    /// methods) the test calls as the clip would; a behaviour-tree task is joined to the NPC's tree and
+    /// ticked as the tree would tick it.</summary>
+    public class NpcJobTests : World {
+        static bool Running(Obj_Base_NPC npc) { return (bool)Host.Build.Get(npc.Tree(), "m_running") && !(bool)Host.Build.Get(npc.Tree(), "m_paused"); }
+
+        [Fact]
+        public void J38_APunchHurtsAndAngersTheFarmer_ABlowStaggersKnocksBackAndStuns_ABrokenCaseAlarmsTheTrader() {
+            PlayerController pc = Start();
+            Farmer farmer = Npc<Farmer>();
+            pc.transform.position = farmer.transform.position + new Vector3(0, 0, -1.2f);
+            Run.Type("drag MoveTouchArea 0 400", "tap NormalAttack", "frames 1");      // facing up, the punch lands
+            int hp = farmer.Hp();
+            Assert.InRange(hp, 55, 57);                                                // the punch's 3-5
+            Assert.Equal(hp / 60f, farmer.Bar(), 3);
+            Assert.NotNull(farmer.transform.Find("Blood(Clone)"));
+            Assert.True(farmer.m_isRival);
+            Assert.Equal(1, farmer.Var("alarmClass"));
+            Assert.Equal("HUDHeadEffect_Alert(Clone)", ((Transform)Host.Build.Get(farmer, "m_headEffect")).name);
+            Assert.True(farmer.m_isGod);
+            Run.Type("frames 13");
+            Assert.False(farmer.m_isGod);
+
+            farmer.DoDamage(5, Vector2.up, 20, 70);              // a heavy blow: 20 toughness, (70 - 20) / 100 = 0.5 s
+            Assert.Equal(30, farmer.Toughness);
+            Assert.False(Running(farmer));
+            Assert.Equal("Custom/ColorFlicher", farmer.transform.Find("Body").GetComponent<SpriteRenderer>().material.shader.name);
+            Run.Type("frames 31");
+            Assert.True(Running(farmer));
+            Assert.Null(farmer.transform.Find("Blood(Clone)"));  // gone after 0.5 s
+
+            float x = farmer.transform.position.x;
+            farmer.DoKnockBack(3, Vector3.right);
+            Run.Type("frames 10");
+            Assert.InRange(farmer.transform.position.x - x, 0.2f, 0.4f);
+
+            hp = farmer.Hp();
+            BuffSystem.Instance.AttachBuff(BUFFType.SteelTrap, farmer.gameObject, 2);   // a steel trap's bite (SteelTrapEffect)
+            Assert.True(farmer.m_isDizzy);
+            Assert.Equal(0f, farmer.GetComponent<NavMeshAgent>().speed);
+            Assert.False(Running(farmer));
+            Run.Type("frames 121");
+            Assert.False(farmer.m_isDizzy);
+            Assert.Equal(2f, farmer.GetComponent<NavMeshAgent>().speed);
+            Assert.True(Running(farmer));
+            Assert.Equal(hp - 10, farmer.Hp());                  // 5 a half second, twice
+
+            Trader trader = Npc<Trader>();
+            Obj_Goods glass = Object.FindObjectsOfType<Obj_Goods>().First();
+            glass.DoDamageToSelf(1);                             // a blow on the glass case: "Break0" to its group
+            Assert.Equal(1, trader.Var("alarmClass"));
+            Assert.False(trader.m_isRival);
+            Assert.Empty(Run.Exceptions());
+        }
+
+        [Fact]
+        public void J39_TheEventLandsTargetDiesItsTaskEndsItDropsGoldAndItsBodyGoes() {
+            Random.InitState(1);
+            Run.EnterLevel(SceneType.EventLand);                 // this run's main task: kill the doctor
+            Obj_Base_NPC target = Object.FindObjectsOfType<Obj_Base_NPC>().Single(n => n.IsTarget);
+            Assert.IsType<Doctor>(target);
+            Assert.Single(TaskManager.Instance.m_taskDictionary);
+            target.DoDamage(200, Vector2.up, 0, 0);
+            Assert.Equal(0, target.Hp());
+            Assert.Equal(0f, target.Bar());
+            target.Die();                                        // as the death clip's event calls it
+            Run.Type("frames 2");
+            Assert.True(target.m_isDead);
+            Assert.False(target.IsTarget);
+            Assert.Empty(TaskManager.Instance.m_taskDictionary); // "KillDoctor" counted the task done
+            Assert.Equal("主线任务：1 / 1", Host.Show.Find("TargetTips").GetComponent<Text>().text);
+            Assert.True(Host.Show.Find("ReturnShip").gameObject.activeInHierarchy);
+            Assert.Equal("我……只是个医生……", ((Transform)Host.Build.Get(target, "m_dialog")).GetComponentInChildren<Text>().text);
+            Assert.Contains(Object.FindObjectsOfType<Obj_Gold>(), g => Vector3.Distance(g.transform.position, target.transform.position) < 3);
+            Run.Type("frames 240");
+            Assert.True(target == null);                         // dieDisappearTime
+            Assert.Empty(Run.Exceptions());
+        }
+
+        [Fact]
+        public void J40_FireBurnsAndCools_PoisonTicksOut_FrostFreezesThenSlowsThenThaws() {
+            Start();
+            Farmer farmer = Npc<Farmer>();
+            farmer.ChangeStartTemperature(400);                  // a torch's flame (Obj_TorchLighter)
+            farmer.ChangeTemperature(200);
+            Assert.True(farmer.isBurning);
+            Assert.NotNull(farmer.transform.Find("Fire(Clone)"));
+            Run.Type("frames 1");
+            Assert.Equal(60 - 6, farmer.Hp());                   // sqrt(400) / 3 at once
+            Run.Type("frames 600");
+            Assert.False(farmer.isBurning);
+            Assert.Null(farmer.transform.Find("Fire(Clone)"));
+            Assert.Empty(farmer.GetComponent<BuffContainer>().m_buffList);
+            Assert.Equal(0f, farmer.temperature);
+            Assert.Equal(60 - 6 - 6 - 5 - 5 - 4 - 4 - 3, farmer.Hp());   // 400 cooling by e^-t/2 a half second, while above 100
+
+            Trader trader = Npc<Trader>();
+            BuffSystem.Instance.AttachBuff(BUFFType.Poison, trader.gameObject, 3);   // the boss's acid (AcidPoor)
+            Assert.Equal("Custom/Sprite_Color_Poison", trader.GetComponent<SpriteRenderer>().material.shader.name);
+            Run.Type("frames 61");
+            Assert.Equal(78, trader.Hp());
+            Run.Type("frames 180");
+            Assert.Equal(74, trader.Hp());
+            Assert.Empty(trader.GetComponent<BuffContainer>().m_buffList);
+
+            trader.SetStartFrozenTemperature(-150);              // an ice sword's critical blow (Obj_IceSword)
+            trader.ChangeTemperature(-120);
+            Assert.True(trader.m_isFreeze);
+            Assert.False(Running(trader));
+            Assert.Equal(0f, trader.Var("SpeedCoefficient"));
+            Assert.Equal("Custom/Mask", trader.GetComponent<SpriteRenderer>().material.shader.name);
+            Run.Type("frames 70");                               // warming past the edge (-150 + 0) / 3
+            Assert.False(trader.m_isFreeze);
+            Assert.True(trader.m_isSlowDown);
+            Assert.True(Running(trader));
+            Assert.Equal(0.5f, trader.Var("SpeedCoefficient"));
+            Run.Type("frames 300");                              // back to the air's temperature after 5 s
+            Assert.False(trader.m_isSlowDown);
+            Assert.Equal(1f, trader.Var("SpeedCoefficient"));
+            Assert.Empty(trader.GetComponent<BuffContainer>().m_buffList);
+            Assert.Empty(Run.Exceptions());
+        }
+
+        [Fact]
+        public void J41_TheTasksRunOnTheFarmersTree() {
+            PlayerController pc = Start();                       // the player at (5, 5), the farmer at (4, 12)
+            Farmer farmer = Npc<Farmer>();
+            Assert.Equal(TaskStatus.Running, farmer.Tick(new Idle { target = Ref<SharedGameObject>("targetObject"), isFaceToPlayer = true }, 0));
+            Assert.True(((Vector3)farmer.Var("faceDirection")).z < -0.9f);
+            var see = new CanSeeObject { fieldOfViewAngle = 90, viewDistance = 10 };
+            Assert.Equal(TaskStatus.Success, farmer.Tick(see, 0));
+            Assert.Same(pc.gameObject, see.returnedObject.Value);
+            Assert.Equal(TaskStatus.Failure, farmer.Tick(new CanHearObject(), 0));     // 7 away, hearing 5
+            Assert.Equal(TaskStatus.Success, farmer.Tick(new CanThrough { dashDistance = 5 }, 0));
+            Assert.Equal(TaskStatus.Success, farmer.Tick(new Talk { talkType = TalkType.Soliloquize, talkName = "default" }, 0));
+            Assert.Equal("该给庄稼浇水了。", ((Transform)Host.Build.Get(farmer, "m_dialog")).GetComponentInChildren<Text>().text);
+            farmer.Tree().SetVariableValue("followers", new List<GameObject> { pc.gameObject });
+            Assert.Equal(TaskStatus.Failure, farmer.Tick(new CompareGameObjectListNum { objectList = Ref<SharedGameObjectList>("followers"), operation = CompareGameObjectListNum.Operation.GreaterThan, Number = 1 }, 0));
+            Assert.Equal(TaskStatus.Success, farmer.Tick(new DistanceCompare { operation = DistanceCompare.Operation.LessThan, m_sharedDistance = 8, m_sharedTarget = Ref<SharedGameObject>("targetObject") }, 0));
+            Assert.Equal(TaskStatus.Success, farmer.Tick(new IntIncrementing { m_btIntParam = Ref<SharedInt>("alarmClass"), m_incrementing = 2 }, 0));
+            Assert.Equal(2, farmer.Var("alarmClass"));
+
+            var speed = Ref<SharedFloat>("SpeedCoefficient");
+            Assert.Equal(TaskStatus.Success, farmer.Tick(new Seek { target = Ref<SharedGameObject>("targetObject"), speedCoefficient = speed, speed = 3, arriveDistance = 1 }, 200));
+            Assert.InRange(Vector3.Distance(farmer.transform.position, pc.transform.position), 0.9f, 1.1f);
+            Assert.Equal(TaskStatus.Success, farmer.Tick(new Flee { target = Ref<SharedGameObject>("targetObject"), speedCoefficient = speed, speed = 3, fleedDistance = 4 }, 200));
+            Assert.InRange(Vector3.Distance(farmer.transform.position, pc.transform.position), 4f, 4.2f);
+            var w = new List<GameObject> { new GameObject("W1"), new GameObject("W2") };
+            w[0].transform.position = new Vector3(3, 0, 10);
+            w[1].transform.position = new Vector3(6, 0, 10);
+            farmer.Tree().SetVariableValue("waypoints", w);
+            var patrol = new Patrol { waypoints = Ref<SharedGameObjectList>("waypoints"), speed = 3 };
+            var reached = new HashSet<GameObject>();
+            for (int i = 0; i < 150; i++) {
+                Assert.Equal(TaskStatus.Running, farmer.Tick(patrol, 0));
+                Run.Type("frames 1");
+                reached.UnionWith(w.Where(o => Vector3.Distance(o.transform.position, farmer.transform.position) < 0.25f));
+            }
+            Assert.Equal(2, reached.Count);                      // from one waypoint to the other and back
+            Assert.Equal(TaskStatus.Success, farmer.Tick(new SetTransformByOBJ { m_btTarget = Ref<SharedGameObject>("targetObject"), m_btOffset = Vector3.right }, 0));
+            Assert.Equal(pc.transform.position + Vector3.right, farmer.transform.position);
+            var item = ObjectManager.Instance.GenerateStaticObjectAndGet("AidKit", farmer.transform.position + new Vector3(3, 0, 0), "null");
+            var sense = new CanSenseItem { m_btSenseDistance = 5, m_btAvoidPlayeDistance = 2, m_btPlayer = Ref<SharedGameObject>("targetObject") };
+            Assert.Equal(TaskStatus.Success, farmer.Tick(sense, 0));
+            Assert.Same(item.gameObject, sense.m_btTargetItem.Value);
+
+            BT_Enemy spearman = Spawn<BT_Enemy>("Enemy2_NPC_Enemy_2", pc.transform.position + new Vector3(0, 0, 1.2f));
+            Run.Type("frames 2");
+            spearman.Tree().SetVariableValue("faceDirection", Vector3.back);
+            var fan = new FanBrust { rangeAngle = 60, brustDistance = 0.6f, stabNumber = 3, singleStabTime = 0.1f, angleSnap = 30, fanBrustCD = 5, currFanBrustCD = Ref<SharedFloat>("currentFanBrustCD") };
+            int hp = pc.CurrentHp;
+            Assert.Equal(TaskStatus.Success, spearman.Tick(fan, 60));
+            Assert.Equal(hp - 10, pc.CurrentHp);                 // the spear in the swinging hand
+            Assert.Equal(5f, spearman.Var("currentFanBrustCD"));
+            Assert.Same(spearman.attackEvent.m_rightHand.transform, spearman.rightHandWeapon.transform.parent);
+            Assert.Empty(Run.Exceptions());
+        }
+
+        [Fact]
+        public void J42_TheFarmersQuestOnce_TheDoctorHeals_TheTradersQuestPaysOut_AKnockCallsTheDoctor() {
+            PlayerController pc = Start();
+            Farmer farmer = Npc<Farmer>();
+            Assert.True(TaskManager.Instance.GetRandomRewardTask(0));   // Task.xml's reward tasks of scene 0: the farmer's
+            farmer.InitPublishTask("Reward00");                  // as MapSceneProvider publishes it
+            Approach(pc, farmer, new Vector3(0, 0, 0.8f));
+            Run.Type("tap PickButton");
+            Assert.Equal(new[] { "农夫的委托" }, Options());
+            Run.Type("tap OptionButton(Clone)");
+            Assert.Equal(TaskState.Execute, farmer.CurrentTaskState);
+            Assert.Same(farmer, TaskManager.Instance.FindTaskByTaskID("Reward00").m_taskPublisher);
+            Approach(pc, farmer, new Vector3(0, 0, 0.8f));
+            Run.Type("tap PickButton");
+            Assert.Empty(Options());                             // accepted once only
+
+            Doctor doctor = Spawn<Doctor>("Doctor_NPC_Doctor", new Vector3(8, 0, 15));
+            pc.DoDamageToSelf(50, Vector2.up);
+            pc.ChangeMoney(30);
+            Approach(pc, doctor, new Vector3(0, 0, -0.8f));
+            Run.Type("tap PickButton");
+            Assert.Equal(new[] { "花费20金币\n回复40血", "完成" }, Options());
+            Run.Type("tap OptionButton(Clone)");
+            Assert.Equal(90, pc.CurrentHp);
+            Assert.Equal(10, pc.Money);
+            Assert.Empty(Options());
+
+            Trader trader = Npc<Trader>();
+            Assert.True(TaskManager.Instance.GetRandomRewardTask(1));   // the trader's: kill the doctor
+            trader.InitPublishTask("Reward10");
+            doctor.InitTask("Reward10");                         // its target, as MapSceneProvider marks it
+            Approach(pc, trader, new Vector3(0, 0, 0.8f));
+            Run.Type("tap PickButton", "tap OptionButton(Clone)");
+            Assert.Equal(TaskState.Execute, trader.CurrentTaskState);
+            Assert.True(doctor.TaskSpriteRenderer.gameObject.activeSelf);
+            Assert.Equal("医生抢了我的生意，帮我教训他。", ((Transform)Host.Build.Get(trader, "m_dialog")).GetComponentInChildren<Text>().text);
+            doctor.DoDamage(100, Vector2.up, 0, 0);
+            doctor.Die();
+            Run.Type("frames 1");
+            Assert.Equal(TaskState.Finish, trader.CurrentTaskState);
+            Approach(pc, trader, new Vector3(0, 0, 0.8f));
+            Run.Type("tap PickButton");
+            Assert.Equal(new[] { "完成任务" }, Options());
+            Run.Type("tap OptionButton(Clone)");
+            Assert.InRange(pc.Money, 15, 20);                    // TaskDrop1's 5-10 gold
+            Assert.False(trader.IsPublisher);
+
+            Bartender bartender = Spawn<Bartender>("Bartender_NPC_Bartender", new Vector3(12, 0, 9.5f));
+            Obj_Base_Door door = Object.FindObjectOfType<Obj_Base_Door>();
+            pc.transform.position = door.transform.position + new Vector3(0, 0, -1.2f);
+            Run.Type("frames 40", "drag MoveTouchArea 0 400", "tap NormalAttack", "frames 1");   // knock, knock
+            Assert.True((bool)bartender.Var("isKnockDoor"));
+            Assert.InRange(door.m_currDurability, 25, 27);      // 30, less the punch's 3-5
+            Assert.Empty(Run.Exceptions());
+        }
+
+        [Fact]
+        public void J43_AKillAlertsThePolicemanOnDuty_APolicemansDeathAlertsThemAll() {
+            Start();
+            Policeman first = Spawn<Policeman>("Policeman_NPC_Policeman", new Vector3(8, 0, 14));
+            Policeman second = Spawn<Policeman>("Policeman_NPC_Policeman", new Vector3(16, 0, 14));
+            Run.Type("frames 2");
+            Assert.Equal(new[] { first, second }, PublicSecurityManager.Instance.policemanList);
+            Farmer farmer = Npc<Farmer>();
+            farmer.DoDamage(100, Vector2.up, 0, 0);
+            farmer.Die();                                        // "KillNPC"
+            Assert.True(first.m_isRival);
+            Assert.Equal(1, first.Var("alarmClass"));
+            Assert.NotNull(Host.Build.Get(first, "m_headEffect"));
+            Assert.False(second.m_isRival);
+            first.DoDamage(100, Vector2.up, 0, 0);
+            first.Die();                                         // "KillOutPoliceman"
+            Assert.True(second.m_isRival);
+            Assert.Equal(1, second.Var("alarmClass"));
+            Run.Type("frames 250");
+            Assert.Equal(new[] { second }, PublicSecurityManager.Instance.policemanList);
+            Assert.Empty(Run.Exceptions());
+        }
+
+        [Fact]
+        public void J44_TheMonstersSkills_TheBossSummonsThrowsAcidAndDiesIntoTheSettlement_TheDiglettSteals_WaterDousesTheSpitFire() {
+            PlayerController pc = Start();
+            Vector3 p = pc.transform.position;
+            Sloth sloth = Spawn<Sloth>("Sloth_NPC_Sloth", p + new Vector3(3, 0, 0));
+            var use = new UseSkill { skillCD = 3, currSkillCD = Ref<SharedFloat>("currentAttackCD") };
+            Assert.Equal(TaskStatus.Running, sloth.Tick(use, 0));
+            sloth.DoReleaseSkill("Attack");                      // the clip's event
+            Assert.Equal(TaskStatus.Success, sloth.Tick(use, 0));
+            Assert.Equal(3f, sloth.Var("currentAttackCD"));
+
+            Spider spider = Spawn<Spider>("Spider_NPC_Spider", p + new Vector3(-3, 0, 0));
+            Run.Type("frames 1");
+            spider.DoReleaseSkill("SpinWeb");
+            Run.Type("frames 40");
+            Assert.Equal(80, pc.CurrentHp);
+            Assert.Equal(0f, pc.m_moveSpeed);                    // webbed
+            Run.Type("frames 120");
+            Assert.Equal(5f, pc.m_moveSpeed);
+
+            Crab_Cactus cactus = Spawn<Crab_Cactus>("CactusCrab_NPC_Crab_Cactus", p + new Vector3(0, 0, 3.8f));
+            Run.Type("frames 1");
+            cactus.SetActive();
+            cactus.GetPosition();                                // the jump clip's events
+            for (int i = 0; i < 19; i++) { cactus.SetPosition(); Run.Type("frames 1"); }
+            Assert.True(Vector3.Distance(p, cactus.transform.position) < 0.01f);
+            Assert.Equal(60, pc.CurrentHp);
+            Crab_Cola cola = Spawn<Crab_Cola>("ColaCrab_NPC_Crab_Cola", p + new Vector3(0, 0, -3));
+            Run.Type("frames 1");
+            cola.DoReleaseSkill("Shoot");
+            Run.Type("frames 30");
+            Assert.Equal(40, pc.CurrentHp);
+            Assert.True((bool)cola.Var("isCurrentSkillDone"));
+            PockFlowerVine vine = Spawn<PockFlowerVine>("PockFlowerVine_NPC_PockFlowerVine", pc.transform.position + new Vector3(1, 0, 0));
+            Run.Type("frames 1");
+            vine.DoReleaseSkill("VineWave");
+            Run.Type("frames 1");
+            Assert.Equal(20, pc.CurrentHp);
+            float px = pc.transform.position.x;
+            Run.Type("frames 10");
+            Assert.True(pc.transform.position.x < px - 0.2f);    // swept away from the vine
+            pc.ChangeHp(80, false);
+
+            Hierarch boss = Spawn<Hierarch>("Hierarch_NPC_Hierarch", p + new Vector3(3, 0, 3));
+            Run.Type("frames 1");
+            var summon = new Summon { summonCD = 8, target = Ref<SharedGameObject>("targetObject"), currSummonCD = Ref<SharedFloat>("currentSummonCD") };
+            Assert.Equal(TaskStatus.Running, boss.Tick(summon, 0));
+            Assert.Single(Object.FindObjectsOfType<AlarmArea>());
+            Assert.Equal(TaskStatus.Success, boss.Tick(summon, 40));
+            Believer follower = Object.FindObjectOfType<Believer>();
+            Assert.Equal(new[] { follower.gameObject }, (List<GameObject>)boss.Var("summonObjects"));
+            Assert.True(follower.m_isRival);
+            var acid = new ThrowAcid { throwAcidCD = 6, target = Ref<SharedGameObject>("targetObject"), currThrowAcidCD = Ref<SharedFloat>("currentThrowAcidCD") };
+            Assert.Equal(TaskStatus.Success, boss.Tick(acid, 300));
+            Assert.Equal(6f, boss.Var("currentThrowAcidCD"));
+            Assert.Contains(pc.GetComponent<BuffContainer>().m_buffList, b => b is PoisonBuff);
+            boss.DoDamage(600, Vector2.up, 0, 0);
+            boss.Die();
+            Run.Type("frames 1");
+            Assert.True(follower == null);
+            Run.Type("frames 180");
+            Assert.IsType<SettlementUI>(UIController.Instance.PeekUIPanel());
+            UIController.Instance.PopUIPanel();
+
+            LORLEDOR_Object kit = ObjectManager.Instance.GenerateStaticObjectAndGet("AidKit", p + new Vector3(3, 0, -2), "null");
+            var diglett = Spawn<Obj_TyrantDiglett>("TyrantDiglett_NPC_TyrantDiglett", p + new Vector3(5, 0, -4));
+            diglett.InitTyrantDiglett(kit, diglett.transform.position);     // as DropManager.GenerateTyrantDiglett does
+            Assert.Equal(TaskStatus.Success, diglett.Tick(new Seek { target = Ref<SharedGameObject>("targetObject"), speedCoefficient = Ref<SharedFloat>("SpeedCoefficient"), speed = 3 }, 120));
+            Assert.Equal(TaskStatus.Success, diglett.Tick(new LockItem(), 0));
+            Assert.True(((Obj_Base_Item)kit).isLocked);
+            diglett.StoreStealItem();                            // the steal clip's event
+            Assert.False(kit.gameObject.activeSelf);
+            Assert.Same(diglett.transform, kit.transform.parent);
+            bool hit = false;
+            diglett.Tree().RegisterEvent("HitByPlayer", () => hit = true);
+            pc.transform.position = diglett.transform.position + new Vector3(0.3f, 0, 0);
+            Run.Type("frames 2");
+            Assert.True(hit);
+            diglett.DoDamage(100, Vector2.up, 0, 0);
+            diglett.Die();
+            Assert.True(kit.gameObject.activeSelf);
+            Assert.False(((Obj_Base_Item)kit).isLocked);
+            Assert.Same(ObjectManager.Instance.m_staticLayer, kit.transform.parent);
+
+            var spit = (Obj_SpitFire)ObjectManager.Instance.GenerateStaticObjectAndGet("SpitFire", new Vector3(8, 0, 3), "null");
+            LORLEDOR_Object water = ObjectManager.Instance.GenerateStaticObjectAndGet("Water", new Vector3(8, 0, 3.5f), "null");
+            Run.Type("frames 2");
+            Assert.True(water == null);
+            Assert.False(spit.m_fire.activeSelf);
+            Run.Type("frames 300");
+            Assert.True(spit.m_fire.activeSelf);
+            Assert.Empty(Run.Exceptions());
+        }
+    }
+}
