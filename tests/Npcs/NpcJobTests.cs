@@ -200,7 +200,7 @@ namespace LORLEDOR.Tests.Npcs {
             Approach(pc, farmer, new Vector3(0, 0, 0.8f));
             Run.Type("tap PickButton");
             Assert.Equal(new[] { "农夫的委托" }, Options());
-            Run.Type("tap OptionButton(Clone)");
+            Choose(0);
             Assert.Equal(TaskState.Execute, farmer.CurrentTaskState);
             Assert.Same(farmer, TaskManager.Instance.FindTaskByTaskID("Reward00").m_taskPublisher);
             Approach(pc, farmer, new Vector3(0, 0, 0.8f));
@@ -213,7 +213,7 @@ namespace LORLEDOR.Tests.Npcs {
             Approach(pc, doctor, new Vector3(0, 0, -0.8f));
             Run.Type("tap PickButton");
             Assert.Equal(new[] { "花费20金币\n回复40血", "完成" }, Options());
-            Run.Type("tap OptionButton(Clone)");
+            Choose(0);
             Assert.Equal(90, pc.CurrentHp);
             Assert.Equal(10, pc.Money);
             Assert.Empty(Options());
@@ -223,7 +223,8 @@ namespace LORLEDOR.Tests.Npcs {
             trader.InitPublishTask("Reward10");
             doctor.InitTask("Reward10");                         // its target, as MapSceneProvider marks it
             Approach(pc, trader, new Vector3(0, 0, 0.8f));
-            Run.Type("tap PickButton", "tap OptionButton(Clone)");
+            Run.Type("tap PickButton");
+            Choose(0);
             Assert.Equal(TaskState.Execute, trader.CurrentTaskState);
             Assert.True(doctor.TaskSpriteRenderer.gameObject.activeSelf);
             Assert.Equal("医生抢了我的生意，帮我教训他。", ((Transform)Host.Build.Get(trader, "m_dialog")).GetComponentInChildren<Text>().text);
@@ -234,7 +235,7 @@ namespace LORLEDOR.Tests.Npcs {
             Approach(pc, trader, new Vector3(0, 0, 0.8f));
             Run.Type("tap PickButton");
             Assert.Equal(new[] { "完成任务" }, Options());
-            Run.Type("tap OptionButton(Clone)");
+            Choose(0);
             Assert.InRange(pc.Money, 15, 20);                    // TaskDrop1's 5-10 gold
             Assert.False(trader.IsPublisher);
 
