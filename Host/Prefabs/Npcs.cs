@@ -123,7 +123,8 @@ namespace Host {
         public static string Describe(Obj_Base_NPC npc) {
             Behavior tree = npc.GetComponent<Behavior>();
             object Var(string name) { return tree != null ? tree.GetVariable(name)?.GetValue() : null; }
-            var parts = new List<string> { "HP " + Var("currentHP") + "/" + Build.Get(npc, "maxHP") + " (bar " + ((Transform)Build.Get(npc, "m_bloodBar")).localScale.x.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + ")" };
+            var bar = (Transform)Build.Get(npc, "m_bloodBar");
+            var parts = new List<string> { "HP " + Var("currentHP") + "/" + Build.Get(npc, "maxHP") + (bar != null ? " (bar " + bar.localScale.x.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + ")" : "") };
             if (npc.m_isRival) parts.Add("rival");
             if (Var("alarmClass") is int alarm && alarm > 0) parts.Add("alarm " + alarm);
             if (Var("hateClass") is int hate && hate > 0) parts.Add("hate " + hate);
