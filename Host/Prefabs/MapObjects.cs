@@ -14,7 +14,7 @@
 //                     Bottom, Left, Right (Obj_Base_Wall.m_top..., changed when a neighbour breaks)
 //   WoodenWallHalf, WoodenWallWhole   Obj_WoodenWall: a wall that burns (layer Wall, edges)
 //   MetalWallHalf     Obj_MetalWall: the wall that shuts the boss room's door (ActionManager)
-//   DoorHorizontal, DoorVertical   Obj_WoodenDoor (layer Wall) with its "Shadow"
+//   DoorHorizontal, DoorVertical   Obj_WoodenDoor (layer Door: a blow reaches it, and knocks) with its "Shadow"
 //   Good              Obj_Goods: the shop's glass case, with the goods' sprite and its HUD point
 //   OxygenBottle      Obj_OxygenBottle, OxygenGenerator   Obj_OxygenGenerator (with its BloodBar);
 //                     these three and the NPCs carry the hidden target marks TaskSprite and TaskMinimap
@@ -50,8 +50,8 @@ namespace Host {
                 { "WoodenWallHalf", Prefab<Obj_WoodenWall>("WoodenWallHalf", "Wall", true, Wall) },
                 { "WoodenWallWhole", Prefab<Obj_WoodenWall>("WoodenWallWhole", "Wall", true, Wall) },
                 { "MetalWallHalf", Prefab<Obj_MetalWall>("MetalWallHalf", "Wall", true, Wall) },
-                { "DoorHorizontal", Prefab<Obj_WoodenDoor>("DoorHorizontal", "Wall", true, d => Door(d, DoorType.Horizontal)) },
-                { "DoorVertical", Prefab<Obj_WoodenDoor>("DoorVertical", "Wall", true, d => Door(d, DoorType.Vertical)) },
+                { "DoorHorizontal", Prefab<Obj_WoodenDoor>("DoorHorizontal", "Door", true, d => Door(d, DoorType.Horizontal)) },
+                { "DoorVertical", Prefab<Obj_WoodenDoor>("DoorVertical", "Door", true, d => Door(d, DoorType.Vertical)) },
                 { "Good", Prefab<Obj_Goods>("Good", "DestructiveObjects", true, Good) },
                 { "OxygenBottle", Prefab<Obj_OxygenBottle>("OxygenBottle", "DestructiveObjects", true, Marks) },
                 { "OxygenGenerator", Prefab<Obj_OxygenGenerator>("OxygenGenerator", "DestructiveObjects", true, Generator) },

@@ -81,6 +81,8 @@ namespace Host {
         /// <summary>A map object: the component with its SpriteRenderer (showing the sprite) and a unit box.</summary>
         static T Object<T>(GameObject go, string sprite) where T : LORLEDOR_Object {
             T obj = go.AddComponent<T>();
+            // The layer an NPC senses items on (CanSenseItem).
+            if (obj is Obj_Base_Item) go.layer = LayerMask.NameToLayer("Item");
             SpriteRenderer renderer = go.GetComponent<SpriteRenderer>();
             renderer.sprite = new Sprite(sprite);
             Build.Set(obj, "m_spriteRenderer", renderer);

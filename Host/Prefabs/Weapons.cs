@@ -185,6 +185,7 @@ namespace Host {
             return Build.Prefab(name, go => {
                 go.AddComponent<Animator>();
                 T weapon = go.AddComponent<T>();
+                go.layer = LayerMask.NameToLayer("Weapons");   // the layer an NPC senses weapons on (CanSenseItem)
                 SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
                 sprite.sprite = new Sprite(name + "_Weapon_" + name);
                 Build.Set(weapon, "m_spriteRenderer", sprite);

@@ -167,7 +167,7 @@ namespace LORLEDOR.Tests.Editor {
                 Assert.Equal("2", Find<Text>("BuildingCount").text);
 
                 Run.Type("tap Load");
-                Assert.Equal(8, Host.Show.Find("BrowseWindow/Content").childCount);
+                Assert.Equal(9, Host.Show.Find("BrowseWindow/Content").childCount);
                 Run.Type("tap BrowseOption(Clone)");                    // the first: 有氧村-住宅 6×6 1, as CustomMap_1.xml holds it
                 Assert.False(Active("BrowseWindow"));
                 Assert.Equal(36, ObjectManager.Instance.m_backGroundLayer.childCount);
