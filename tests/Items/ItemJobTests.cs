@@ -293,6 +293,7 @@ namespace LORLEDOR.Tests.Items {
 
         [Fact]
         public void J37_TheBossRoomShutsBehindThePlayerTheBossAppearsAndItsDeathOpensTheExit() {
+            Random.InitState(30);                        // the level, and the boss's loot (an aid kit by the exit)
             PlayerController pc = Run.EnterLevel(Multiverse.LORLEDOR.Map.SceneType.EndLand);
             Obj_Trigger[] triggers = Object.FindObjectsOfType<Obj_Trigger>().OrderBy(t => t.triggerType).ToArray();
             Obj_WoodenDoor door = Object.FindObjectsOfType<Obj_WoodenDoor>().OrderBy(d => (d.transform.position - triggers[0].transform.position).sqrMagnitude).First();
@@ -327,7 +328,10 @@ namespace LORLEDOR.Tests.Items {
             boss.Die();                                  // as its tree does at 0 HP: the boss task is done
             Assert.True(exit.isActive);
             pc.transform.position = exit.transform.position + new Vector3(0, 0, -0.8f);
-            Run.Type("frames 2", "tap PickButton", "tap OptionButton(Clone)");   // the exit's one option
+            Run.Type("frames 2");
+            for (int i = 0; i < 5 && !(Ui.m_pickButton.m_object is Obj_Elevator); i++) Run.Type("tap PickButton");   // the boss's loot in reach first
+            Assert.Same(exit, Ui.m_pickButton.m_object);
+            Run.Type("tap PickButton", "tap OptionButton(Clone)");   // the exit's one option
             Assert.IsType<SettlementUI>(UIController.Instance.PeekUIPanel());
             Assert.Empty(Run.Exceptions());
         }

@@ -241,7 +241,7 @@ namespace LORLEDOR.Tests.Npcs {
 
             Bartender bartender = Spawn<Bartender>("Bartender_NPC_Bartender", new Vector3(12, 0, 9.5f));
             Obj_Base_Door door = Object.FindObjectOfType<Obj_Base_Door>();
-            pc.transform.position = door.transform.position + new Vector3(0, 0, -1.2f);
+            pc.transform.position = door.transform.position + new Vector3(0, 0, -0.8f);   // its box fills its tile (z to z + 1), as a wall's
             Run.Type("frames 40", "drag MoveTouchArea 0 400", "tap NormalAttack", "frames 1");   // knock, knock
             Assert.True((bool)bartender.Var("isKnockDoor"));
             Assert.InRange(door.m_currDurability, 25, 27);      // 30, less the punch's 3-5
