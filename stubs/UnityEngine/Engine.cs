@@ -74,7 +74,8 @@ namespace UnityEngine {
                             .OrderBy(g => g.m_scene == s_ddol ? 1 : 0).ToList();
         }
 
-        /// <summary>Empties the world and the clock (for tests): every object goes, scenes stay registered.</summary>
+        /// <summary>Empties the world, the clock and the random sequence, as a new run of the program has them
+        /// (for tests): every object goes, scenes stay registered.</summary>
         public static void Reset() {
             DestroyGameObjects(s_objects.Where(g => !g.m_destroyed && g.m_transform.m_parent == null).ToList());
             s_objects.Clear(); s_unstarted.Clear(); foreach (var l in s_loop.Values) l.Clear(); s_byType.Clear(); s_assignable.Clear(); s_findCache.Clear();
@@ -84,6 +85,7 @@ namespace UnityEngine {
             Exceptions.Clear();
             QuitRequested = false;
             Time.ResetClock();
+            Random.InitState(Random.DefaultSeed);
         }
 
         // ---------------- assets ----------------

@@ -7,7 +7,7 @@ namespace UnityEngine
     // Before any InitState it starts from a fixed seed, so runs repeat.
     public static class Random
     {
-        const int DefaultSeed = 12345;
+        internal const int DefaultSeed = 12345;
         static uint s_x, s_y, s_z, s_w;
         static int s_seed;
 
