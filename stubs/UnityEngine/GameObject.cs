@@ -39,8 +39,6 @@ namespace UnityEngine {
                 return true;
             }
         }
-        [Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-        public bool isStatic { get; set; }
         public string tag { get { return m_tag; } set { m_tag = value; } }
         public int layer { get; set; }
         public Scene scene { get { return new Scene(m_scene); } }
@@ -72,7 +70,6 @@ namespace UnityEngine {
             foreach (Component c in m_components) if (!c.m_destroyed && c.GetType().Name == type) return c;
             return null;
         }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null && !(component is Object o && !o); }
         public T[] GetComponents<T>() { var l = new List<T>(); GetComponents(l); return l.ToArray(); }
         public void GetComponents<T>(List<T> results) {
             results.Clear();
@@ -119,14 +116,6 @@ namespace UnityEngine {
             }
             return null;
         }
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-        public T[] GetComponentsInParent<T>(bool includeInactive) {
-            var l = new List<T>();
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-                if (includeInactive || t.gameObject.activeInHierarchy)
-                    foreach (Component c in t.gameObject.m_components) if (!c.m_destroyed && c is T x) l.Add(x);
-            return l.ToArray();
-        }
 
         // ---- messages ----
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
@@ -136,13 +125,6 @@ namespace UnityEngine {
             if (!Engine.SendMessage(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
-            bool any = false;
-            for (Transform t = m_transform; t != null; t = t.m_parent) any |= Engine.SendMessage(t.gameObject, methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
         public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) {
             bool any = Broadcast(methodName, parameter);
@@ -170,15 +152,9 @@ namespace UnityEngine {
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag) {
             foreach (GameObject go in Engine.LiveObjects()) if (go.activeInHierarchy && go.m_tag == tag) return go;
             return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag) {
-            var l = new List<GameObject>();
-            foreach (GameObject go in Engine.LiveObjects()) if (go.activeInHierarchy && go.m_tag == tag) l.Add(go);
-            return l.ToArray();
         }
     }
 }

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSave = 52, HideAndDontSave = 61 }
 
     public class Object {
         static int s_nextId;
@@ -17,8 +16,6 @@ namespace UnityEngine {
         public string name { get { return GetName(); } set { SetName(value); } }
         internal virtual string GetName() { return m_name ?? ""; }
         internal virtual void SetName(string value) { m_name = value; }
-        public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() { return m_id; }
 
         internal bool Alive { get { return !m_destroyed; } }
 
