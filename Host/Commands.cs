@@ -3,6 +3,8 @@
 //   tap NAME            a finger taps the UI object NAME: pointer down (frame 1), pointer up and click (frame 2)
 //   drag NAME DX DY     a finger drags from NAME by DX, DY pixels: down and begin drag (frame 1), a drag
 //                       event in each of the next 5 frames, then up, click or drop, and end drag (frame 7)
+//   press NAME          a finger goes down on the UI object NAME and stays down (1 frame)
+//   lift NAME           the finger that pressed NAME goes up: pointer up and click (1 frame)
 //   key KEYCODE         the key goes down (frame 1) and up (frame 2)
 //   hold KEYCODE        the key goes down and stays down (1 frame)
 //   release KEYCODE     the key goes up (1 frame)
@@ -39,6 +41,8 @@ namespace Host {
                     case "show": Show.Print(m_out, rest); break;
                     case "tap": Tap(rest); break;
                     case "drag": Drag(words); break;
+                    case "press": { GameObject go = Target(rest); if (go != null) { InputFeed.PointerDown(go); Engine.Step(); } } break;
+                    case "lift": InputFeed.PointerUp(); Engine.Step(); break;
                     case "key": Key(words[1], true); Engine.Step(); Key(words[1], false); Engine.Step(); break;
                     case "hold": Key(words[1], true); Engine.Step(); break;
                     case "release": Key(words[1], false); Engine.Step(); break;

@@ -17,13 +17,8 @@
 //   ThrowPoint    PlayerController.m_throwPointSprite
 //   Interactive   PlayerInteractive with a trigger sphere (PlayerController.m_playerInteract)
 //
-// The animator controller asset is not rebuilt (the stand-in Animator has no graph and no clips).
-// Its state machine behaviours are joined to the states that hold them, so that they run when a
-// state is played: AttackBeginAnimationEvent on "Attack", MeleeAttackEnd and
-// GetInputSequenceAnimationEvent on "AttackDelay" (the swing's recovery, where a queued input is
-// replayed), AttackEndAnimationEvent on "ShootEnd". The clips' own events (AttackEvent.DoThrowAttack,
-// Obj_Punch.EndAttack, Obj_NailGun.DOHoldGun...) and the Attack/Dodge transitions that consume those
-// triggers have no stand-in: the tests play those steps as the clips would.
+// Its animator plays Controllers.Player (the states, the attack states' behaviours and the clips'
+// events); the Punch's plays Controllers.Punch.
 using Multiverse.LORLEDOR;
 using UnityEngine;
 
@@ -53,10 +48,7 @@ namespace Host {
             go.AddComponent<BuffContainer>();         // the acid puddle's poison (AcidPoor) goes on the player's own object
 
             Animator animator = go.AddComponent<Animator>();
-            animator.AddBehaviour(ScriptableObject.CreateInstance<AttackBeginAnimationEvent>(), "Attack");
-            animator.AddBehaviour(ScriptableObject.CreateInstance<MeleeAttackEnd>(), "AttackDelay");
-            animator.AddBehaviour(ScriptableObject.CreateInstance<GetInputSequenceAnimationEvent>(), "AttackDelay");
-            animator.AddBehaviour(ScriptableObject.CreateInstance<AttackEndAnimationEvent>(), "ShootEnd");
+            animator.runtimeAnimatorController = Controllers.Player();
             PlayerController pc = go.AddComponent<PlayerController>();
             go.GetComponent<SpriteRenderer>().sprite = new Sprite("Vampire");
             AttackEvent attack = go.AddComponent<AttackEvent>();
@@ -137,7 +129,7 @@ namespace Host {
             go.transform.localPosition = new Vector3(0, 0, 0.1f);
             BoxCollider box = go.AddComponent<BoxCollider>();
             box.isTrigger = true;
-            go.AddComponent<Animator>();
+            go.AddComponent<Animator>().runtimeAnimatorController = Controllers.Punch();
             Obj_Punch punch = go.AddComponent<Obj_Punch>();
             SpriteRenderer fist = go.GetComponent<SpriteRenderer>();
             fist.sprite = new Sprite("Punch");

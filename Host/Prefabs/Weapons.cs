@@ -11,11 +11,11 @@
 //
 // A weapon is built as it lies on the ground (a pickup takes it into the right hand): its
 // component with its SpriteRenderer (sprite "<Name>_Weapon_<Name>", as ObjectManager names it) and a
-// unit box, an Animator (the weapon's own clips: WeaponStatus), WeaponSpriteSetting (EquipWeapon
+// unit box, an Animator (the weapon's own clips, Controllers.cs: WeaponStatus), WeaponSpriteSetting (EquipWeapon
 // turns it on; it sorts the weapon with the hand), "HandSprite" (the hand drawn holding it while
 // attacking, m_handSpriteRenderer), and its inspector values. A melee weapon's "AttackTrigger" is the
 // box its clips switch on during a swing (AttackTrigger hands the hits to the weapon); it reaches
-// 0.8 around the hand, as the stand-in has no clip to sweep it; its hits knock back. A gun's "Muzzle"
+// 0.8 around the hand, as no clip sweeps it; its hits knock back. A gun's "Muzzle"
 // is where shots leave.
 using System.Collections.Generic;
 using Multiverse.LORLEDOR;
@@ -66,8 +66,7 @@ namespace Host {
                 }) },
                 { "RocketHammer", Weapon<Obj_RocketHammer>("RocketHammer", WeaponType.StrongAttack, 30, w => {
                     Melee(w);
-                    // Short enough that a press held through a typed drag (6 frames) fills it; a tap does not.
-                    w.m_chargeTime = 0.05f;
+                    w.m_chargeTime = 0.6f;
                     w.m_minNormalDamage = 8; w.m_maxNormalDamage = 12;
                     w.m_minStrongDamage = 20; w.m_maxStrongDamage = 30;
                     w.m_normalBackDistance = 0.5f; w.m_strongBackDistance = 1.5f;
@@ -77,7 +76,7 @@ namespace Host {
                 }) },
                 { "RocketSpear", Weapon<Obj_RocketSpear>("RocketSpear", WeaponType.StrongAttack, 30, w => {
                     Melee(w);
-                    w.m_chargeTime = 0.05f;
+                    w.m_chargeTime = 0.6f;
                     w.m_minNormalDamage = 8; w.m_maxNormalDamage = 12;
                     w.m_minStrongDamage = 18; w.m_maxStrongDamage = 26;
                     w.m_normalBackDistance = 0.5f; w.m_strongBackDistance = 1.2f;
@@ -85,7 +84,7 @@ namespace Host {
                 }) },
                 { "DoubleBlade", Weapon<Obj_DoubleBlade>("DoubleBlade", WeaponType.StrongAttack, 30, w => {
                     Melee(w);
-                    w.m_chargeTime = 0.05f;
+                    w.m_chargeTime = 0.6f;
                     w.m_minNormalDamage = 6; w.m_maxNormalDamage = 9;
                     w.m_minStrongDamage = 14; w.m_maxStrongDamage = 20;
                     w.m_normalBackDistance = 0.3f; w.m_strongBackDistance = 1f;
@@ -222,6 +221,7 @@ namespace Host {
             trigger.AddComponent<AttackTrigger>();
             weapon.m_attackTrigger = box;
             weapon.m_attackEffect = AttackEffect.KnockBack;
+            weapon.GetComponent<Animator>().runtimeAnimatorController = Controllers.Melee(weapon.m_weaponName, weapon.m_weaponType == WeaponType.StrongAttack, weapon is Obj_RocketHammer || weapon is Obj_DoubleBlade);
         }
 
         /// <summary>A gun: its bullet and muzzle flash pools, the muzzle, the sprite it turns.</summary>
@@ -230,6 +230,7 @@ namespace Host {
             gun.m_muzzleFlash = flash;
             gun.m_attackEffect = AttackEffect.KnockBack;
             gun.m_knockBackDistance = 0.5f;
+            gun.GetComponent<Animator>().runtimeAnimatorController = gun is Obj_NailGun ? Controllers.NailGun() : Controllers.Flamer();
             Build.Set(gun, "m_muzzleFlashPosition", Build.Object("Muzzle", gun.transform).transform);
             Build.Set(gun, "SpriteTransform", gun.transform);
         }

@@ -202,7 +202,7 @@ namespace Multiverse.LORLEDOR
             base.StartStrongAttack();
             MoveToAttackHand();
             m_animator.SetInteger("WeaponStatus", 2);
-            m_attackEvent.m_playerCtrl.AnimationController.SetAnimation(AnimationType.Attack);
+            m_attackEvent.m_playerCtrl.AnimationController.SetAnimation(AnimationType.Attack, 1);
             MonoSingleton<AudioManager>.Instance.PlaySound(m_weaponName + "_SpecialAttack");
         }
 

@@ -1,21 +1,19 @@
-// Stand-in for Unity: Animator, AnimatorStateInfo, RuntimeAnimatorController and StateMachineBehaviour.
-// There is no controller graph and there are no clips (so no animation events fire). The Animator is
-// a store of parameters (bools, ints, floats; a trigger is a bool that SetTrigger sets and that stays
-// true, as GetBool reads it, until ResetTrigger, SetBool(false) or the next state change consumes it)
-// and a record, per layer, of the state that Play/CrossFade last asked for. As in Unity the change
-// takes effect at the animator's update, once a frame after Update (Engine.AfterUpdate): then the
-// old state's behaviours get OnStateExit, pending triggers are consumed, and the new state's
-// behaviours get OnStateEnter. A state's normalizedTime advances by deltaTime * speed over an
-// assumed length of 1 s while the animator is enabled. StateMachineBehaviours are added by the Host
-// (as the controller asset would hold them) with AddBehaviour; without a graph, one added with no
-// state name is attached to every state.
+// Stand-in for Unity: Animator, AnimatorStateInfo and StateMachineBehaviour. The Animator is a store
+// of parameters (bools, ints, floats; a trigger is a bool that SetTrigger sets and that stays true, as
+// GetBool reads it, until a transition that it fires, ResetTrigger or SetBool(false) consumes it) and
+// plays its controller (AnimatorController.cs: the data that the Host declares for Unity's controller
+// asset and clips). Once a frame after Update (Engine.AfterUpdate), while the animator is enabled,
+// each layer's state advances by deltaTime * speed; its clip's events and values fall due, then the
+// first transition whose conditions hold (Any State's first) leaves the state: the old state's
+// behaviours get OnStateExit, what its clip set goes back to false, and the new state starts with
+// OnStateEnter and the clip's values and events at time 0. Play asks for a state, which is entered at
+// that update. An animator without a controller only records the state that Play asks for and
+// consumes the pending triggers when it changes.
 using System;
 using System.Collections.Generic;
 using System.Text;
 
 namespace UnityEngine {
-    public class RuntimeAnimatorController : Object { }
-
     public abstract class StateMachineBehaviour : ScriptableObject {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
@@ -24,29 +22,27 @@ namespace UnityEngine {
 
     public struct AnimatorStateInfo {
         internal string m_name, m_fullPath;
-        internal float m_normalizedTime;
+        internal float m_normalizedTime, m_length;
 
         public bool IsName(string name) { return m_name != null && (name == m_name || name == m_fullPath); }
         public int shortNameHash { get { return Animator.StringToHash(m_name ?? ""); } }
         public int fullPathHash { get { return Animator.StringToHash(m_fullPath ?? ""); } }
         public float normalizedTime { get { return m_normalizedTime; } }
-        /// <summary>Every state is taken to last 1 s.</summary>
-        public float length { get { return Animator.StateLength; } }
+        /// <summary>The clip's length; a state without a clip is taken to last 1 s.</summary>
+        public float length { get { return m_length; } }
     }
 
     public sealed class Animator : Behaviour {
-        internal const float StateLength = 1f;
-
         sealed class Layer {
             public string state, pending;
+            public AnimatorState node;
             public float time, pendingTime;
             public bool hasPending;
+            public float Length { get { return node != null && node.motion != null && node.motion.length > 0 ? node.motion.length : 1f; } }
         }
 
         float m_speed = 1f;
         RuntimeAnimatorController m_controller;
-        List<StateMachineBehaviour> m_behaviours = new List<StateMachineBehaviour>();
-        List<string> m_behaviourStates = new List<string>();
         readonly Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
         readonly Dictionary<string, int> m_ints = new Dictionary<string, int>();
         readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
@@ -63,12 +59,6 @@ namespace UnityEngine {
         public float speed { get { return m_speed; } set { m_speed = value; } }
         public RuntimeAnimatorController runtimeAnimatorController { get { return m_controller; } set { m_controller = value; } }
 
-        /// <summary>For the Host: attaches a behaviour to a state (to every state when stateName is null).</summary>
-        public void AddBehaviour(StateMachineBehaviour behaviour, string stateName = null) {
-            m_behaviours.Add(behaviour);
-            m_behaviourStates.Add(stateName);
-        }
-
         // ---- parameters ----
         public bool GetBool(string name) { return m_bools.TryGetValue(name, out bool v) && v; }
         public void SetBool(string name, bool value) {
@@ -77,7 +67,10 @@ namespace UnityEngine {
         }
         public void SetTrigger(string name) { m_bools[name] = true; m_triggers.Add(name); }
         public void ResetTrigger(string name) { m_bools[name] = false; m_triggers.Remove(name); }
-        public int GetInteger(string name) { return m_ints.TryGetValue(name, out int v) ? v : 0; }
+        public int GetInteger(string name) {
+            if (m_ints.TryGetValue(name, out int v)) return v;
+            return m_controller != null && m_controller.m_intDefaults.TryGetValue(name, out v) ? v : 0;
+        }
         public void SetInteger(string name, int value) { m_ints[name] = value; }
         public float GetFloat(string name) { return m_floats.TryGetValue(name, out float v) ? v : 0f; }
         public void SetFloat(string name, float value) { m_floats[name] = value; }
@@ -98,10 +91,13 @@ namespace UnityEngine {
             l.pendingTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
             l.hasPending = true;
         }
-        /// <summary>Without clips a cross-fade is a cut to the state.</summary>
+        /// <summary>Without blending a cross-fade is a cut to the state.</summary>
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity) {
             Play(stateName, layer, normalizedTimeOffset);
         }
+
+        /// <summary>For the Host's show: the state that a layer plays.</summary>
+        public string StateName(int layerIndex) { return GetLayer(layerIndex).state; }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) {
             return Info(GetLayer(layerIndex), layerIndex < 0 ? 0 : layerIndex);
@@ -111,7 +107,7 @@ namespace UnityEngine {
             string layerName = index == 0 ? "Base Layer" : "Layer " + index;
             return new AnimatorStateInfo {
                 m_name = l.state, m_fullPath = l.state == null ? null : layerName + "." + l.state,
-                m_normalizedTime = l.time / StateLength
+                m_normalizedTime = l.time / l.Length, m_length = l.Length
             };
         }
 
@@ -128,35 +124,109 @@ namespace UnityEngine {
         static void UpdateAll() {
             foreach (Object o in Engine.FindAll(typeof(Animator), false)) {
                 var a = (Animator)o;
-                if (a.m_enabled) a.UpdateStates(Time.deltaTime);
+                if (a.m_enabled && a.m_gameObject.activeInHierarchy) a.UpdateStates(Time.deltaTime);
             }
         }
 
         void UpdateStates(float dt) {
-            for (int i = 0; i < m_layers.Count; i++) {
-                Layer l = m_layers[i];
-                if (l.hasPending) {
+            int count = m_controller != null ? m_controller.m_layers.Count : m_layers.Count;
+            for (int i = 0; i < count; i++) {
+                Layer l = GetLayer(i);
+                if (m_controller == null) {
+                    if (!l.hasPending) { if (l.state != null) l.time += dt * m_speed; continue; }
                     l.hasPending = false;
-                    if (l.state != null) Notify(l.state, Info(l, i), i, (b, info, layer) => b.OnStateExit(this, info, layer));
                     foreach (string t in m_triggers) m_bools[t] = false;
                     m_triggers.Clear();
                     l.state = l.pending;
-                    l.time = l.pendingTime * StateLength;
-                    Notify(l.state, Info(l, i), i, (b, info, layer) => b.OnStateEnter(this, info, layer));
-                    if (m_destroyed || !m_enabled) return;
-                } else if (l.state != null) {
-                    l.time += dt * m_speed;
-                    Notify(l.state, Info(l, i), i, (b, info, layer) => b.OnStateUpdate(this, info, layer));
+                    l.time = l.pendingTime;
+                    continue;
                 }
+                if (l.hasPending) {
+                    l.hasPending = false;
+                    AnimatorState asked = m_controller.Find(l.pending, i);
+                    if (asked != null) Enter(l, i, asked, l.pendingTime);
+                } else if (l.node == null) {
+                    Enter(l, i, m_controller.m_layers[i][0], 0f);
+                } else {
+                    float from = l.time;
+                    l.time += dt * m_speed;
+                    Clip(l.node.motion, from, l.time);
+                    if (!Alive()) return;
+                    Notify(l, i, (b, info, layer) => b.OnStateUpdate(this, info, layer));
+                    AnimatorTransition next = Next(l, i);
+                    if (next != null) {
+                        foreach (var c in next.conditions) if (c.mode == 0 && m_triggers.Remove(c.parameter)) m_bools[c.parameter] = false;
+                        Enter(l, i, next.destination, 0f);
+                    }
+                }
+                if (!Alive()) return;
             }
         }
 
-        void Notify(string state, AnimatorStateInfo info, int layer, Action<StateMachineBehaviour, AnimatorStateInfo, int> call) {
-            for (int i = 0; i < m_behaviours.Count; i++) {
-                StateMachineBehaviour b = m_behaviours[i];
-                string on = i < m_behaviourStates.Count ? m_behaviourStates[i] : null;
-                if (b == null || on != null && on != state) continue;
-                try { call(b, info, layer); }
+        bool Alive() { return !m_destroyed && m_enabled && m_gameObject != null && m_gameObject.activeInHierarchy; }
+
+        AnimatorTransition Next(Layer l, int index) {
+            foreach (AnimatorTransition t in m_controller.m_anyState[index])
+                if (t.destination != l.node && Holds(t, l)) return t;
+            foreach (AnimatorTransition t in l.node.transitions)
+                if (Holds(t, l)) return t;
+            return null;
+        }
+
+        bool Holds(AnimatorTransition t, Layer l) {
+            if (t.exitTime >= 0 && l.time < t.exitTime * l.Length) return false;
+            foreach (var c in t.conditions) {
+                bool holds = c.mode == 0 ? GetBool(c.parameter) : c.mode == 1 ? !GetBool(c.parameter) : GetInteger(c.parameter) == c.value;
+                if (!holds) return false;
+            }
+            return true;
+        }
+
+        void Enter(Layer l, int index, AnimatorState state, float normalizedTime) {
+            if (l.node != null) {
+                Notify(l, index, (b, info, layer) => b.OnStateExit(this, info, layer));
+                if (l.node.motion != null)
+                    foreach (var k in l.node.motion.keys) if (k.property != null) Apply(k.property, false);
+            }
+            l.node = state;
+            l.state = state.name;
+            l.time = normalizedTime * l.Length;
+            Notify(l, index, (b, info, layer) => b.OnStateEnter(this, info, layer));
+            if (Alive()) Clip(state.motion, l.time - 1e-6f, l.time);
+        }
+
+        /// <summary>The clip's events and values that fall due after `from` up to `to` (seconds since the state began), in time order.</summary>
+        void Clip(AnimationClip clip, float from, float to) {
+            if (clip == null) return;
+            var due = new List<(float time, int order)>();
+            for (int k = 0; k < clip.keys.Count; k++) {
+                float t = clip.keys[k].time;
+                if (!clip.isLooping || clip.length <= 0) { if (t > from && t <= to) due.Add((t, k)); continue; }
+                for (float c = Mathf.Max(0f, Mathf.Floor(from / clip.length) * clip.length); c + t <= to; c += clip.length)
+                    if (c + t > from) due.Add((c + t, k));
+            }
+            due.Sort();
+            foreach (var d in due) {
+                var key = clip.keys[d.order];
+                if (key.property != null) Apply(key.property, key.value);
+                else m_gameObject.SendMessage(key.function, key.parameter, SendMessageOptions.RequireReceiver);
+                if (!Alive()) return;
+            }
+        }
+
+        void Apply(string property, bool value) {
+            int slash = property.LastIndexOf('/');
+            if (slash < 0) { SetBool(property, value); return; }
+            Transform child = transform.Find(property.Substring(0, slash));
+            if (child == null) return;
+            Collider collider = child.GetComponent<Collider>();
+            if (collider != null) collider.enabled = value;
+            else if (child.GetComponent<Behaviour>() is Behaviour behaviour) behaviour.enabled = value;
+        }
+
+        void Notify(Layer l, int index, Action<StateMachineBehaviour, AnimatorStateInfo, int> call) {
+            foreach (StateMachineBehaviour b in l.node.behaviours.ToArray()) {
+                try { call(b, Info(l, index), index); }
                 catch (Exception e) { Engine.LogException(e); }
             }
         }

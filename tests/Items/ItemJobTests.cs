@@ -9,8 +9,8 @@ using static LORLEDOR.Tests.Player.PlayerStage;
 
 namespace LORLEDOR.Tests.Items {
     /// <summary>The inventory, weapon, item and map-object jobs (J30-J37), each from the player standing in a
-    /// level (PlayerStage.Start) through the HUD. Where only a clip would go on (the stand-in animator has
-    /// no clips), the test makes the clip's call, as the player's tests do.</summary>
+    /// level (PlayerStage.Start) through the HUD; the weapons' clips (Host/Prefabs/Controllers.cs) swing,
+    /// shoot and throw.</summary>
     public class ItemJobTests : World {
         [Fact]
         public void J30_TheNearestObjectIsPickedBoughtOrUsedThroughThePickButton() {
@@ -85,8 +85,7 @@ namespace LORLEDOR.Tests.Items {
             Assert.Equal(RoleState.Attack, pc.State());
             Assert.Same(spear, pc.m_attackEvent.m_weapon);
             Assert.Same(spear, Ui.m_weaponButtons[0].m_object);
-            pc.Anim().Play("AttackDelay");               // the swing's recovery: the queued equip
-            Run.Type("frames 1");
+            Run.Type("frames 100");                      // the swing (in bullet time) ends: the queued equip
             Assert.IsType<Obj_Punch>(pc.m_attackEvent.m_weapon);
             Assert.False(spear.gameObject.activeSelf);
             Assert.True(Active("NormalAttack"));
@@ -136,9 +135,7 @@ namespace LORLEDOR.Tests.Items {
             wall.transform.localScale = new Vector3(0.1f, 1, 1);
 
             Vector3 was = front.transform.position;
-            Run.Type("tap NormalAttack");
-            tachi.m_attackTrigger.enabled = true;        // the swing clip's hit frames
-            Run.Type("frames 10");
+            Run.Type("tap NormalAttack", "frames 10");   // the swing clip's hit frames
             int damage = 50 - Hp(front);
             Assert.InRange(damage, 8, 10);               // the combo's first cut
             Assert.Equal(50, Hp(hidden));                // behind the wall
@@ -148,24 +145,18 @@ namespace LORLEDOR.Tests.Items {
             Assert.True(front.transform.position.z < was.z - 0.05f);   // knocked back
             Assert.NotNull(front.transform.Find("TachiHit(Clone)"));
 
-            pc.Anim().Play("AttackDelay");               // the swing's end, as in the player's tests
-            Run.Type("frames 1");
-            pc.Anim().Play("Idle");
-            tachi.EndAttack();
+            Run.Type("frames 30");                       // the swing's end
             Obj_NailGun gun = Pick<Obj_NailGun>("NailGun");   // into the first free slot
             Run.Type("frames 30", "tap WeaponInventory", "tap Weapon1", "tap ArmsCloseArea", "frames 8");
             Assert.Same(gun, pc.m_attackEvent.m_weapon);
             Assert.True(Active("AutoFire"));
             front.transform.position = Beside(0, -2f);
-            InputFeed.PointerDown(Host.Show.Find("AutoFire").gameObject);   // the finger stays on the button
-            Run.Type("frames 1");
-            gun.DoHit();                                 // the firing clip's shot
+            Run.Type("press AutoFire", "frames 7");      // the firing clip's first shot
             BulletController nail = Object.FindObjectOfType<BulletController>();
-            Run.Type("frames 30");
+            Run.Type("lift AutoFire", "frames 30");
             Assert.InRange(50 - damage - Hp(front), 4, 6);
             Assert.False(nail.gameObject.activeSelf);    // back in the pool
             Assert.Equal(39, gun.m_currDurability);
-            InputFeed.PointerUp();
             Assert.Empty(Run.Exceptions());
         }
 
@@ -278,8 +269,7 @@ namespace LORLEDOR.Tests.Items {
             var second = Place<Obj_WoodenWall>("WoodenWallHalf_Wall_WoodenWall_Horizontal", Beside(4, -0.5f));
             var table = Place<Obj_Combustible_Table>("DecoratorBreakble3_Decorator_Table_1", Beside(5, 0));
             Run.Type("drag ThrowTouchArea 135 0");       // aimed 3 to the right, at the first wall
-            pc.m_attackEvent.DoThrowAttack();            // the throw clip's event
-            Run.Type("frames 45");                       // it lands and bursts into burning pieces
+            Run.Type("frames 60");                       // the throw clip lets go; it lands and bursts into burning pieces
             Assert.True(first.isBurning);
             Assert.NotNull(first.transform.Find("Fire(Clone)"));
             Assert.False(table.isBurning);               // out of the pieces' reach

@@ -46,15 +46,9 @@ namespace LORLEDOR.Tests.Items {
             Npc(Beside(0, -0.8f));
             Npc(Beside(0.8f, 0));
             for (int swing = 0; swing < 2; swing++) {
-                Run.Type("tap NormalAttack");
-                bottle.m_attackTrigger.enabled = true;   // the clip's hit frames: both enemies in reach
-                Run.Type("frames 1");
+                Run.Type("tap NormalAttack", "frames 10");   // the clip's hit frames: both enemies in reach
                 Assert.Equal(1 - swing, bottle.m_currDurability);
-                pc.Anim().Play("AttackDelay");           // the swing's end
-                Run.Type("frames 1");
-                pc.Anim().Play("Idle");
-                if (swing == 0) bottle.EndAttack();
-                Run.Type("frames 20");
+                Run.Type("frames 30");
             }
             Assert.True(bottle == null);                 // broken: gone once its last swing ended
             Assert.IsType<Obj_Punch>(pc.m_attackEvent.m_weapon);
@@ -69,8 +63,7 @@ namespace LORLEDOR.Tests.Items {
             Vector3 end = Beside(3, 0);
             Obj_Base_NPC near = Npc(end + new Vector3(0, 0, 0.8f)), far = Npc(end + new Vector3(0, 0, -1.6f));
             Run.Type("drag ThrowTouchArea 135 0");
-            pc.m_attackEvent.DoThrowAttack();
-            Run.Type("frames 100");                      // 1.5 s: it goes off, range 2
+            Run.Type("frames 112");                      // thrown, then 1.5 s: it goes off, range 2
             int nearLoss = 50 - Hp(near), farLoss = 50 - Hp(far);
             Assert.InRange(nearLoss, 12, 17);            // 20-29 × (1 - 0.8 / 2)
             Assert.InRange(farLoss, 4, 5);               // 20-29 × (1 - 1.6 / 2)
@@ -90,8 +83,7 @@ namespace LORLEDOR.Tests.Items {
             PlayerController pc = Start();
             Obj_Boomerang boomerang = Pick<Obj_Boomerang>("Boomerang");
             Obj_Base_NPC npc = Npc(Beside(2, 0));
-            Run.Type("drag ThrowTouchArea 135 0");
-            pc.m_attackEvent.DoThrowAttack();            // the throw clip's event
+            Run.Type("drag ThrowTouchArea 135 0", "frames 15");   // the throw clip's event
             Assert.False(boomerang.canSwitch);           // no swapping while it flies
             Assert.False(boomerang.sprite.enabled);
             Run.Type("frames 110");
@@ -108,12 +100,8 @@ namespace LORLEDOR.Tests.Items {
             var wall = Place<Obj_WoodenWall>("WoodenWallHalf_Wall_WoodenWall_Horizontal", Beside(1.5f, -0.5f));
             var next = Place<Obj_WoodenWall>("WoodenWallHalf_Wall_WoodenWall_Horizontal", Beside(2.5f, -0.5f));
             Run.Type("drag MoveTouchArea 400 0", "frames 1");   // facing the wall
-            InputFeed.PointerDown(Host.Show.Find("AutoFire").gameObject);
-            Run.Type("frames 1");
-            flamer.DoHit();                              // the firing clip's flame: +40
-            Run.Type("frames 1");
+            Run.Type("tap AutoFire", "frames 7");        // the firing clip's flame: +40
             Assert.Equal(30f, wall.temperature);         // and at once 10 back toward 0
-            InputFeed.PointerUp();
             Run.Type("frames 240");
             Assert.Equal(0f, wall.temperature);
             Assert.Equal(59, flamer.m_currDurability);

@@ -10,9 +10,8 @@ using static LORLEDOR.Tests.Player.PlayerStage;
 
 namespace LORLEDOR.Tests.Player {
     /// <summary>The player's jobs (J21-J29), each from PlayerStage.Start through the HUD as a player uses
-    /// it. Where only the animator's clips or transitions would go on (the stand-in has no controller
-    /// graph), the test plays that step as the clip does: a state entered (Play, which runs the state
-    /// machine behaviours joined to it) or the clip's event method called.</summary>
+    /// it; the animators play the Host's controllers (Host/Prefabs/Controllers.cs), whose clips end the
+    /// swings, throws, shots and dodges.</summary>
     public class PlayerJobTests : World {
         [Fact]
         public void J21_TheJoystickMovesThePlayerAndReleasingStopsIt() {
@@ -49,29 +48,19 @@ namespace LORLEDOR.Tests.Player {
             Assert.Equal(CurrentDir.DownLeft, pc.m_curAttackDir);
             Assert.Equal(-0.707f, pc.m_attackDir.x, 2);
             Assert.Equal(0, pc.Anim().GetInteger("AttackType"));
-            Assert.True(pc.Anim().GetBool("Attack"));
+            Assert.True(pc.Anim().GetBool("IsAttacking"));   // the swing's state
             Obj_Punch punch = pc.GetComponentInChildren<Obj_Punch>();
             Assert.Same(pc.m_attackEvent.m_hand.transform, punch.transform.parent);
             Assert.True(punch.GetComponent<BoxCollider>().enabled);
 
             Run.Type("tap NormalAttack");                // mid-swing: queued
             Assert.Single(UIManager.Instance.m_inputSequence);
-            pc.Anim().Play("Attack");                    // the swing's state (AttackBeginAnimationEvent)
-            Run.Type("frames 1");
-            Assert.True(pc.Anim().GetBool("IsAttacking"));
-            pc.Anim().Play("AttackDelay");               // its recovery: MeleeAttackEnd, then the queued press
-            Run.Type("frames 1");
+            Run.Type("frames 15");                       // the punch's clip ends it; the recovery replays the press
             Assert.Equal(RoleState.Attack, pc.State());
             Assert.Empty(UIManager.Instance.m_inputSequence);
-            Assert.True(pc.Anim().GetBool("Attack"));
+            Assert.True(pc.Anim().GetBool("IsAttacking"));
 
-            pc.Anim().Play("Attack");                    // the second swing, its recovery (nothing queued), back to idle
-            Run.Type("frames 1");
-            pc.Anim().Play("AttackDelay");
-            Run.Type("frames 1");
-            pc.Anim().Play("Idle");
-            punch.EndAttack();                           // the punch clip's last event
-            Run.Type("frames 1");
+            Run.Type("frames 40");                       // the second swing, its recovery (nothing queued), back to idle
             Assert.Equal(RoleState.Idle, pc.State());
             Assert.Equal(MoveState.Normal, pc.CurrRoleFSMMgr.CurrMoveStateEnum);
             Assert.Same(pc.m_attackEvent.m_rightHand.transform, punch.transform.parent);
@@ -89,23 +78,22 @@ namespace LORLEDOR.Tests.Player {
             Run.Type("tap StrongAttack");                // released before the charge is full: a normal swing
             Assert.Equal(RoleState.Attack, pc.State());
             Assert.Equal(0, pc.Anim().GetInteger("AttackType"));
-            pc.Anim().Play("AttackDelay");
-            Run.Type("frames 1");
-            pc.Anim().Play("Idle");
-            hammer.EndAttack();
-            Run.Type("frames 1");
+            Run.Type("frames 40");
             Assert.Equal(RoleState.Idle, pc.State());
 
             Vector3 from = pc.transform.position;
-            Run.Type("drag StrongAttack 0 0");           // held six frames: charged
+            Run.Type("press StrongAttack", "frames 40", "lift StrongAttack");   // held past the charge time
             Assert.Equal(RoleState.Attack, pc.State());
-            Assert.True(pc.Anim().GetBool("Attack"));
+            Assert.Equal(1, pc.Anim().GetInteger("AttackType"));
             Assert.Equal(2, hammer.GetComponent<Animator>().GetInteger("WeaponStatus"));
             Assert.Equal(hammer.m_minStrongDamage, hammer.MinDamage);
             Assert.False(pc.m_chargeAnimator.gameObject.activeSelf);
             Assert.Equal(0f, pc.CurrRoleFSMMgr.AccelerationAmount);
             Run.Type("frames 5");                        // the strong attack's dash, toward the facing (down)
             Assert.True(pc.transform.position.z < from.z - 0.2f);
+            Run.Type("frames 40");                       // the strike's clip ends it
+            Assert.Equal(RoleState.Idle, pc.State());
+            Assert.Equal(hammer.m_minNormalDamage, hammer.MinDamage);
             Assert.Empty(Run.Exceptions());
         }
 
@@ -121,8 +109,7 @@ namespace LORLEDOR.Tests.Player {
             Assert.InRange(coolDown.fillAmount, 0.15f, 0.25f);
             Assert.Equal(Color.white, coolDown.color);
 
-            pc.Anim().Play("Dodge");                     // the Dodge transition takes the trigger; the clip ends
-            Run.Type("frames 2");
+            Run.Type("frames 12");                       // the dodge's clip ends
             Assert.Equal(RoleState.Idle, pc.State());
             Assert.Equal(Vector3.zero, pc.Rigidbody.velocity);
             Assert.Equal(0f, pc.CurrRoleFSMMgr.AccelerationAmount);
@@ -150,7 +137,7 @@ namespace LORLEDOR.Tests.Player {
             Assert.Equal(RoleState.Attack, pc.State());
             Assert.Equal((int)WeaponType.Throw, pc.Anim().GetInteger("AttackType"));
 
-            pc.m_attackEvent.DoThrowAttack();            // the throw clip's event
+            Run.Type("frames 15");                       // the throw clip's event lets go
             Assert.Equal(2, grenade.m_currDurability);
             GrenadeController flying = Object.FindObjectOfType<GrenadeController>();
             Run.Type("frames 60");
@@ -167,12 +154,10 @@ namespace LORLEDOR.Tests.Player {
             Transform arm = pc.m_weaponTr;
             GameObject enemy = Enemy(pc.transform.position + new Vector3(1.5f, 0, 1.5f));
 
-            InputFeed.PointerDown(Host.Show.Find("AutoFire").gameObject);   // the finger stays on the button
-            Run.Type("frames 1");
+            Run.Type("press AutoFire");
             Assert.Equal(RoleState.Attack, pc.State());
             Assert.Equal(2, pc.Anim().GetInteger("AttackType"));
-            gun.DOHoldGun();                             // the firing clip's event
-            Run.Type("frames 1");
+            Run.Type("frames 6");                        // the firing clip holds the gun
             Assert.Equal(RoleState.HoldGun, pc.State());
             Assert.Equal(CurrentDir.UpRight, pc.m_lastDir);
             Assert.Equal(315f, arm.localEulerAngles.z, 1);
@@ -184,11 +169,10 @@ namespace LORLEDOR.Tests.Player {
             Assert.Equal(90f, arm.localEulerAngles.z, 1);
             Assert.Equal(-0.2f, arm.localPosition.z, 3);
 
-            InputFeed.PointerUp();                       // EndHold; then the firing clip ends
-            pc.Anim().Play("ShootEnd");
-            Run.Type("frames 2");
+            Run.Type("frames 20", "lift AutoFire", "frames 8");   // a nail a cycle, then EndHold
             Assert.Equal(RoleState.Idle, pc.State());
             Assert.Equal(-1, gun.GetComponent<Animator>().GetInteger("WeaponStatus"));
+            Assert.Equal(38, gun.m_currDurability);      // two nails
             Assert.Empty(Run.Exceptions());
         }
 

@@ -63,8 +63,7 @@ namespace LORLEDOR.Tests.Player {
             Run.Type("tap Dodge");
             pc.DoDamageToSelf(30, Vector2.up);
             Assert.Equal(100, pc.CurrentHp);
-            pc.Anim().Play("Dodge");
-            Run.Type("frames 2");
+            Run.Type("frames 25");                       // the dodge's clip ends
             Common.Instance.m_isLockHp = true;
             pc.DoDamageToSelf(30, Vector2.up);
             Assert.Equal(100, pc.CurrentHp);
@@ -96,8 +95,7 @@ namespace LORLEDOR.Tests.Player {
             Run.Type("frames 2", "tap StartText", "frames 15", "tap StartGame", "frames 3");
             PlayerController pc = UIManager.Instance.m_playerController;
             Obj_Grenade grenade = Equip<Obj_Grenade>("Grenade");
-            Run.Type("drag ThrowTouchArea 135 0");
-            pc.m_attackEvent.DoThrowAttack();
+            Run.Type("drag ThrowTouchArea 135 0", "frames 15");
             Assert.Equal(2, grenade.m_currDurability);
             Assert.Single(Object.FindObjectsOfType<GrenadeController>());
             Assert.Empty(Run.Exceptions());
