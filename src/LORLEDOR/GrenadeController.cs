@@ -159,8 +159,9 @@ namespace Multiverse.LORLEDOR
 
                 Vector3 dir = _colliders[i].transform.position - transform.position;
                 // The falloff is linear in the distance: with m_range 2 and 100 damage a target 1
-                // away takes 50 and one at the centre 100.
-                int damage = (int)(m_explosionDamge * (1 - dir.magnitude / m_range));
+                // away takes 50 and one at the centre 100; one whose centre lies beyond the range
+                // (its collider reaches in) takes none.
+                int damage = (int)(m_explosionDamge * Mathf.Max(0, 1 - dir.magnitude / m_range));
                 dir.Normalize();
                 if (go is PlayerController || go is Obj_Base_NPC)
                 {

@@ -61,12 +61,13 @@ namespace LORLEDOR.Tests.Items {
             PlayerController pc = Start();
             Pick<Obj_Grenade>("Grenade");
             Vector3 end = Beside(3, 0);
-            Obj_Base_NPC near = Npc(end + new Vector3(0, 0, 0.8f)), far = Npc(end + new Vector3(0, 0, -1.6f));
+            Obj_Base_NPC near = Npc(end + new Vector3(0, 0, 0.8f)), far = Npc(end + new Vector3(0, 0, -1.6f)), edge = Npc(end + new Vector3(2.2f, 0, 0));
             Run.Type("drag ThrowTouchArea 135 0");
             Run.Type("frames 112");                      // thrown, then 1.5 s: it goes off, range 2
             int nearLoss = 50 - Hp(near), farLoss = 50 - Hp(far);
             Assert.InRange(nearLoss, 12, 17);            // 20-29 × (1 - 0.8 / 2)
             Assert.InRange(farLoss, 4, 5);               // 20-29 × (1 - 1.6 / 2)
+            Assert.Equal(50, Hp(edge));                  // its centre beyond the range: no heal
 
             var bottle = Place<Obj_OxygenBottle>("OxygenBottle_Decorator_OxygenBottle", far.transform.position + new Vector3(-1.5f, 0, 0));
             Run.Type("frames 1");
