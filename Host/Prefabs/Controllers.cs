@@ -12,11 +12,12 @@
 //                -1 none); the swing switches its "AttackTrigger" on and ends with EndAttack or
 //                EndStrongAttack; the nail gun's DOHoldGun and DoHit, the flamer's DoHoldAttack, DoHit
 //                and CheckToRemoveWeapon.
+//   NPCs and their skill objects   NpcControllers.cs.
 using UnityEngine;
 using Multiverse.LORLEDOR;
 
 namespace Host {
-    public static class Controllers {
+    public static partial class Controllers {
         /// <summary>The player's: a swing lasts until its weapon's clip ends (WeaponAttackFinish), a throw for its clip.</summary>
         public static RuntimeAnimatorController Player() {
             var c = new RuntimeAnimatorController("Player");

@@ -8,7 +8,7 @@
 //     name, the NPC's class with its inspector values (maxHP, the healers' price...), BehaviorTree
 //     holding the variables the class and its tasks read (Variables), NavMeshAgent (updateRotation
 //     false), Rigidbody (drag, for the knockbacks), CapsuleCollider (what the player's blows and
-//     interaction trigger meet), Animator, AnimationController (flicker and super-armour materials),
+//     interaction trigger meet), Animator (Controllers.Npc), AnimationController (flicker and super-armour materials),
 //     BuffContainer (BuffSystem's buffs go on the NPC's own object).
 //   Body         the sprite that moves on knockback (Obj_Base_NPC.m_body, AnimationController.m_body),
 //                with a box on layer NPCCollider (the player's aim sees the NPC through it)
@@ -139,6 +139,7 @@ namespace Host {
             go.tag = IsMonster(type) ? "Enemy" : "NPC";
             go.layer = LayerMask.NameToLayer("NPC");
             Animator animator = go.AddComponent<Animator>();
+            animator.runtimeAnimatorController = Controllers.Npc(type);
             var npc = (Obj_Base_NPC)go.AddComponent(type);
             SpriteRenderer renderer = go.GetComponent<SpriteRenderer>();
             renderer.sprite = new Sprite(sprite);
@@ -199,7 +200,13 @@ namespace Host {
                 Build.Set(npc, "m_spinWebPrefab", Projectile<Skill_SpinWeb>("SpinWeb", "m_webLastTime"));
                 Build.Set(npc, "m_webFlySpeed", 4f);
             }
-            if (npc is Sloth) ((Sloth)npc).attackHand = Hitbox<NPCAttackTrigger>("AttackHand", t).gameObject;
+            if (npc is Sloth) {
+                // Its paw: the attack clip switches the box on at the blow; it reaches 1.5 around, as no clip swings it.
+                BoxCollider paw = Hitbox<NPCAttackTrigger>("AttackHand", t).GetComponent<BoxCollider>();
+                paw.size = new Vector3(3f, 1f, 3f);
+                paw.enabled = false;
+                ((Sloth)npc).attackHand = paw.gameObject;
+            }
             if (npc is PockFlowerVine vine) Vine(vine);
             if (npc is Obj_TyrantDiglett diglett) {
                 DiglettHideTrigger hide = Hitbox<DiglettHideTrigger>("HideTrigger", t);
@@ -262,7 +269,7 @@ namespace Host {
         }
 
         static T Skill<T>(T skill, Obj_NonHumanType_NPC owner) where T : Skill_Base {
-            skill.gameObject.AddComponent<Animator>();
+            skill.gameObject.AddComponent<Animator>().runtimeAnimatorController = Controllers.Skill(typeof(T).Name);
             skill.gameObject.AddComponent<SpriteRenderer>();
             skill.skillOwner = owner;
             return skill;
