@@ -12,10 +12,10 @@ using Xunit;
 using static LORLEDOR.Tests.Npcs.NpcStage;
 
 namespace LORLEDOR.Tests.Npcs {
-    /// <summary>The NPCs' jobs (J38-J44), each from a level entered as a run enters it. What only an
-    /// animation clip would call (Obj_Base_NPC.Die, DoReleaseSkill, the skills' and the diglett's event
-    /// methods) the test calls as the clip would; a behaviour-tree task is joined to the NPC's tree and
-    /// ticked as the tree would tick it.</summary>
+    /// <summary>The NPCs' jobs (J38-J44), each from a level entered as a run enters it. What the NPC's
+    /// behaviour tree would do the test does as the tree would: a task is joined to the NPC's tree and
+    /// ticked, a clip is asked for (AnimationController.SetAnimation, then its controller plays the
+    /// clip's events), Obj_Base_NPC.Die is called at zero HP.</summary>
     public class NpcJobTests : World {
         static bool Running(Obj_Base_NPC npc) { return (bool)Host.Build.Get(npc.Tree(), "m_running") && !(bool)Host.Build.Get(npc.Tree(), "m_paused"); }
 
@@ -78,7 +78,7 @@ namespace LORLEDOR.Tests.Npcs {
             target.DoDamage(200, Vector2.up, 0, 0);
             Assert.Equal(0, target.Hp());
             Assert.Equal(0f, target.Bar());
-            target.Die();                                        // as the death clip's event calls it
+            target.Die();                                        // as its tree calls it at zero HP
             Run.Type("frames 2");
             Assert.True(target.m_isDead);
             Assert.False(target.IsTarget);
@@ -188,6 +188,12 @@ namespace LORLEDOR.Tests.Npcs {
             Assert.Equal(hp - 10, pc.CurrentHp);                 // the spear in the swinging hand
             Assert.Equal(5f, spearman.Var("currentFanBrustCD"));
             Assert.Same(spearman.attackEvent.m_rightHand.transform, spearman.rightHandWeapon.transform.parent);
+            pc.transform.position = spearman.transform.position + new Vector3(0, 0, -0.5f);   // where the fan left its hand
+            spearman.Ask(AnimationType.Attack);                  // a swing: its clip puts the spear in the punching hand
+            Run.Type("frames 30");
+            Assert.Equal(hp - 20, pc.CurrentHp);
+            Assert.Same(spearman.attackEvent.m_rightHand.transform, spearman.rightHandWeapon.transform.parent);
+            Assert.False(spearman.rightHandWeapon.GetComponent<BoxCollider>().enabled);
             Assert.Empty(Run.Exceptions());
         }
 
@@ -275,44 +281,54 @@ namespace LORLEDOR.Tests.Npcs {
         public void J44_TheMonstersSkills_TheBossSummonsThrowsAcidAndDiesIntoTheSettlement_TheDiglettSteals_WaterDousesTheSpitFire() {
             PlayerController pc = Start();
             Vector3 p = pc.transform.position;
-            Sloth sloth = Spawn<Sloth>("Sloth_NPC_Sloth", p + new Vector3(3, 0, 0));
+            Sloth sloth = Spawn<Sloth>("Sloth_NPC_Sloth", p + new Vector3(1, 0, 0));
+            Run.Type("frames 1");
+            sloth.Ask(AnimationType.BeforeSkill, 0);             // the tree starts the skill's clip, then waits on UseSkill
             var use = new UseSkill { skillCD = 3, currSkillCD = Ref<SharedFloat>("currentAttackCD") };
-            Assert.Equal(TaskStatus.Running, sloth.Tick(use, 0));
-            sloth.DoReleaseSkill("Attack");                      // the clip's event
-            Assert.Equal(TaskStatus.Success, sloth.Tick(use, 0));
+            Assert.Equal(TaskStatus.Success, sloth.Tick(use, 60));   // the clip's DoReleaseSkill
             Assert.Equal(3f, sloth.Var("currentAttackCD"));
+            Assert.Equal(80, pc.CurrentHp);                      // its paw
+            Run.Type("frames 15");
+            Assert.True(sloth.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Idle"));
+            pc.transform.position = p;
 
             Spider spider = Spawn<Spider>("Spider_NPC_Spider", p + new Vector3(-3, 0, 0));
             Run.Type("frames 1");
-            spider.DoReleaseSkill("SpinWeb");
-            Run.Type("frames 40");
-            Assert.Equal(80, pc.CurrentHp);
+            spider.Ask(AnimationType.BeforeSkill, 0);
+            Run.Type("frames 60");
+            Assert.Equal(60, pc.CurrentHp);
             Assert.Equal(0f, pc.m_moveSpeed);                    // webbed
             Run.Type("frames 120");
             Assert.Equal(5f, pc.m_moveSpeed);
 
             Crab_Cactus cactus = Spawn<Crab_Cactus>("CactusCrab_NPC_Crab_Cactus", p + new Vector3(0, 0, 3.8f));
             Run.Type("frames 1");
-            cactus.SetActive();
-            cactus.GetPosition();                                // the jump clip's events
-            for (int i = 0; i < 19; i++) { cactus.SetPosition(); Run.Type("frames 1"); }
+            cactus.Ask(AnimationType.Active);                    // it wakes (SetActive), then jumps onto the player
+            Run.Type("frames 40");
+            Assert.True((bool)cactus.Var("isActive"));
+            cactus.Ask(AnimationType.BeforeSkill, 0);
+            Run.Type("frames 45");
             Assert.True(Vector3.Distance(p, cactus.transform.position) < 0.01f);
-            Assert.Equal(60, pc.CurrentHp);
+            Assert.Equal(40, pc.CurrentHp);
             Crab_Cola cola = Spawn<Crab_Cola>("ColaCrab_NPC_Crab_Cola", p + new Vector3(0, 0, -3));
             Run.Type("frames 1");
-            cola.DoReleaseSkill("Shoot");
-            Run.Type("frames 30");
-            Assert.Equal(40, pc.CurrentHp);
+            cola.Ask(AnimationType.Active);
+            Run.Type("frames 40");
+            cola.Ask(AnimationType.BeforeSkill, 0);
+            Run.Type("frames 50");
+            Assert.Equal(20, pc.CurrentHp);
             Assert.True((bool)cola.Var("isCurrentSkillDone"));
+            pc.ChangeHp(60, false);
             PockFlowerVine vine = Spawn<PockFlowerVine>("PockFlowerVine_NPC_PockFlowerVine", pc.transform.position + new Vector3(1, 0, 0));
             Run.Type("frames 1");
-            vine.DoReleaseSkill("VineWave");
-            Run.Type("frames 1");
-            Assert.Equal(20, pc.CurrentHp);
             float px = pc.transform.position.x;
-            Run.Type("frames 10");
+            vine.Ask(AnimationType.BeforeSkill, 0);
+            Run.Type("frames 30");
+            Assert.Equal(60, pc.CurrentHp);
             Assert.True(pc.transform.position.x < px - 0.2f);    // swept away from the vine
-            pc.ChangeHp(80, false);
+            Run.Type("frames 10");
+            Assert.True((bool)vine.Var("isCurrentSkillDone"));   // the wave's EndSkill, then the vine's AfterSkill
+            pc.ChangeHp(40, false);
 
             Hierarch boss = Spawn<Hierarch>("Hierarch_NPC_Hierarch", p + new Vector3(3, 0, 3));
             Run.Type("frames 1");
@@ -341,7 +357,8 @@ namespace LORLEDOR.Tests.Npcs {
             Assert.Equal(TaskStatus.Success, diglett.Tick(new Seek { target = Ref<SharedGameObject>("targetObject"), speedCoefficient = Ref<SharedFloat>("SpeedCoefficient"), speed = 3 }, 120));
             Assert.Equal(TaskStatus.Success, diglett.Tick(new LockItem(), 0));
             Assert.True(((Obj_Base_Item)kit).isLocked);
-            diglett.StoreStealItem();                            // the steal clip's event
+            diglett.Ask(AnimationType.Steal);                    // the steal clip's StoreStealItem
+            Run.Type("frames 30");
             Assert.False(kit.gameObject.activeSelf);
             Assert.Same(diglett.transform, kit.transform.parent);
             bool hit = false;
@@ -350,10 +367,13 @@ namespace LORLEDOR.Tests.Npcs {
             Run.Type("frames 2");
             Assert.True(hit);
             diglett.DoDamage(100, Vector2.up, 0, 0);
+            diglett.Ask(AnimationType.Die, 1);                   // as its tree does at zero HP
             diglett.Die();
             Assert.True(kit.gameObject.activeSelf);
             Assert.False(((Obj_Base_Item)kit).isLocked);
             Assert.Same(ObjectManager.Instance.m_staticLayer, kit.transform.parent);
+            Run.Type("frames 70");
+            Assert.True(diglett == null);                        // the death clip's DisAppear
 
             var spit = (Obj_SpitFire)ObjectManager.Instance.GenerateStaticObjectAndGet("SpitFire", new Vector3(8, 0, 3), "null");
             LORLEDOR_Object water = ObjectManager.Instance.GenerateStaticObjectAndGet("Water", new Vector3(8, 0, 3.5f), "null");

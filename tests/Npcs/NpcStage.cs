@@ -25,6 +25,9 @@ namespace LORLEDOR.Tests.Npcs {
         public static int Hp(this Obj_Base_NPC npc) { return (int)npc.Var("currentHP"); }
         public static float Bar(this Obj_Base_NPC npc) { return npc.transform.Find("BloodBar").localScale.x; }
 
+        /// <summary>What the tree asks of the NPC's animator (AnimationController.SetAnimation); its controller plays the rest.</summary>
+        public static void Ask(this Obj_Base_NPC npc, AnimationType type, int status = 0) { npc.GetComponent<AnimationController>().SetAnimation(type, status); }
+
         /// <summary>A task's shared field as the tree asset names it: linked to the owner's variable of that name.</summary>
         public static T Ref<T>(string name) where T : SharedVariable, new() { return new T { Name = name }; }
 
