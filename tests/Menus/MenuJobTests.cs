@@ -120,16 +120,25 @@ namespace LORLEDOR.Tests.Menus {
             Run.StartRun();
             Run.Type("tap PickButton", "frames 2");
             EventManager.Instance.DispatchEvent("KillNPC", null);   // as Obj_Base_NPC does on death
+            for (int i = 0; i < 2; i++) {   // two deaths in one level, Resurgence between
+                UIController.Instance.PushUIPanel("SettlementUI", true);
+                Assert.Contains("杀敌数：  1 | 1", Find("SettlementText").GetComponent<Text>().text);
+                Run.Type("tap Resurgence", "frames 2");
+            }
+
+            Map.Instance.EnterScene(SceneType.Village);   // the level left without the panel, as ReturnShip does
+            Run.Type("frames 20");
+            EventManager.Instance.DispatchEvent("KillNPC", null);
             UIController.Instance.PushUIPanel("SettlementUI", false);
-            SettlementManager.Instance.InitLevel("ss");
-            Assert.Contains("杀敌数：  1 | 1", Find("SettlementText").GetComponent<Text>().text);
+            SettlementManager.Instance.InitLevel("ss");   // as Obj_Elevator does
+            Assert.Contains("杀敌数：  1 | 2", Find("SettlementText").GetComponent<Text>().text);
             Run.Type("tap NextLevel", "frames 2");
 
             Map.Instance.EnterScene(SceneType.Village);
             Run.Type("frames 20");
             EventManager.Instance.DispatchEvent("KillNPC", null);
             UIController.Instance.PushUIPanel("SettlementUI", false);
-            Assert.Contains("杀敌数：  1 | 2", Find("SettlementText").GetComponent<Text>().text);
+            Assert.Contains("杀敌数：  1 | 3", Find("SettlementText").GetComponent<Text>().text);
         }
     }
 }
