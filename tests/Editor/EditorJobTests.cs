@@ -64,6 +64,7 @@ namespace LORLEDOR.Tests.Editor {
             Pick("Wall", Wall);
             Drag(1, 5, 5, 5);
             Click(1, 6);
+            Click(11, 5);                                    // off the map: paints nothing on its edge
             Assert.Equal(Cells((1, 5, "Corner_SW"), (2, 5, "Horizontal"), (3, 5, "Horizontal"), (4, 5, "Horizontal"),
                                (5, 5, "Horizontal_Right"), (1, 6, "Vertical_Top")), Walls());
             Assert.Equal(6, ObjectManager.Instance.m_staticLayer.childCount);

@@ -1023,7 +1023,7 @@ namespace Multiverse.LORLEDOR.Map
             else if (Input.GetMouseButtonUp(0) && GUIUtility.hotControl == 0 && !UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject() && m_isSelectedTile && m_isTileSetVisible)
             {
                 // Is click event ? or Drag event ?
-                if (m_isClickEvent && m_canDraw)
+                if (m_isClickEvent && m_canDraw && m_isValidPoint)
                 {
                     // Wall tiles that are not doors return lists, since placing a wall can replace
                     // neighbouring pieces; other tiles return a single object that was replaced.
