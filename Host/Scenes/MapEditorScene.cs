@@ -11,7 +11,7 @@
 //                   their boxes half a cell above the pivot).
 //   "SpriteManager", "WeaponManager"   what ObjectManager asks for the tiles' sprites and prefabs;
 //   "EventManager", "Common"   what the placed map objects ask for when they start (a door, a Believer).
-//                   (An NPC's Awake also reads UIManager, the play HUD's, which the editor has not.)
+//   "UIManager"     the play HUD's, inactive and empty: what a placed NPC's Awake asks for the player (none).
 //   "MapEditor"     MapEditor with the components it requires: TileSetManager (the palette, EditorUI.TileSets),
 //                   LayerManager (Level.LayerInfos; the non-background layers draw half a cell down,
 //                   m_posOffset, so a placed piece's box fills the cell under the cursor), GridManager, SelectionManager (its
@@ -21,6 +21,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Multiverse.LORLEDOR;
 using Multiverse.LORLEDOR.Map;
+using Multiverse.LORLEDOR.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -47,6 +48,9 @@ namespace Host {
             Build.Dict(Build.Object<WeaponManager>("WeaponManager").m_weaponPrefabDictionary, new Dictionary<string, GameObject>());
             Build.Object<EventManager>("EventManager");
             Build.Object<Common>("Common");
+            GameObject hud = Build.Object("UIManager");
+            hud.SetActive(false);
+            hud.AddComponent<UIManager>();
 
             GameObject go = new GameObject("MapEditor");
             go.AddComponent<BoxCollider>().isTrigger = true;

@@ -174,8 +174,7 @@ namespace LORLEDOR.Tests.Editor {
                 Assert.Equal(36, ObjectManager.Instance.m_backGroundLayer.childCount);
                 Assert.Equal(25, editor.m_staticObjectList.Count);
                 Assert.Single(editor.m_dynamicObjectList);
-                // The Believer's Awake looks for the play HUD's player (UIManager), which the editor has not.
-                Assert.All(Run.Exceptions(), e => Assert.Contains("Obj_Base_NPC.Awake", e.StackTrace));
+                Assert.Empty(Run.Exceptions());
             } finally {
                 File.WriteAllText(building, buildings);
                 File.Delete(scene);
