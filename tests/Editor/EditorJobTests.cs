@@ -167,7 +167,7 @@ namespace LORLEDOR.Tests.Editor {
                 Run.Type("type BuildingNum 3", "tap Delete");
                 Assert.Equal("2", Find<Text>("BuildingCount").text);
 
-                Run.Type("tap Load");
+                Run.Type("type BuildingNum x", "tap Load");             // a number that is not one stops only Save and Delete
                 Assert.Equal(9, Host.Show.Find("BrowseWindow/Content").childCount);
                 Run.Type("tap BrowseOption(Clone)");                    // the first: 有氧村-住宅 6×6 1, as CustomMap_1.xml holds it
                 Assert.False(Active("BrowseWindow"));

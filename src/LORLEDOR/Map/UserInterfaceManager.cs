@@ -232,7 +232,7 @@ namespace Multiverse.LORLEDOR.Map
 			int width = m_mapEditor.m_mapWidth;
 			int height = m_mapEditor.m_mapHeight;
 			// An empty building number appends a new variant when saving.
-			int buildingNum = string.IsNullOrEmpty(m_customBuildingNumInputField.text) ? -1 : System.Convert.ToInt32(m_customBuildingNumInputField.text);
+			int BuildingNum() => string.IsNullOrEmpty(m_customBuildingNumInputField.text) ? -1 : System.Convert.ToInt32(m_customBuildingNumInputField.text);
 			switch (_operation)
 			{
 				// 改变地图尺寸
@@ -249,7 +249,7 @@ namespace Multiverse.LORLEDOR.Map
 					}
 					else
 					{
-						saveAndLoadManager.SaveMap(MapType.Building, saveAndLoadManager.m_mapDefaultName, m_mapEditor.m_backgroundObjectInfoArray, m_mapEditor.m_staticObjectList, m_mapEditor.m_dynamicObjectList, m_mapEditor.m_recordList, width, height, m_buildingType, buildingNum);
+						saveAndLoadManager.SaveMap(MapType.Building, saveAndLoadManager.m_mapDefaultName, m_mapEditor.m_backgroundObjectInfoArray, m_mapEditor.m_staticObjectList, m_mapEditor.m_dynamicObjectList, m_mapEditor.m_recordList, width, height, m_buildingType, BuildingNum());
 						// The building file changed: it is read again next time.
 						saveAndLoadManager.LoadOrUnloadBuildingXML(false);
 					}
@@ -284,7 +284,7 @@ namespace Multiverse.LORLEDOR.Map
 					}
 					else
 					{
-						saveAndLoadManager.DeleteMap(MapType.Building, saveAndLoadManager.m_mapDefaultName, width, height, m_buildingType, buildingNum);
+						saveAndLoadManager.DeleteMap(MapType.Building, saveAndLoadManager.m_mapDefaultName, width, height, m_buildingType, BuildingNum());
 						saveAndLoadManager.LoadOrUnloadBuildingXML(false);
 					}
 					break;
