@@ -185,6 +185,7 @@ namespace Multiverse.LORLEDOR
         public void StartBurning()
         {
             isBurning = true;
+            CancelInvoke("RecoverTemperature");
             m_fireFX = MonoSingleton<FXManager>.Instance.CreateFX("Fire", transform.position + new Vector3(0, 0, 0.45f), transform);
             HeatNearbyObjects();
         }

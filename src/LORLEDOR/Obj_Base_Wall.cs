@@ -394,6 +394,7 @@ namespace Multiverse.LORLEDOR
         public void StartBurning()
         {
             isBurning = true;
+            CancelInvoke("RecoverTemperature");
 
             m_fireFX = MonoSingleton<FXManager>.Instance.CreateFX("Fire", transform.position + new Vector3(0, 0, 0.45f), this.transform);
             HeatNearbyObjects();

@@ -44,6 +44,7 @@ namespace Multiverse.LORLEDOR
 		public void StartBurning()
 		{
 			this.isBurning = true;
+			base.CancelInvoke("RecoverTemperature");
 			this.m_fireFX = MonoSingleton<FXManager>.Instance.CreateFX("Fire", base.transform.position + new Vector3(0f, 0f, 0.45f), base.transform);
 			this.HeatNearbyObjects();
 		}

@@ -118,10 +118,12 @@ namespace LORLEDOR.Tests.Items {
             Assert.Equal(0f, wall.temperature);
             Assert.Equal(59, flamer.m_currDurability);
 
+            wall.ChangeTemperature(30);                  // warming: it starts to cool back
             wall.ChangeTemperature(100);                 // as fire does
             Assert.True(wall.isBurning);
             Run.Type("frames 125");                      // a tick a second: 5 off itself, +30 to its neighbour
             Assert.Equal(85, wall.m_currDurability);
+            Assert.Equal(130f, wall.temperature);        // no cooling while it burns
             Assert.True(next.temperature > 0 && !next.isBurning);
             wall.ChangeTemperature(-60);                 // cooled below 100: the fire goes out
             Run.Type("frames 1");
