@@ -85,6 +85,7 @@ namespace LORLEDOR.Tests.Npcs {
             EventManager.Instance.DispatchEvent("Break0", null);
             Assert.Equal(3, trader.Var("alarmClass"));
             Assert.True(trader.m_isRival);
+            Assert.All(Object.FindObjectsOfType<Obj_Goods>(), g => Assert.False(g.m_isInteractive));   // its cases sell no more
             EventManager.Instance.DispatchEvent("Break0", null);
             Assert.Equal(3, trader.Var("alarmClass"));
             Assert.Equal(2, doctor.Var("hateClass"));

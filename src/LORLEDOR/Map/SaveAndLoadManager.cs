@@ -637,12 +637,14 @@ namespace Multiverse.LORLEDOR.Map {
                         pos = new Vector3((float)Convert.ToDouble(child.Attributes["X"].Value), 0, (float)Convert.ToDouble(child.Attributes["Z"].Value));
                         obj = om.GenerateStaticObjectAndGet(child.Attributes["SpriteName"].Value, pos, true);
                         obj.SetSpriteOrderInLayer(Convert.ToInt32(child.Attributes["OrderInLayer"].Value));
+                        InitEvent(obj);
                         _staticObjectList.Add(obj);
                     }
                     //dynamic xml
                     foreach(XmlNode child in tmp_xn.ChildNodes[2].ChildNodes) {
                         pos = new Vector3((float)Convert.ToDouble(child.Attributes["X"].Value), 0, (float)Convert.ToDouble(child.Attributes["Z"].Value));
                         obj = om.GenerateDynamicObjectAndGet(child.Attributes["SpriteName"].Value, pos, true);
+                        InitEvent(obj);
                         _dynamicObjectList.Add(obj);
                     }
                     //record xml
@@ -701,11 +703,13 @@ namespace Multiverse.LORLEDOR.Map {
                                             pos = new Vector3((float)Convert.ToDouble(staticTileChild.Attributes["X"].Value), 0, (float)Convert.ToDouble(staticTileChild.Attributes["Z"].Value));
                                             obj = om.GenerateStaticObjectAndGet(staticTileChild.Attributes["SpriteName"].Value, pos, true);
                                             obj.SetSpriteOrderInLayer(Convert.ToInt32(staticTileChild.Attributes["OrderInLayer"].Value));
+                                            InitEvent(obj);
                                             _staticObjectList.Add(obj);
                                         }
                                         foreach(XmlNode dynamicTileChild in tmp_xmlNode.ChildNodes[2].ChildNodes) {
                                             pos = new Vector3((float)Convert.ToDouble(dynamicTileChild.Attributes["X"].Value), 0, (float)Convert.ToDouble(dynamicTileChild.Attributes["Z"].Value));
                                             obj = om.GenerateDynamicObjectAndGet(dynamicTileChild.Attributes["SpriteName"].Value, pos, true);
+                                            InitEvent(obj);
                                             _dynamicObjectList.Add(obj);
                                         }
                                         foreach(XmlNode recordTileChild in tmp_xmlNode.ChildNodes[3].ChildNodes) {
@@ -744,6 +748,19 @@ namespace Multiverse.LORLEDOR.Map {
                     Debug.LogError("Unknow may type");
                     return FileEvent.Fail;
                 }
+            }
+        }
+
+        //判断类型进行初始化，添加监听接收器，如 MapSceneProvider
+        static void InitEvent(LORLEDOR_Object _obj) {
+            if(_obj is Obj_Base_Decorator_Breakable) {
+                (_obj as Obj_Base_Decorator_Breakable).InitEvent();
+            } else if(_obj is Obj_Base_Wall) {
+                (_obj as Obj_Base_Wall).InitEvent();
+            } else if(_obj is Obj_Goods) {
+                (_obj as Obj_Goods).InitEvent();
+            } else if(_obj is Obj_Base_NPC) {
+                (_obj as Obj_Base_NPC).InitEvent();
             }
         }
 
