@@ -9,9 +9,13 @@
 // default, Village); and there is no player: GeneratePlayer (the lobby's StartGame or CompletecSelect)
 // is the only thing that makes one and hands it to UIManager, and RandomGerneratePosition.RandomLocatePlayer
 // skips the placement when UIManager.m_player is null (its serialized Player field is never read).
+// So a level started directly leaves off the HUD's PlayerAndBossInfo (inactive), whose Start reads the player.
+using System;
 using Multiverse.LORLEDOR.Core;
 using Multiverse.LORLEDOR.Map;
+using Multiverse.LORLEDOR.UI;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace Host {
     public static partial class Scenes {
@@ -20,6 +24,17 @@ namespace Host {
             Bootstrap();
             Level.Create();
             Build.Object<Main_SceneAwake>("Main_SceneAwake");
+            LeaveOffPlayerInfo();
+        }
+
+        /// <summary>Once the scene is loaded (the canvas made), a HUD with no player leaves off its PlayerAndBossInfo.</summary>
+        internal static void LeaveOffPlayerInfo() {
+            Action<Scene, LoadSceneMode> off = null;
+            off = (scene, mode) => {
+                SceneManager.sceneLoaded -= off;
+                if (UIManager.Instance.m_player == null) UIManager.Instance.m_playerAndBossInfoUI.gameObject.SetActive(false);
+            };
+            SceneManager.sceneLoaded += off;
         }
     }
 }

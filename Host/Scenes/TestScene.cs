@@ -10,6 +10,7 @@ namespace Host {
             Bootstrap();
             Level.Create();
             Build.Object<TestSceneMain>("TestSceneMain");
+            LeaveOffPlayerInfo();   // started directly, as Main_Scene
         }
     }
 }

@@ -72,6 +72,13 @@ namespace LORLEDOR.Tests.Level {
             Assert.Empty(Run.Exceptions());
         }
 
+        [Theory, InlineData("Main_Scene"), InlineData("Test_Scene")]
+        public void ALevelStartedDirectlyWithNoPlayerLogsNoException(string scene) {
+            Engine.LoadScene(scene);                     // as `dotnet run --project Host -- Main_Scene`
+            Run.Type("frames 3");
+            Assert.Empty(Run.Exceptions());
+        }
+
         [Fact]
         public void J8_ABrokenWallRebakesTheNavMeshAndTheGroundFollowsTheCamera() {
             PlayerController player = Run.EnterLevel(SceneType.BattleLand);
