@@ -145,6 +145,7 @@ namespace Host {
             // Swapping back to the bare hand (AttackEvent.EquipWeapon) turns its sorting on as for any weapon.
             go.AddComponent<WeaponSpriteSetting>().m_spriteRendererInChildSprite = fist;
             Build.Set(punch, "m_handSpriteRenderer", fist);
+            punch.SpriteForUI = new Sprite("Punch");
             punch.m_minDamage = 3;
             punch.m_maxDamage = 6;
             punch.m_knockBackDistance = 0.2f;

@@ -39,6 +39,7 @@ namespace LORLEDOR.Tests.Items {
             Assert.Equal(20, pc.Money);
             Assert.Same(goods, Ui.m_weaponInventory.m_weapon);
             Assert.Equal("Punch", Held(Ui.m_weaponButtons[0].m_object));
+            Assert.Equal("Punch", Find<Image>("Weapon0").sprite.name);
 
             Obj_WoodenDoor door = Object.FindObjectOfType<Obj_WoodenDoor>();
             pc.transform.position = door.transform.position + new Vector3(0.5f, 0, -0.6f);
