@@ -152,6 +152,8 @@ namespace Host {
             camera.transform.rotation = Quaternion.Euler(90, 0, 0);
             camera.transform.position = new Vector3(0, CameraPrefab.Height, 0);
             go.GetComponent<BigmapController>().m_bigmapCamera = camera;
+            Button close = Host.Build.Button("CloseBigmap", go.transform, null, 90, 50);
+            close.onClick.AddPersistentListener<string>(close.gameObject.SendMessageUpwards, "PopUIPanel");   // the canvas's UIController
         }
 
         // ---------------- the HUD ----------------

@@ -2,7 +2,7 @@
 // that shows the plane (UIManager.ShowTaskPlane), the plane "TaskPlane" (hidden by UIManager.Start)
 // holding "NewTaskTable" with the TaskTableController, whose "Content" receives one row a task, cloned
 // from the row prefabs MainTaskItem (main and boss tasks) and RewardTaskItem; each row shows its
-// task in a Text.
+// task in a Text; and "CloseTaskPlane", which hides the plane (UIManager.HideTaskPlane).
 using Multiverse.LORLEDOR;
 using Multiverse.LORLEDOR.UI;
 using UnityEngine;
@@ -19,6 +19,7 @@ namespace Host {
             controller.content = Build.Rect("Content", table.transform, 400, 300).gameObject;
             controller.m_mainTaskItem = Row<MainTaskItem>("MainTaskItem");
             controller.m_rewardTaskItem = Row<RewardTaskItem>("RewardTaskItem");
+            Build.Button("CloseTaskPlane", plane, uim.HideTaskPlane, 60, 40);
             uim.TaskPlane = plane;
             uim.m_taskTable = controller;
             return controller;

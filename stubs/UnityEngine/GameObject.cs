@@ -125,6 +125,12 @@ namespace UnityEngine {
             if (!Engine.SendMessage(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
+        /// <summary>SendMessage to this object and each of its parents.</summary>
+        public void SendMessageUpwards(string methodName) {
+            bool any = false;
+            for (Transform t = m_transform; t != null; t = t.m_parent) any |= Engine.SendMessage(t.gameObject, methodName, null);
+            if (!any) Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
+        }
         public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) {
             bool any = Broadcast(methodName, parameter);

@@ -306,6 +306,8 @@ namespace LORLEDOR.Tests.Player {
             Camera bigmap = Find<Camera>("BigmapCamera");
             Assert.Equal(ObjectManager.Instance.m_mapWidth / 2, bigmap.transform.position.x);
             Assert.Equal(Mathf.Max(ObjectManager.Instance.m_mapWidth, ObjectManager.Instance.m_mapHeight) * 0.52f, bigmap.orthographicSize, 3);
+            Run.Type("tap CloseBigmap");
+            Assert.Null(UIController.Instance.PeekUIPanel());
             Assert.Empty(Run.Exceptions());
         }
     }

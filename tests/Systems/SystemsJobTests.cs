@@ -47,6 +47,8 @@ namespace LORLEDOR.Tests.Systems {
             Engine.Step();
             Assert.Equal("Boss10", TaskManager.Instance.m_taskDictionary.Keys.Single());
             Assert.StartsWith("任务：教主", UIManager.Instance.m_taskTable.content.GetComponentInChildren<Text>(true).text);
+            Run.Type("tap TaskButton", "tap CloseTaskPlane");
+            Assert.False(UIManager.Instance.TaskPlane.gameObject.activeSelf);
             Assert.Empty(Run.Exceptions());
         }
 
