@@ -19,8 +19,16 @@ namespace Host {
             else Print(o, found, 0);
         }
 
-        /// <summary>An object by name or path, active or not, in any loaded scene.</summary>
+        /// <summary>An object by name or path, active or not, in any loaded scene. `NAME#i` is the i-th
+        /// (from 0) of the siblings named as the object NAME finds.</summary>
         public static Transform Find(string name) {
+            int hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), NumberStyles.None, CultureInfo.InvariantCulture, out int i)) {
+                Transform first = Find(name.Substring(0, hash));
+                if (first == null) return null;
+                IEnumerable<Transform> siblings = first.parent != null ? first.parent.Cast<Transform>() : Engine.Roots().Select(r => r.transform);
+                return siblings.Where(s => s.name == first.name).ElementAtOrDefault(i);
+            }
             foreach (GameObject root in Engine.Roots()) {
                 Transform t = root.name == name ? root.transform : Search(root.transform, name);
                 if (t != null) return t;

@@ -169,11 +169,11 @@ namespace LORLEDOR.Tests.Editor {
 
                 Run.Type("type BuildingNum x", "tap Load");             // a number that is not one stops only Save and Delete
                 Assert.Equal(9, Host.Show.Find("BrowseWindow/Content").childCount);
-                Run.Type("tap BrowseOption(Clone)");                    // the first: 有氧村-住宅 6×6 1, as CustomMap_1.xml holds it
+                Run.Type("tap BrowseOption(Clone)#1");                  // the second: 有氧村-住宅 6×6 2, as CustomMap_1.xml holds it
                 Assert.False(Active("BrowseWindow"));
                 Assert.Equal(36, ObjectManager.Instance.m_backGroundLayer.childCount);
-                Assert.Equal(25, editor.m_staticObjectList.Count);
-                Assert.Single(editor.m_dynamicObjectList);
+                Assert.Equal(23, editor.m_staticObjectList.Count);
+                Assert.Empty(editor.m_dynamicObjectList);
                 Assert.Empty(Run.Exceptions());
             } finally {
                 File.WriteAllText(building, buildings);
