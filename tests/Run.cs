@@ -35,12 +35,9 @@ namespace LORLEDOR.Tests {
             return player;
         }
 
-        /// <summary>Parts that throw until another issue delivers them: a drop's tyrant diglett (issue 13's NPC prefab).</summary>
-        static readonly string[] s_pending = { "GenerateTyrantDiglett" };
-
-        /// <summary>The exceptions the game's code threw into the engine, but those of the pending parts.</summary>
+        /// <summary>The exceptions the game's code threw into the engine.</summary>
         public static List<Exception> Exceptions() {
-            return Engine.Exceptions.Where(e => !s_pending.Any(p => (e.StackTrace ?? "").Contains(p))).ToList();
+            return Engine.Exceptions.ToList();
         }
     }
 }

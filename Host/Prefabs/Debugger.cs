@@ -1,6 +1,7 @@
 // The tools' debugger (src/Tools/Debugger): an object "Debugger" with DebuggerComponent (registered
 // with GameEntry) and DebuggerCheatExtension, and its window: the cheat-code field "CheatCode" (the
-// Host's `type CheatCode Addmoney 50` ends an edit there).
+// Host's `type CheatCode Addmoney 50` ends an edit there). Start_Scene holds it (not the persistent
+// canvas), as GameEntry.Shutdown(Restart) reloads that scene for its components to register again.
 using Multiverse.Tools.Debugger;
 using UnityEngine;
 using UnityEngine.UI;

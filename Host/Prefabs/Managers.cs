@@ -32,7 +32,6 @@ namespace Host {
             Build.Object<MessageManager>("MessageManager", t);
             Tables(Build.Object<Data>("Data", t));
             Pools(Build.Object<Ez.Pooly.Pooly>("Pooly", t));
-            DebuggerUI.Create(t);
             return managers;
         }
 

@@ -5,6 +5,8 @@
 // "StartGameArea/StartGameKiosk": the kiosk that opens the world map (StartGame, an IInteract, with a
 // trigger box within the player's reach from the spawn point). StartGame.StartLevel parks its parent
 // far away; the scene builds it anew each time the run comes back here.
+// "Debugger" (Host/Prefabs/Debugger.cs): here, in the scene that GameEntry's restart loads, so that a
+// restart builds it anew and its Awake registers it again.
 using Multiverse.LORLEDOR;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -20,6 +22,7 @@ namespace Host {
             sign.sprite = new Sprite("StartGame");
             Build.Set(startGame, "m_spriteRenderer", sign);
             startGame.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            DebuggerUI.Create(null);
         }
 
         /// <summary>The objects each scene that may be the first one holds: Main, LoadResources with the

@@ -75,7 +75,7 @@ namespace LORLEDOR.Tests.Player {
             Assert.Equal(RoleState.Move, pc.State());
             Assert.True(pc.m_isGod);
 
-            Run.Type("type CheatCode Addhp -100");      // death by losing HP (Common.AddHp → ChangeHp)
+            Common.Instance.SendMessage("AddHp", -100);  // death by losing HP, as the debugger's Addhp sends it (Common.AddHp → ChangeHp)
             Assert.Equal(0, pc.CurrentHp);
             Assert.Equal(RoleState.Die, pc.State());
             Assert.True(Active("RestartUI"));

@@ -131,7 +131,10 @@ namespace LORLEDOR.Tests.Systems {
             GameEntry.Shutdown(ShutdownType.Restart);
             Engine.Step();
             Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
-            Assert.NotSame(debugger, GameEntry.GetComponent<DebuggerComponent>());
+            DebuggerComponent reloaded = GameEntry.GetComponent<DebuggerComponent>();
+            Assert.NotNull(reloaded);
+            Assert.NotSame(debugger, reloaded);
+            Assert.Same(Host.Show.Find("Debugger").GetComponent<DebuggerComponent>(), reloaded);
             Assert.Empty(Run.Exceptions());
         }
 
