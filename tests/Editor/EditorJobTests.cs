@@ -64,6 +64,7 @@ namespace LORLEDOR.Tests.Editor {
             Pick("Wall", Wall);
             Drag(1, 5, 5, 5);
             Click(1, 6);
+            Click(11, 5);                                    // off the map: paints nothing on its edge
             Assert.Equal(Cells((1, 5, "Corner_SW"), (2, 5, "Horizontal"), (3, 5, "Horizontal"), (4, 5, "Horizontal"),
                                (5, 5, "Horizontal_Right"), (1, 6, "Vertical_Top")), Walls());
             Assert.Equal(6, ObjectManager.Instance.m_staticLayer.childCount);
@@ -166,15 +167,14 @@ namespace LORLEDOR.Tests.Editor {
                 Run.Type("type BuildingNum 3", "tap Delete");
                 Assert.Equal("2", Find<Text>("BuildingCount").text);
 
-                Run.Type("tap Load");
+                Run.Type("type BuildingNum x", "tap Load");             // a number that is not one stops only Save and Delete
                 Assert.Equal(9, Host.Show.Find("BrowseWindow/Content").childCount);
-                Run.Type("tap BrowseOption(Clone)");                    // the first: 有氧村-住宅 6×6 1, as CustomMap_1.xml holds it
+                Run.Type("tap BrowseOption(Clone)#1");                  // the second: 有氧村-住宅 6×6 2, as CustomMap_1.xml holds it
                 Assert.False(Active("BrowseWindow"));
                 Assert.Equal(36, ObjectManager.Instance.m_backGroundLayer.childCount);
-                Assert.Equal(25, editor.m_staticObjectList.Count);
-                Assert.Single(editor.m_dynamicObjectList);
-                // The Believer's Awake looks for the play HUD's player (UIManager), which the editor has not.
-                Assert.All(Run.Exceptions(), e => Assert.Contains("Obj_Base_NPC.Awake", e.StackTrace));
+                Assert.Equal(23, editor.m_staticObjectList.Count);
+                Assert.Empty(editor.m_dynamicObjectList);
+                Assert.Empty(Run.Exceptions());
             } finally {
                 File.WriteAllText(building, buildings);
                 File.Delete(scene);
