@@ -1,8 +1,8 @@
 namespace Multiverse.LORLEDOR
 {
 	/// <summary>
-	/// The eight facing directions, clockwise from Down as AnimationController.GetAnimEightDirByVector
-	/// counts them; the int is the animator's "Direction" value.
+	/// The eight facing directions, counter-clockwise from Down (y up) as
+	/// AnimationController.GetAnimEightDirByVector counts them; the int is the animator's "Direction" value.
 	/// </summary>
 	public enum CurrentDir
 	{

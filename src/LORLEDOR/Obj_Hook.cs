@@ -207,7 +207,10 @@ namespace Multiverse.LORLEDOR
         isDoExtend = false;
         GetSpriteRenderer().sprite = hookCloseSprite;
         m_rigidbody.velocity = Vector3.zero;
-        if (!IsInvoking("DoShrink")) InvokeRepeating("DoShrink", 0, m_updateTime);
+        if (!IsInvoking("DoShrink"))
+        {
+          InvokeRepeating("DoShrink", 0, m_updateTime);
+        }
         CancelInvoke("DoExtend");
       }
       else if (m_ropeSpriteRenderer.size.y >= m_ropeMaxLength)
