@@ -1,10 +1,12 @@
 // Stand-in for BehaviorDesigner (BehaviorDesigner.Runtime): the Behavior component (BehaviorTree is
 // the one put on objects) with its store of shared variables (GetVariable, SetVariable,
 // SetVariableValue), EnableBehavior/DisableBehavior and events (SendEvent, RegisterEvent).
-// Behaviour-tree assets are not written: the Host gives the component its variables, and may give it
-// tasks, which it then runs while enabled, each on its own: OnStart when it starts, OnUpdate once a
-// frame (in the component's Update), OnEnd when it returns Success or Failure, and again from OnStart
-// the next frame. Bind joins a task to this owner; Tick runs one step of a task by hand.
+// Behaviour-tree assets are not written: the Host gives the component its variables and its tree
+// (rootTask), which it ticks once a frame (in its Update) while it runs: from Start (startWhenEnabled)
+// or EnableBehavior, and again from the root once the tree has finished if restartWhenComplete.
+// DisableBehavior stops it (the running tasks get OnEnd; EnableBehavior starts it afresh), or with
+// pause holds it where it is until EnableBehavior resumes it. Bind joins a task to this owner; Tick
+// runs one step of a task by hand.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -16,8 +18,9 @@ namespace BehaviorDesigner.Runtime {
         public bool startWhenEnabled = true;
         /// <summary>The variable store (copied with the object by Instantiate).</summary>
         public List<SharedVariable> variables = new List<SharedVariable>();
-        /// <summary>The tasks run while the behaviour runs (copied with the object; bound when it starts).</summary>
-        public List<Task> tasks = new List<Task>();
+        /// <summary>The tree (copied with the object by Instantiate; its tasks are bound when it first starts).</summary>
+        public Task rootTask;
+        public bool restartWhenComplete;
 
         [NonSerialized] bool m_running, m_paused;
         [NonSerialized] readonly List<Task> m_bound = new List<Task>();
@@ -56,8 +59,8 @@ namespace BehaviorDesigner.Runtime {
         void Start() { if (startWhenEnabled) EnableBehavior(); }
 
         void Update() {
-            if (!m_running || m_paused) return;
-            foreach (Task t in tasks.ToArray()) Tick(t);
+            if (!m_running || m_paused || rootTask == null) return;
+            if (rootTask.Run() != TaskStatus.Running && !restartWhenComplete) DisableBehavior();
         }
 
         /// <summary>Starts the tasks (or resumes them after DisableBehavior(true)).</summary>
@@ -65,7 +68,13 @@ namespace BehaviorDesigner.Runtime {
             if (m_running) { m_paused = false; return; }
             m_running = true;
             m_paused = false;
-            foreach (Task t in tasks.ToArray()) if (t != null && t.m_owner != this) Bind(t);
+            BindAll(rootTask);
+        }
+
+        void BindAll(Task task) {
+            if (task == null) return;
+            if (task.m_owner != this) Bind(task);
+            if (task is ParentTask parent) foreach (Task child in parent.children) BindAll(child);
         }
 
         /// <summary>Stops the tasks (a running task gets OnEnd), or with pause only holds them where they are.</summary>
@@ -74,11 +83,7 @@ namespace BehaviorDesigner.Runtime {
             if (pause) { m_paused = true; return; }
             m_running = false;
             m_paused = false;
-            foreach (Task t in tasks.ToArray()) {
-                if (t == null || !t.m_running) continue;
-                t.m_running = false;
-                try { t.OnEnd(); } catch (Exception e) { Engine.LogException(e); }
-            }
+            rootTask?.Abort();
         }
 
         /// <summary>Joins a task to this owner: its transform, GetComponent... are this object's, and its
@@ -96,18 +101,8 @@ namespace BehaviorDesigner.Runtime {
 
         /// <summary>One step of a task: OnStart if it is not running yet, OnUpdate, and OnEnd when it is done.</summary>
         public TaskStatus Tick(Task task) {
-            if (task == null) return TaskStatus.Inactive;
             if (task.m_owner != this) Bind(task);
-            try {
-                if (!task.m_running) { task.m_running = true; task.OnStart(); }
-                TaskStatus status = task.OnUpdate();
-                if (status != TaskStatus.Running) { task.m_running = false; task.OnEnd(); }
-                return status;
-            } catch (Exception e) {
-                Engine.LogException(e);
-                task.m_running = false;
-                return TaskStatus.Failure;
-            }
+            return task.Run();
         }
 
         // ---- events ----

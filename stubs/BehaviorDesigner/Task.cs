@@ -2,6 +2,9 @@
 // Action, Conditional), TaskStatus, and the attributes the tasks carry (TaskDescription,
 // TaskCategory, Tooltip). A task is a plain object joined to its Behavior owner by Behavior.Bind:
 // then transform, gameObject, Owner, GetComponent, StartCoroutine and its shared fields work.
+// Run is one tick of a task as its tree gives it: OnStart when it starts running, OnUpdate, and
+// OnEnd once it returns Success or Failure (an exception is logged and counts as Failure); Abort
+// stops a running task with OnEnd.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -30,6 +33,8 @@ namespace BehaviorDesigner.Runtime.Tasks {
     public abstract class Task {
         [NonSerialized] internal Behavior m_owner;
         [NonSerialized] internal bool m_awoken, m_running;
+        /// <summary>What its last tick returned (Inactive until it runs).</summary>
+        [NonSerialized] internal TaskStatus m_status;
 
         /// <summary>The Behavior component that runs this task.</summary>
         public Behavior Owner { get { return m_owner; } }
@@ -47,6 +52,24 @@ namespace BehaviorDesigner.Runtime.Tasks {
         /// <summary>Puts the inspector values back (called by an editor's reset, not at run time).</summary>
         public virtual void OnReset() { }
         public virtual void OnDrawGizmos() { }
+
+        internal TaskStatus Run() {
+            try {
+                if (!m_running) { m_running = true; OnStart(); }
+                m_status = OnUpdate();
+            } catch (Exception e) {
+                Engine.LogException(e is System.Reflection.TargetInvocationException t ? t.InnerException : e);
+                m_status = TaskStatus.Failure;
+            }
+            if (m_status != TaskStatus.Running) Abort();
+            return m_status;
+        }
+
+        internal virtual void Abort() {
+            if (!m_running) return;
+            m_running = false;
+            try { OnEnd(); } catch (Exception e) { Engine.LogException(e); }
+        }
 
         protected T GetComponent<T>() { return m_owner.GetComponent<T>(); }
         protected Coroutine StartCoroutine(IEnumerator routine) { return m_owner.StartCoroutine(routine); }
