@@ -148,6 +148,8 @@ namespace Host {
             punch.m_minDamage = 3;
             punch.m_maxDamage = 6;
             punch.m_knockBackDistance = 0.2f;
+            punch.m_toughnessReduction = 5;
+            punch.m_stiffness = 30;
             punch.m_hitEffect = Build.Prefab("PunchHit", hit => hit.AddComponent<ParticleSystem>());
             return punch;
         }

@@ -212,7 +212,8 @@ namespace Host {
             return renderer;
         }
 
-        /// <summary>A melee weapon's hit box (m_attackTrigger), on while it swings.</summary>
+        /// <summary>A melee weapon's hit box (m_attackTrigger), on while it swings; what its blow takes of an NPC's
+        /// toughness and its stiffness (a stagger of (stiffness - resistance) / 100 s), more for the charged weapons.</summary>
         static void Melee(Obj_Base_MeleeWeapon weapon) {
             GameObject trigger = Build.Object("AttackTrigger", weapon.transform);
             BoxCollider box = trigger.AddComponent<BoxCollider>();
@@ -222,6 +223,8 @@ namespace Host {
             trigger.AddComponent<AttackTrigger>();
             weapon.m_attackTrigger = box;
             weapon.m_attackEffect = AttackEffect.KnockBack;
+            weapon.m_toughnessReduction = weapon.m_weaponType == WeaponType.StrongAttack ? 20 : 10;
+            weapon.m_stiffness = weapon.m_weaponType == WeaponType.StrongAttack ? 80 : 50;
         }
 
         /// <summary>A gun: its bullet and muzzle flash pools, the muzzle, the sprite it turns.</summary>

@@ -350,7 +350,7 @@ namespace Multiverse.LORLEDOR
 		/// <param name="_knockBackDirection"></param>
 		public virtual void DoKnockSwing(float _knockBackDistance, Vector3 _knockBackDirection)
 		{
-
+			StartCoroutine(KnockSwing(_knockBackDistance, _knockBackDirection));
 		}
 
 		/// <summary>

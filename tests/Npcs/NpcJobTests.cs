@@ -33,11 +33,16 @@ namespace LORLEDOR.Tests.Npcs {
             Assert.Equal(1, farmer.Var("alarmClass"));
             Assert.Equal("HUDHeadEffect_Alert(Clone)", ((Transform)Host.Build.Get(farmer, "m_headEffect")).name);
             Assert.True(farmer.m_isGod);
-            Run.Type("frames 13");
+            Assert.Equal(45, farmer.Toughness);                  // the punch's 5, and a stagger of (30 - 20) / 100 s
+            Assert.False(Running(farmer));
+            Run.Type("frames 2");
+            Assert.NotEqual(farmer.transform.position, farmer.transform.Find("Body").position);   // its knock swing
+            Run.Type("frames 11");
             Assert.False(farmer.m_isGod);
+            Assert.True(Running(farmer));
 
             farmer.DoDamage(5, Vector2.up, 20, 70);              // a heavy blow: 20 toughness, (70 - 20) / 100 = 0.5 s
-            Assert.Equal(30, farmer.Toughness);
+            Assert.Equal(25, farmer.Toughness);
             Assert.False(Running(farmer));
             Assert.Equal("Custom/ColorFlicher", farmer.transform.Find("Body").GetComponent<SpriteRenderer>().material.shader.name);
             Run.Type("frames 31");

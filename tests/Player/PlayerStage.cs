@@ -66,9 +66,11 @@ namespace LORLEDOR.Tests.Player {
             BehaviorTree tree = go.AddComponent<BehaviorTree>();
             tree.SetVariableValue("currentHP", 50);
             tree.SetVariableValue("currentAttackCD", 0f);
+            tree.SetVariableValue("faceDirection", Vector3.back);   // what a stagger reads
             go.AddComponent<NavMeshAgent>();
             Obj_Base_NPC npc = go.AddComponent<Obj_Base_NPC>();
             Host.Build.Set(npc, "maxHP", 50);
+            Host.Build.Set(npc, "m_body", go.transform.Find("Body").gameObject);   // what a knock swing shakes
             Host.Build.Set(npc, "m_bloodBar", new GameObject("BloodBar").transform);
             npc.m_HUDTransform = go.transform;
             npc.m_bloodPrefabs = new GameObject("Blood");
