@@ -36,6 +36,8 @@ namespace Host {
     public static class Level {
         /// <summary>The name of the custom (prefab) level's scene XML, Resources/CustomMapData/Scene/.</summary>
         public const string CustomMap = "PeacefulLand_1";
+        /// <summary>The random land's monster lair (the Spider, the Sloth and a SpitFire, which no generator places).</summary>
+        public const string LairMap = "MonsterLair_1";
 
         public static void Create() {
             ObjectManager om = Objects();
@@ -165,11 +167,12 @@ namespace Host {
             };
         }
 
-        /// <summary>The random land's draw: a generated village or the custom level, by weight.</summary>
+        /// <summary>The random land's draw: a generated village or a custom level, by weight.</summary>
         public static List<SceneSetting> RandomLandSettings() {
             return new List<SceneSetting> {
                 Village("RandomLand_Village", 4, Farmers(2), Cactus(2), Cola(1)),
                 Custom("RandomLand_Custom", CustomMap, 40),
+                Custom("RandomLand_Lair", LairMap, 30),
             };
         }
 

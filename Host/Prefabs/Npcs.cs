@@ -1,9 +1,9 @@
 // The NPC prefabs of the level (ObjectManager.m_scenePrefabDictionary, keyed by the first part of
 // the NPC's sprite name, e.g. "Doctor" for Doctor_NPC_Doctor): the NPC types the village generator
 // names (NPCConfig.s_npcTypeDictionary), those the building XML holds (Enemy2, the spearman), the
-// Policeman (PublicSecurityManager's), and the monsters that nothing places: Spider, Sloth, and
-// TyrantDiglett (DropManager.GenerateTyrantDiglett asks ObjectManager for
-// "TyrantDiglett_NPC_TyrantDiglett"). Hierarch's tree holds the Believer prefab it summons.
+// Policeman (PublicSecurityManager's), the monsters that no generator places: Spider and Sloth (the
+// random land's lair, Level.LairMap, holds them), and TyrantDiglett (DropManager.GenerateTyrantDiglett
+// asks ObjectManager for "TyrantDiglett_NPC_TyrantDiglett"). Hierarch's tree holds the Believer prefab it summons.
 //   "<Key>" (layer NPC; tag NPC, Enemy for the monsters): SpriteRenderer showing the sprite of its
 //     name, the NPC's class with its inspector values (maxHP, the healers' price...), BehaviorTree
 //     holding the variables the class and its tasks read (Variables), NavMeshAgent (updateRotation
@@ -23,7 +23,7 @@
 // flower vine's "HandPivot/AttackHand/VineWave" and "VineStab" hitboxes and its ContinuesStab
 // prefab, the spider's web and the cola crab's cola (flying projectiles), the cola crab's straw and
 // shoot point, the tyrant diglett's "HideTrigger".
-// "SpitFire" is the fire-spitting hazard (Obj_SpitFire), kept here with the monsters.
+// "SpitFire" is the fire-spitting hazard (Obj_SpitFire, "SpitFire_Trap_SpitFire" in the lair), kept here with the monsters.
 // The trees have no tasks: the tree assets are not written (a test joins a task to an NPC's tree).
 using System;
 using System.Collections.Generic;
@@ -82,7 +82,7 @@ namespace Host {
             return s_prefabs;
         }
 
-        /// <summary>The fire-spitting hazard (Obj_SpitFire, nothing in the map data places it): a trigger
+        /// <summary>The fire-spitting hazard (Obj_SpitFire, the lair places it): a trigger
         /// that water douses, and its flame "Fire" (SpitFire_Fire) that sets on fire what walks into it.</summary>
         static void SpitFire(GameObject go) {
             Obj_SpitFire spit = go.AddComponent<Obj_SpitFire>();
