@@ -24,7 +24,7 @@
 // prefab, the spider's web and the cola crab's cola (flying projectiles), the cola crab's straw and
 // shoot point, the tyrant diglett's "HideTrigger".
 // "SpitFire" is the fire-spitting hazard (Obj_SpitFire, "SpitFire_Trap_SpitFire" in the lair), kept here with the monsters.
-// The trees have no tasks: the tree assets are not written (a test joins a task to an NPC's tree).
+// Each type's tree is Trees.cs's.
 using System;
 using System.Collections.Generic;
 using BehaviorDesigner.Runtime;
@@ -125,7 +125,7 @@ namespace Host {
             if (npc.temperature != 0) parts.Add("temperature " + Mathf.Round(npc.temperature));
             BuffContainer buffs = npc.GetComponent<BuffContainer>();
             if (buffs != null && buffs.m_buffList != null && buffs.m_buffList.Count > 0) parts.Add("buffs " + string.Join(" ", buffs.m_buffList.ConvertAll(b => b.m_buffType.ToString())));
-            if (tree != null) parts.Add("tree " + (!(bool)Build.Get(tree, "m_running") ? "stopped" : (bool)Build.Get(tree, "m_paused") ? "paused" : "running"));
+            if (tree != null) parts.Add("tree " + (!(bool)Build.Get(tree, "m_running") ? "stopped" : (bool)Build.Get(tree, "m_paused") ? "paused" : "running " + Trees.Running(tree)));
             if (npc.IsPublisher) parts.Add("publishes " + npc.PublishTaskID + " (" + npc.CurrentTaskState + ")");
             if (npc.IsTarget) parts.Add("target of " + ((ITaskTarget)npc).TaskID);
             if (npc.m_isDead) parts.Add("dead");
@@ -148,6 +148,7 @@ namespace Host {
 
             BehaviorTree tree = go.AddComponent<BehaviorTree>();
             Variables(tree, type, hp);
+            Trees.Give(tree, type);
             NavMeshAgent agent = go.AddComponent<NavMeshAgent>();
             agent.updateRotation = false;
             agent.speed = 2f;

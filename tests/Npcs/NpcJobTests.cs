@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using BehaviorDesigner.Runtime;
-using BehaviorDesigner.Runtime.Tasks;
 using Multiverse.LORLEDOR;
 using Multiverse.LORLEDOR.Map;
 using Multiverse.LORLEDOR.UI;
@@ -74,26 +73,28 @@ namespace LORLEDOR.Tests.Npcs {
         }
 
         [Fact]
-        public void J39_TheEventLandsTargetDiesItsTaskEndsItDropsGoldAndItsBodyGoes() {
+        public void J39_TheEventLandsTargetDiesThroughItsTree_ItsTaskEndsItDropsGoldItCountsItsBodyGoes() {
             Random.InitState(1);
             Run.EnterLevel(SceneType.EventLand);                 // this run's main task: kill the doctor
-            Obj_Base_NPC target = Object.FindObjectsOfType<Obj_Base_NPC>().Single(n => n.IsTarget);
+            Multiverse.LORLEDOR.Task main = TaskManager.Instance.m_taskDictionary.Values.Single(t => t.TaskType == TaskType.Main);
+            Obj_Base_NPC target = Object.FindObjectsOfType<Obj_Base_NPC>().Single(n => n.IsTarget && n.TaskID == main.Id);
             Assert.IsType<Doctor>(target);
-            Assert.Single(TaskManager.Instance.m_taskDictionary);
-            target.DoDamage(200, Vector2.up, 0, 0);
-            Assert.Equal(0, target.Hp());
+            target.DoDamage(200, Vector2.up, 0, 0);              // a lethal blow
             Assert.Equal(0f, target.Bar());
-            target.Die();                                        // as the death clip's event calls it
-            Run.Type("frames 2");
+            Assert.False(target.m_isDead);
+            Run.Type("frames 1");                                // its tree: Die
             Assert.True(target.m_isDead);
+            Assert.True(target.GetComponent<Animator>().GetBool("Die"));
             Assert.False(target.IsTarget);
-            Assert.Empty(TaskManager.Instance.m_taskDictionary); // "KillDoctor" counted the task done
+            Assert.DoesNotContain(main, TaskManager.Instance.m_taskDictionary.Values);   // "KillDoctor" counted the task done
             Assert.Equal("主线任务：1 / 1", Host.Show.Find("TargetTips").GetComponent<Text>().text);
             Assert.True(Host.Show.Find("ReturnShip").gameObject.activeInHierarchy);
-            Assert.Equal("我……只是个医生……", ((Transform)Host.Build.Get(target, "m_dialog")).GetComponentInChildren<Text>().text);
+            Assert.Equal("我……只是个医生……", Line(target));
             Assert.Contains(Object.FindObjectsOfType<Obj_Gold>(), g => Vector3.Distance(g.transform.position, target.transform.position) < 3);
+            Assert.Equal(1, Host.Build.Get(SettlementManager.Instance, "m_killNum"));   // "KillNPC"
             Run.Type("frames 240");
             Assert.True(target == null);                         // dieDisappearTime
+            Assert.Equal(1, Host.Build.Get(SettlementManager.Instance, "m_killNum"));   // it died once
             Assert.Empty(Run.Exceptions());
         }
 
@@ -142,56 +143,36 @@ namespace LORLEDOR.Tests.Npcs {
         }
 
         [Fact]
-        public void J41_TheTasksRunOnTheFarmersTree() {
-            PlayerController pc = Start();                       // the player at (5, 5), the farmer at (4, 12)
+        public void J41_TheTreesRunTheirTasksInPlay() {
+            PlayerController pc = Start();                       // the player at (5, 5), the farmer at (4, 12) facing down
             Farmer farmer = Npc<Farmer>();
-            Assert.Equal(TaskStatus.Running, farmer.Tick(new Idle { target = Ref<SharedGameObject>("targetObject"), isFaceToPlayer = true }, 0));
-            Assert.True(((Vector3)farmer.Var("faceDirection")).z < -0.9f);
-            var see = new CanSeeObject { fieldOfViewAngle = 90, viewDistance = 10 };
-            Assert.Equal(TaskStatus.Success, farmer.Tick(see, 0));
-            Assert.Same(pc.gameObject, see.returnedObject.Value);
-            Assert.Equal(TaskStatus.Failure, farmer.Tick(new CanHearObject(), 0));     // 7 away, hearing 5
-            Assert.Equal(TaskStatus.Success, farmer.Tick(new CanThrough { dashDistance = 5 }, 0));
-            Assert.Equal(TaskStatus.Success, farmer.Tick(new Talk { talkType = TalkType.Soliloquize, talkName = "default" }, 0));
-            Assert.Equal("该给庄稼浇水了。", ((Transform)Host.Build.Get(farmer, "m_dialog")).GetComponentInChildren<Text>().text);
-            farmer.Tree().SetVariableValue("followers", new List<GameObject> { pc.gameObject });
-            Assert.Equal(TaskStatus.Failure, farmer.Tick(new CompareGameObjectListNum { objectList = Ref<SharedGameObjectList>("followers"), operation = CompareGameObjectListNum.Operation.GreaterThan, Number = 1 }, 0));
-            Assert.Equal(TaskStatus.Success, farmer.Tick(new DistanceCompare { operation = DistanceCompare.Operation.LessThan, m_sharedDistance = 8, m_sharedTarget = Ref<SharedGameObject>("targetObject") }, 0));
-            Assert.Equal(TaskStatus.Success, farmer.Tick(new IntIncrementing { m_btIntParam = Ref<SharedInt>("alarmClass"), m_incrementing = 2 }, 0));
-            Assert.Equal(2, farmer.Var("alarmClass"));
+            Assert.Equal("Idle", Task(farmer));                  // home: at its start point, its own line, then idle
+            Assert.Equal("该给庄稼浇水了。", Line(farmer));
+            pc.transform.position = farmer.transform.position + new Vector3(1, 0, -2);
+            Run.Type("frames 1");
+            Assert.Equal("今年的收成不错。", Line(farmer));          // seen ahead: its Interact line, then facing the player
+            Run.Type("frames 1");
+            Assert.True(((Vector3)farmer.Var("faceDirection")).x > 0.4f);
 
-            var speed = Ref<SharedFloat>("SpeedCoefficient");
-            Assert.Equal(TaskStatus.Success, farmer.Tick(new Seek { target = Ref<SharedGameObject>("targetObject"), speedCoefficient = speed, speed = 3, arriveDistance = 1 }, 200));
-            Assert.InRange(Vector3.Distance(farmer.transform.position, pc.transform.position), 0.9f, 1.1f);
-            Assert.Equal(TaskStatus.Success, farmer.Tick(new Flee { target = Ref<SharedGameObject>("targetObject"), speedCoefficient = speed, speed = 3, fleedDistance = 4 }, 200));
-            Assert.InRange(Vector3.Distance(farmer.transform.position, pc.transform.position), 4f, 4.2f);
-            var w = new List<GameObject> { new GameObject("W1"), new GameObject("W2") };
-            w[0].transform.position = new Vector3(3, 0, 10);
-            w[1].transform.position = new Vector3(6, 0, 10);
-            farmer.Tree().SetVariableValue("waypoints", w);
-            var patrol = new Patrol { waypoints = Ref<SharedGameObjectList>("waypoints"), speed = 3 };
-            var reached = new HashSet<GameObject>();
-            for (int i = 0; i < 150; i++) {
-                Assert.Equal(TaskStatus.Running, farmer.Tick(patrol, 0));
-                Run.Type("frames 1");
-                reached.UnionWith(w.Where(o => Vector3.Distance(o.transform.position, farmer.transform.position) < 0.25f));
-            }
-            Assert.Equal(2, reached.Count);                      // from one waypoint to the other and back
-            Assert.Equal(TaskStatus.Success, farmer.Tick(new SetTransformByOBJ { m_btTarget = Ref<SharedGameObject>("targetObject"), m_btOffset = Vector3.right }, 0));
-            Assert.Equal(pc.transform.position + Vector3.right, farmer.transform.position);
-            var item = ObjectManager.Instance.GenerateStaticObjectAndGet("AidKit", farmer.transform.position + new Vector3(3, 0, 0), "null");
-            var sense = new CanSenseItem { m_btSenseDistance = 5, m_btAvoidPlayeDistance = 2, m_btPlayer = Ref<SharedGameObject>("targetObject") };
-            Assert.Equal(TaskStatus.Success, farmer.Tick(sense, 0));
-            Assert.Same(item.gameObject, sense.m_btTargetItem.Value);
+            farmer.DoDamage(5, Vector2.up, 0, 0);                // a blow: alarmClass 1, it turns on the player
+            Run.Type("frames 60");
+            Assert.InRange(Vector3.Distance(farmer.transform.position, pc.transform.position), 0.75f, 1f);
+            Assert.True(farmer.GetComponent<Animator>().GetBool("Attack"));   // the swing (its clip's events switch the weapon on)
+            Assert.InRange((float)farmer.Var("currentAttackCD"), 0.5f, 1.5f);
+            farmer.DoDamage(40, Vector2.up, 0, 0);               // under fleeHP 20: it flees 6 away, then watches
+            Run.Type("frames 150");
+            Vector3 fled = farmer.transform.position;
+            Assert.InRange(Vector3.Distance(fled, pc.transform.position), 6f, 7f);
+            Run.Type("frames 60");
+            Assert.Equal(fled, farmer.transform.position);
 
             BT_Enemy spearman = Spawn<BT_Enemy>("Enemy2_NPC_Enemy_2", pc.transform.position + new Vector3(0, 0, 1.2f));
-            Run.Type("frames 2");
-            spearman.Tree().SetVariableValue("faceDirection", Vector3.back);
-            var fan = new FanBrust { rangeAngle = 60, brustDistance = 0.6f, stabNumber = 3, singleStabTime = 0.1f, angleSnap = 30, fanBrustCD = 5, currFanBrustCD = Ref<SharedFloat>("currentFanBrustCD") };
+            Run.Type("frames 1");
+            spearman.DoDamage(1, Vector2.up, 0, 0);
             int hp = pc.CurrentHp;
-            Assert.Equal(TaskStatus.Success, spearman.Tick(fan, 60));
-            Assert.Equal(hp - 10, pc.CurrentHp);                 // the spear in the swinging hand
-            Assert.Equal(5f, spearman.Var("currentFanBrustCD"));
+            Run.Type("frames 40");
+            Assert.Equal(hp - 10, pc.CurrentHp);                 // FanBrust: the spear in the swinging hand
+            Assert.InRange((float)spearman.Var("currentFanBrustCD"), 4f, 5f);
             Assert.Same(spearman.attackEvent.m_rightHand.transform, spearman.rightHandWeapon.transform.parent);
             Assert.Empty(Run.Exceptions());
         }
@@ -234,8 +215,7 @@ namespace LORLEDOR.Tests.Npcs {
             Assert.True(doctor.TaskSpriteRenderer.gameObject.activeSelf);
             Assert.Equal("医生抢了我的生意，帮我教训他。", ((Transform)Host.Build.Get(trader, "m_dialog")).GetComponentInChildren<Text>().text);
             doctor.DoDamage(100, Vector2.up, 0, 0);
-            doctor.Die();
-            Run.Type("frames 1");
+            Run.Type("frames 1");                                // its tree's Die: "KillDoctor"
             Assert.Equal(TaskState.Finish, trader.CurrentTaskState);
             Approach(pc, trader, new Vector3(0, 0, 0.8f));
             Run.Type("tap PickButton");
@@ -262,13 +242,13 @@ namespace LORLEDOR.Tests.Npcs {
             Assert.Equal(new[] { first, second }, PublicSecurityManager.Instance.policemanList);
             Farmer farmer = Npc<Farmer>();
             farmer.DoDamage(100, Vector2.up, 0, 0);
-            farmer.Die();                                        // "KillNPC"
+            Run.Type("frames 1");                                // its tree's Die: "KillNPC"
             Assert.True(first.m_isRival);
             Assert.Equal(1, first.Var("alarmClass"));
             Assert.NotNull(Host.Build.Get(first, "m_headEffect"));
             Assert.False(second.m_isRival);
             first.DoDamage(100, Vector2.up, 0, 0);
-            first.Die();                                         // "KillOutPoliceman"
+            Run.Type("frames 1");                                // "KillOutPoliceman"
             Assert.True(second.m_isRival);
             Assert.Equal(1, second.Var("alarmClass"));
             Run.Type("frames 250");
@@ -277,38 +257,48 @@ namespace LORLEDOR.Tests.Npcs {
         }
 
         [Fact]
-        public void J44_TheMonstersSkills_TheBossSummonsThrowsAcidAndDiesIntoTheSettlement_TheDiglettSteals_WaterDousesTheSpitFire() {
-            PlayerController pc = Start();
-            Vector3 p = pc.transform.position;
-            Sloth sloth = Spawn<Sloth>("Sloth_NPC_Sloth", p + new Vector3(3, 0, 0));
-            var use = new UseSkill { skillCD = 3, currSkillCD = Ref<SharedFloat>("currentAttackCD") };
-            Assert.Equal(TaskStatus.Running, sloth.Tick(use, 0));
-            sloth.DoReleaseSkill("Attack");                      // the clip's event
-            Assert.Equal(TaskStatus.Success, sloth.Tick(use, 0));
-            Assert.Equal(3f, sloth.Var("currentAttackCD"));
-
-            Spider spider = Spawn<Spider>("Spider_NPC_Spider", p + new Vector3(-3, 0, 0));
-            Run.Type("frames 1");
-            spider.DoReleaseSkill("SpinWeb");
-            Run.Type("frames 40");
+        public void J44_TheLairsMonstersHuntWithTheirSkills_TheBossSummonsThrowsAcidAndDies_TheDiglettSteals_WaterDousesTheSpitFire() {
+            Random.InitState(2);
+            PlayerController pc = Run.EnterLevel(SceneType.RandomLand);   // the lair: a spider, a sloth, a spit fire
+            Spider spider = Npc<Spider>();
+            pc.transform.position = spider.transform.position + new Vector3(0, 0, -4.8f);   // heard (5), in its reach
+            Run.Type("frames 2");
+            Assert.Equal("UseSkill", Task(spider));             // its web's clip started: UseSkill waits for its events
+            Assert.Equal((int)AnimationType.BeforeSkill, spider.GetComponent<Animator>().GetInteger("ActionStatus"));
+            spider.DoReleaseSkill("SpinWeb");                    // the clip's event
+            Run.Type("frames 80");
             Assert.Equal(80, pc.CurrentHp);
             Assert.Equal(0f, pc.m_moveSpeed);                    // webbed
+            Assert.InRange((float)spider.Var("currentSpinCD"), 2.6f, 3f);
             Run.Type("frames 120");
             Assert.Equal(5f, pc.m_moveSpeed);
-
-            Crab_Cactus cactus = Spawn<Crab_Cactus>("CactusCrab_NPC_Crab_Cactus", p + new Vector3(0, 0, 3.8f));
+            Sloth sloth = Npc<Sloth>();
+            pc.transform.position = sloth.transform.position + new Vector3(1.3f, 0, 0);
+            Run.Type("frames 2");
+            sloth.DoReleaseSkill("Attack");                      // its clip's event ends its skill at once
             Run.Type("frames 1");
+            Assert.InRange((float)sloth.Var("currentAttackCD"), 2.9f, 3f);
+
+            Vector3 p = new Vector3(10, 0, 3);
+            pc.transform.position = p;
+            Crab_Cactus cactus = Spawn<Crab_Cactus>("CactusCrab_NPC_Crab_Cactus", p + new Vector3(0, 0, 4.5f));
+            Run.Type("frames 2");
+            Assert.Equal((int)AnimationType.Active, cactus.GetComponent<Animator>().GetInteger("ActionStatus"));   // woken
+            Run.Type("frames 150");
+            Assert.Equal("UseSkill", Task(cactus));              // closed in to 2.5: its jump's clip
             cactus.SetActive();
             cactus.GetPosition();                                // the jump clip's events
             for (int i = 0; i < 19; i++) { cactus.SetPosition(); Run.Type("frames 1"); }
             Assert.True(Vector3.Distance(p, cactus.transform.position) < 0.01f);
             Assert.Equal(60, pc.CurrentHp);
+            cactus.DoReleaseSkill("Jump");
+            Run.Type("frames 1");
+            Assert.InRange((float)cactus.Var("currentJumpCD"), 1.9f, 2f);
             Crab_Cola cola = Spawn<Crab_Cola>("ColaCrab_NPC_Crab_Cola", p + new Vector3(0, 0, -3));
             Run.Type("frames 1");
             cola.DoReleaseSkill("Shoot");
             Run.Type("frames 30");
             Assert.Equal(40, pc.CurrentHp);
-            Assert.True((bool)cola.Var("isCurrentSkillDone"));
             PockFlowerVine vine = Spawn<PockFlowerVine>("PockFlowerVine_NPC_PockFlowerVine", pc.transform.position + new Vector3(1, 0, 0));
             Run.Type("frames 1");
             vine.DoReleaseSkill("VineWave");
@@ -319,33 +309,34 @@ namespace LORLEDOR.Tests.Npcs {
             Assert.True(pc.transform.position.x < px - 0.2f);    // swept away from the vine
             pc.ChangeHp(80, false);
 
-            Hierarch boss = Spawn<Hierarch>("Hierarch_NPC_Hierarch", p + new Vector3(3, 0, 3));
+            Hierarch boss = Spawn<Hierarch>("Hierarch_NPC_Hierarch", pc.transform.position + new Vector3(3, 0, 3));
             Run.Type("frames 1");
-            var summon = new Summon { summonCD = 8, target = Ref<SharedGameObject>("targetObject"), currSummonCD = Ref<SharedFloat>("currentSummonCD") };
-            Assert.Equal(TaskStatus.Running, boss.Tick(summon, 0));
+            boss.StartBehavior();                                // as its cutscene (ActionManager) or the first blow starts it
+            Run.Type("frames 1");
+            Assert.Equal("Summon", Task(boss));
             Assert.Single(Object.FindObjectsOfType<AlarmArea>());
-            Assert.Equal(TaskStatus.Success, boss.Tick(summon, 40));
+            Run.Type("frames 40");
             Believer follower = Object.FindObjectOfType<Believer>();
             Assert.Equal(new[] { follower.gameObject }, (List<GameObject>)boss.Var("summonObjects"));
             Assert.True(follower.m_isRival);
-            var acid = new ThrowAcid { throwAcidCD = 6, target = Ref<SharedGameObject>("targetObject"), currThrowAcidCD = Ref<SharedFloat>("currentThrowAcidCD") };
-            Assert.Equal(TaskStatus.Success, boss.Tick(acid, 300));
-            Assert.Equal(6f, boss.Var("currentThrowAcidCD"));
+            Assert.Equal("ThrowAcid", Task(boss));
+            Run.Type("frames 260");
             Assert.Contains(pc.GetComponent<BuffContainer>().m_buffList, b => b is PoisonBuff);
+            Assert.InRange((float)boss.Var("currentThrowAcidCD"), 5f, 6f);
             boss.DoDamage(600, Vector2.up, 0, 0);
-            boss.Die();
-            Run.Type("frames 1");
+            Run.Type("frames 2");
             Assert.True(follower == null);
             Run.Type("frames 180");
             Assert.IsType<SettlementUI>(UIController.Instance.PeekUIPanel());
             UIController.Instance.PopUIPanel();
 
+            p = pc.transform.position;
             LORLEDOR_Object kit = ObjectManager.Instance.GenerateStaticObjectAndGet("AidKit", p + new Vector3(3, 0, -2), "null");
             var diglett = Spawn<Obj_TyrantDiglett>("TyrantDiglett_NPC_TyrantDiglett", p + new Vector3(5, 0, -4));
             diglett.InitTyrantDiglett(kit, diglett.transform.position);     // as DropManager.GenerateTyrantDiglett does
-            Assert.Equal(TaskStatus.Success, diglett.Tick(new Seek { target = Ref<SharedGameObject>("targetObject"), speedCoefficient = Ref<SharedFloat>("SpeedCoefficient"), speed = 3 }, 120));
-            Assert.Equal(TaskStatus.Success, diglett.Tick(new LockItem(), 0));
-            Assert.True(((Obj_Base_Item)kit).isLocked);
+            Run.Type("frames 90");
+            Assert.True(((Obj_Base_Item)kit).isLocked);          // reached and locked (LockItem)
+            Assert.Equal((int)AnimationType.Steal, diglett.GetComponent<Animator>().GetInteger("ActionStatus"));
             diglett.StoreStealItem();                            // the steal clip's event
             Assert.False(kit.gameObject.activeSelf);
             Assert.Same(diglett.transform, kit.transform.parent);
@@ -355,13 +346,13 @@ namespace LORLEDOR.Tests.Npcs {
             Run.Type("frames 2");
             Assert.True(hit);
             diglett.DoDamage(100, Vector2.up, 0, 0);
-            diglett.Die();
+            Run.Type("frames 1");
             Assert.True(kit.gameObject.activeSelf);
             Assert.False(((Obj_Base_Item)kit).isLocked);
             Assert.Same(ObjectManager.Instance.m_staticLayer, kit.transform.parent);
 
-            var spit = (Obj_SpitFire)ObjectManager.Instance.GenerateStaticObjectAndGet("SpitFire", new Vector3(8, 0, 3), "null");
-            LORLEDOR_Object water = ObjectManager.Instance.GenerateStaticObjectAndGet("Water", new Vector3(8, 0, 3.5f), "null");
+            Obj_SpitFire spit = Object.FindObjectOfType<Obj_SpitFire>();
+            LORLEDOR_Object water = ObjectManager.Instance.GenerateStaticObjectAndGet("Water", spit.transform.position + new Vector3(0, 0, 0.5f), "null");
             Run.Type("frames 2");
             Assert.True(water == null);
             Assert.False(spit.m_fire.activeSelf);

@@ -25,6 +25,12 @@ namespace LORLEDOR.Tests.Npcs {
         public static int Hp(this Obj_Base_NPC npc) { return (int)npc.Var("currentHP"); }
         public static float Bar(this Obj_Base_NPC npc) { return npc.transform.Find("BloodBar").localScale.x; }
 
+        /// <summary>The task the NPC's tree is running, as `show` prints it.</summary>
+        public static string Task(Obj_Base_NPC npc) { return Host.Trees.Running(npc.Tree()); }
+
+        /// <summary>The line in the NPC's dialogue bubble.</summary>
+        public static string Line(Obj_Base_NPC npc) { return ((Transform)Host.Build.Get(npc, "m_dialog")).GetComponentInChildren<UnityEngine.UI.Text>().text; }
+
         /// <summary>A task's shared field as the tree asset names it: linked to the owner's variable of that name.</summary>
         public static T Ref<T>(string name) where T : SharedVariable, new() { return new T { Name = name }; }
 
