@@ -30,8 +30,8 @@ namespace LORLEDOR.Tests.Level {
             Assert.Contains(Level, o => o is Obj_Box);
             Assert.Contains(Level, o => o is Obj_Base_NPC);
 
-            Task task = TaskManager.Instance.m_taskDictionary.Values.Single();
-            LORLEDOR_Object target = Level.Single(o => o.IsTarget);
+            Task task = TaskManager.Instance.m_taskDictionary.Values.Single(t => t.TaskType == TaskType.Main);
+            LORLEDOR_Object target = Level.Single(o => o.IsTarget && o.TaskID == task.Id);
             Assert.Equal(task.Id, target.TaskID);
             Assert.True(target.TaskSpriteRenderer.gameObject.activeSelf);
             Assert.Equal("主线任务：0 / 1", Host.Show.Find("TargetTips").GetComponent<Text>().text);
@@ -98,7 +98,7 @@ namespace LORLEDOR.Tests.Level {
 
         /// <summary>The village generator's rules over several seeds (each GenerateScene draws its seed from the
         /// time): buildings stand apart and nearly all of those asked for stand, everything lies inside the
-        /// map, trees and boxes are planted, the task's target stands in its building, which is the one at the map's centre, the player on ground.</summary>
+        /// map, trees and boxes are planted, the last task target stands in its building, which is the one at the map's centre, the player on ground.</summary>
         [Fact]
         public void GeneratedLevelsKeepBuildingsApartAndInsideAndPlaceTheTaskTargets() {
             Random.InitState(1);
@@ -112,15 +112,15 @@ namespace LORLEDOR.Tests.Level {
                     .Select(g => Rect.MinMaxRect(g.Min(o => o.transform.position.x), g.Min(o => o.transform.position.z),
                                                  g.Max(o => o.transform.position.x), g.Max(o => o.transform.position.z))).ToList();
                 Assert.All(buildings, a => Assert.DoesNotContain(buildings, b => a != b && a.Overlaps(b)));
-                asked += MapManagement.Instance.m_sceneSettingDictionary[type.ToString()].Common_CustomBuilding[0].GenerateNum + 1;
+                asked += MapManagement.Instance.m_sceneSettingDictionary[type.ToString()].Common_CustomBuilding[0].GenerateNum + TaskManager.Instance.m_targetList.Count;
                 built += buildings.Count;
 
                 Assert.All(Om.m_backGroundLayer.Cast<Transform>().Concat(Level.Select(o => o.transform)), t => Assert.True(Inside(t.position)));
                 Assert.Contains(Level, o => o is Obj_Tree);
                 Assert.Contains(Level, o => o is Obj_Box);
 
-                Task task = TaskManager.Instance.m_taskDictionary.Values.Single();
-                LORLEDOR_Object target = Level.Single(o => o.IsTarget && o.TaskID == task.Id);
+                string task = TaskManager.Instance.m_targetList.Last().m_taskId;   // the last target's building goes first, in the centre
+                LORLEDOR_Object target = Level.Single(o => o.IsTarget && o.TaskID == task);
                 Rect home = buildings.Single(b => b.Contains(new Vector2(target.transform.position.x, target.transform.position.z)));
                 Assert.True(home.Contains(new Vector2(Om.m_mapWidth / 2, Om.m_mapHeight / 2)));   // the target's building is the centre one
                 Assert.True(Om.CheckIsEarthByPosition(UIManager.Instance.m_player.position));

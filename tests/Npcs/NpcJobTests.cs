@@ -178,22 +178,24 @@ namespace LORLEDOR.Tests.Npcs {
         }
 
         [Fact]
-        public void J42_TheFarmersQuestOnce_TheDoctorHeals_TheTradersQuestPaysOut_AKnockCallsTheDoctor() {
-            PlayerController pc = Start();
-            Farmer farmer = Npc<Farmer>();
-            Assert.True(TaskManager.Instance.GetRandomRewardTask(0));   // Task.xml's reward tasks of scene 0: the farmer's
-            farmer.InitPublishTask("Reward00");                  // as MapSceneProvider publishes it
-            Approach(pc, farmer, new Vector3(0, 0, 0.8f));
+        public void J42_TheEventLandsFarmerOffersItsQuestOnce_ItsTargetsDeathFinishesIt_TheDoctorHeals_AKnockCallsTheDoctor() {
+            Random.InitState(1);
+            PlayerController pc = Run.EnterLevel(SceneType.EventLand);   // its side quest: the farmer's, on a believer
+            Farmer farmer = Object.FindObjectsOfType<Farmer>().Single(f => f.IsPublisher);
+            Approach(pc, farmer, new Vector3(-0.8f, 0, 0));     // in its house, away from the door and the chests
             Run.Type("tap PickButton");
             Assert.Equal(new[] { "农夫的委托" }, Options());
             Choose(0);
             Assert.Equal(TaskState.Execute, farmer.CurrentTaskState);
-            Assert.Same(farmer, TaskManager.Instance.FindTaskByTaskID("Reward00").m_taskPublisher);
-            Approach(pc, farmer, new Vector3(0, 0, 0.8f));
+            Approach(pc, farmer, new Vector3(-0.8f, 0, 0));
             Run.Type("tap PickButton");
             Assert.Empty(Options());                             // accepted once only
+            Believer believer = Object.FindObjectsOfType<Believer>().Single(b => b.IsTarget);
+            believer.DoDamage(100, Vector2.up, 0, 0);
+            Run.Type("frames 2");                                // its tree's Die: "KillBeliever"
+            Assert.Equal(TaskState.Finish, farmer.CurrentTaskState);
 
-            Doctor doctor = Spawn<Doctor>("Doctor_NPC_Doctor", new Vector3(8, 0, 15));
+            Doctor doctor = Npc<Doctor>();
             pc.DoDamageToSelf(50, Vector2.up);
             pc.ChangeMoney(30);
             Approach(pc, doctor, new Vector3(0, 0, -0.8f));
@@ -204,32 +206,17 @@ namespace LORLEDOR.Tests.Npcs {
             Assert.Equal(10, pc.Money);
             Assert.Empty(Options());
 
-            Trader trader = Npc<Trader>();
-            Assert.True(TaskManager.Instance.GetRandomRewardTask(1));   // the trader's: kill the doctor
-            trader.InitPublishTask("Reward10");
-            doctor.InitTask("Reward10");                         // its target, as MapSceneProvider marks it
-            Approach(pc, trader, new Vector3(0, 0, 0.8f));
-            Run.Type("tap PickButton");
-            Choose(0);
-            Assert.Equal(TaskState.Execute, trader.CurrentTaskState);
-            Assert.True(doctor.TaskSpriteRenderer.gameObject.activeSelf);
-            Assert.Equal("医生抢了我的生意，帮我教训他。", ((Transform)Host.Build.Get(trader, "m_dialog")).GetComponentInChildren<Text>().text);
-            doctor.DoDamage(100, Vector2.up, 0, 0);
-            Run.Type("frames 1");                                // its tree's Die: "KillDoctor"
-            Assert.Equal(TaskState.Finish, trader.CurrentTaskState);
-            Approach(pc, trader, new Vector3(0, 0, 0.8f));
-            Run.Type("tap PickButton");
-            Assert.Equal(new[] { "完成任务" }, Options());
-            Choose(0);
-            Assert.InRange(pc.Money, 15, 20);                    // TaskDrop1's 5-10 gold
-            Assert.False(trader.IsPublisher);
-
-            Bartender bartender = Spawn<Bartender>("Bartender_NPC_Bartender", new Vector3(12, 0, 9.5f));
-            Obj_Base_Door door = Object.FindObjectOfType<Obj_Base_Door>();
+            Obj_Base_Door door = Object.FindObjectsOfType<Obj_Base_Door>().OrderBy(d => Vector3.Distance(d.transform.position, doctor.transform.position)).First();
             pc.transform.position = door.transform.position + new Vector3(0, 0, -0.8f);   // its box fills its tile (z to z + 1), as a wall's
             Run.Type("frames 40", "drag MoveTouchArea 0 400", "tap NormalAttack", "frames 1");   // knock, knock
-            Assert.True((bool)bartender.Var("isKnockDoor"));
+            Assert.True((bool)doctor.Var("isKnockDoor"));
             Assert.InRange(door.m_currDurability, 25, 27);      // 30, less the punch's 3-5
+            Vector3 knock = pc.transform.position;
+            pc.transform.position += new Vector3(0, 0, -1.5f);   // out of the held punch's reach
+            Run.Type("frames 300");
+            Assert.False((bool)doctor.Var("isKnockDoor"));      // it came to the knock, and greets
+            Assert.InRange(Vector3.Distance(doctor.transform.position, knock), 0.9f, 1.1f);
+            Assert.Equal("需要看病吗？二十个金币。", Line(doctor));
             Assert.Empty(Run.Exceptions());
         }
 

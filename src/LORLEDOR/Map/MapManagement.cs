@@ -459,6 +459,8 @@ namespace Multiverse.LORLEDOR.Map
             if (_sceneType == SceneType.EventLand)
             {
                 TaskManager.Instance.DistributeMainTask();
+                // One of the reward scenes' side quests (Task.xml: the farmer's, the trader's, the bartender's).
+                TaskManager.Instance.GetRandomRewardTask(UnityEngine.Random.Range(0, 3));
                 GenerateTaskTarget(TaskManager.Instance.m_targetList);
                 // EventLand always counts one main task, whatever the number of targets.
                 m_mainTasksCount = 1;
