@@ -32,6 +32,7 @@
 // (InvokeMethod: AnimationController.SetAnimation, Obj_Base_NPC.Die, Behavior.SetVariableValue),
 // compare its tree variables (CompareSharedVariable) and wait (Wait).
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
@@ -46,7 +47,6 @@ namespace Host {
         public static void Give(BehaviorTree tree, Type type) {
             bool civilian = type == typeof(Farmer) || type == typeof(Doctor) || type == typeof(Bartender) || type == typeof(Trader);
             if (civilian) tree.SetVariable("fleeHP", new SharedInt { Value = 20 });
-            tree.restartWhenComplete = true;
             BTask last = type == typeof(Obj_TyrantDiglett) ? new Idle() : Home(!Monster(type));
             tree.rootTask = Sel(new[] { Death() }.Concat(Branches(type, civilian)).Concat(new[] { last }).ToArray());
         }
@@ -79,19 +79,19 @@ namespace Host {
                 Guard(AbortType.LowerPriority, Near(5f), Is("currentContinuesStabCD", Op.EqualTo, 0f), Anim(AnimationType.BeforeSkill, 2), Use("currentContinuesStabCD", 8)),
                 Face()));
             if (type == typeof(Obj_TyrantDiglett)) return new[] {
-                Seq(Is("isInit", Op.EqualTo, true), new Seek { target = Target(), speedCoefficient = V<SharedFloat>("SpeedCoefficient"), speed = 3 },
+                Seq(Is("isInit", Op.EqualTo, true), Chase(3, 0.2f),
                     new LockItem(), Is("isAimTarget", Op.EqualTo, true), Anim(AnimationType.Steal, 0), new Wait { waitTime = 60 }),
             };
 
             bool healer = type == typeof(Doctor) || type == typeof(Bartender);
             bool wary = healer || type == typeof(Trader);
-            BTask fight = type == typeof(BT_Enemy) ? Sel(SpearSweep(), Engage(1f, Swing(), Chase(3, 0.8f))) : Engage(1f, Swing(), Chase(3, 0.8f));
-            var branches = new System.Collections.Generic.List<BTask> { Hostile(wary ? "hateClass" : "alarmClass", wary ? 2 : 1, civilian, fight) };
-            if (type == typeof(Trader)) branches.Add(Hostile("alarmClass", 3, true, Engage(1f, Swing(), Chase(3, 0.8f))));
+            BTask fight = type == typeof(BT_Enemy) ? Sel(SpearSweep(), Brawl()) : Brawl();
+            var branches = new List<BTask> { Hostile(wary ? "hateClass" : "alarmClass", wary ? 2 : 1, civilian, fight) };
+            if (type == typeof(Trader)) branches.Add(Hostile("alarmClass", 3, true, Brawl()));
             if (wary) branches.Add(Wary("hateClass", 1));
             if (type == typeof(Trader)) branches.Add(Wary("alarmClass", 1));
             if (healer) branches.Add(Guard(AbortType.LowerPriority, Is("isKnockDoor", Op.EqualTo, true),
-                new Seek { targetPosition = V<SharedVector3>("seekDoorPosition"), speedCoefficient = V<SharedFloat>("SpeedCoefficient"), speed = 3, arriveDistance = 1 },
+                To("seekDoorPosition", 3, 1),
                 Call("Behavior", "SetVariableValue", "isKnockDoor", false), Say(TalkType.Interact), new Wait { waitTime = 4 }));
             branches.Add(Guard(AbortType.Both, new CanSeeObject { viewDistance = 3, fieldOfViewAngle = 120 }, Say(TalkType.Interact), Face()));
             return branches.ToArray();
@@ -103,15 +103,14 @@ namespace Host {
         }
 
         static BTask Home(bool human) {
-            var seek = new Seek { targetPosition = V<SharedVector3>("startSeekPoint"), speedCoefficient = V<SharedFloat>("SpeedCoefficient"), speed = 2, arriveDistance = 0.3f };
-            return human ? Seq(seek, Say(TalkType.Soliloquize), new Idle()) : Seq(seek, new Idle());
+            return human ? Seq(To("startSeekPoint", 2, 0.3f), Say(TalkType.Soliloquize), new Idle()) : Seq(To("startSeekPoint", 2, 0.3f), new Idle());
         }
 
         /// <summary>Once the class's alarm variable reaches the level: a civilian under fleeHP keeps 6 away (Flee) and
         /// watches, else the fight.</summary>
         static BTask Hostile(string alarm, int level, bool flees, BTask fight) {
             if (flees) fight = Sel(Guard(AbortType.LowerPriority, new CompareSharedVariable { variable = V<SharedInt>("currentHP"), operation = Op.LessThan, compareTo = V<SharedInt>("fleeHP") },
-                Sel(Guard(AbortType.LowerPriority, Near(6), new Flee { target = Target(), speedCoefficient = V<SharedFloat>("SpeedCoefficient"), speed = 3, fleedDistance = 6, lookAheadDistance = 1 }), Face())), fight);
+                Sel(Guard(AbortType.LowerPriority, Near(6), new Flee { target = Target(), speedCoefficient = Coefficient(), speed = 3, fleedDistance = 6, lookAheadDistance = 1 }), Face())), fight);
             return Guard(AbortType.LowerPriority, Is(alarm, Op.GreaterThanOrEqualTo, level), fight);
         }
 
@@ -144,17 +143,25 @@ namespace Host {
             return Guard(AbortType.LowerPriority, Is("currentAttackCD", Op.EqualTo, 0f), Anim(AnimationType.Attack, 0), Call("Behavior", "SetVariableValue", "currentAttackCD", 1.5f));
         }
 
-        /// <summary>The spearman's fan of three stabs with the spear in the punching hand, turned to the target first.</summary>
+        /// <summary>The spearman's fan of three stabs with the spear in the punching hand, turned to the target first (Seek).</summary>
         static BTask SpearSweep() {
             return Guard(AbortType.LowerPriority, Near(1.5f), Is("currentFanBrustCD", Op.EqualTo, 0f),
-                new Seek { target = Target(), speedCoefficient = V<SharedFloat>("SpeedCoefficient"), isFaceToPlayer = true, arriveDistance = 1.5f },
+                Chase(3, 1.5f),
                 Call("Behavior", "SetVariableValue", "isFanBrust", true),
                 new FanBrust { rangeAngle = 60, brustDistance = 0.6f, stabNumber = 3, singleStabTime = 0.1f, angleSnap = 30, fanBrustCD = 5, currFanBrustCD = V<SharedFloat>("currentFanBrustCD") });
         }
 
         // ---------------- tasks ----------------
+        /// <summary>A human's fight: its weapon within reach, else closing in.</summary>
+        static BTask Brawl() { return Engage(1f, Swing(), Chase(3, 0.8f)); }
+
         static BTask Chase(float speed, float arrive) {
-            return new Seek { target = Target(), speedCoefficient = V<SharedFloat>("SpeedCoefficient"), speed = speed, arriveDistance = arrive };
+            return new Seek { target = Target(), speedCoefficient = Coefficient(), speed = speed, arriveDistance = arrive };
+        }
+
+        /// <summary>Walking to the point that a tree variable holds.</summary>
+        static BTask To(string point, float speed, float arrive) {
+            return new Seek { targetPosition = V<SharedVector3>(point), speedCoefficient = Coefficient(), speed = speed, arriveDistance = arrive };
         }
 
         static BTask Near(float distance) {
@@ -187,6 +194,8 @@ namespace Host {
         }
 
         static SharedGameObject Target() { return V<SharedGameObject>("targetObject"); }
+
+        static SharedFloat Coefficient() { return V<SharedFloat>("SpeedCoefficient"); }
 
         /// <summary>A task's shared field as the tree asset names it: linked to the tree's variable of that name.</summary>
         static T V<T>(string name) where T : SharedVariable, new() { return new T { Name = name }; }

@@ -2,8 +2,8 @@
 // the one put on objects) with its store of shared variables (GetVariable, SetVariable,
 // SetVariableValue), EnableBehavior/DisableBehavior and events (SendEvent, RegisterEvent).
 // Behaviour-tree assets are not written: the Host gives the component its variables and its tree
-// (rootTask), which it ticks once a frame (in its Update) while it runs: from Start (startWhenEnabled)
-// or EnableBehavior, and again from the root once the tree has finished if restartWhenComplete.
+// (rootTask), which it ticks once a frame (in its Update) while it runs, from Start (startWhenEnabled)
+// or EnableBehavior; a tree that has finished starts again from its root (as with restartWhenComplete).
 // DisableBehavior stops it (the running tasks get OnEnd; EnableBehavior starts it afresh), or with
 // pause holds it where it is until EnableBehavior resumes it. Bind joins a task to this owner; Tick
 // runs one step of a task by hand.
@@ -20,7 +20,6 @@ namespace BehaviorDesigner.Runtime {
         public List<SharedVariable> variables = new List<SharedVariable>();
         /// <summary>The tree (copied with the object by Instantiate; its tasks are bound when it first starts).</summary>
         public Task rootTask;
-        public bool restartWhenComplete;
 
         [NonSerialized] bool m_running, m_paused;
         [NonSerialized] readonly List<Task> m_bound = new List<Task>();
@@ -59,8 +58,7 @@ namespace BehaviorDesigner.Runtime {
         void Start() { if (startWhenEnabled) EnableBehavior(); }
 
         void Update() {
-            if (!m_running || m_paused || rootTask == null) return;
-            if (rootTask.Run() != TaskStatus.Running && !restartWhenComplete) DisableBehavior();
+            if (m_running && !m_paused) rootTask?.Run();
         }
 
         /// <summary>Starts the tasks (or resumes them after DisableBehavior(true)).</summary>
