@@ -11,10 +11,10 @@ using Xunit;
 using static LORLEDOR.Tests.Npcs.NpcStage;
 
 namespace LORLEDOR.Tests.Npcs {
-    /// <summary>The NPCs' jobs (J38-J44), each from a level entered as a run enters it. What only an
-    /// animation clip would call (Obj_Base_NPC.Die, DoReleaseSkill, the skills' and the diglett's event
-    /// methods) the test calls as the clip would; a behaviour-tree task is joined to the NPC's tree and
-    /// ticked as the tree would tick it.</summary>
+    /// <summary>The NPCs' jobs (J38-J44), each from a level entered as a run enters it, the NPCs run by the
+    /// trees that the Host gives them. What only an animation clip would call (DoReleaseSkill, the skills'
+    /// and the diglett's event methods) the test calls as the clip would; a lethal blow is dealt by DoDamage,
+    /// as a weapon's hit deals it, and the death comes from the tree.</summary>
     public class NpcJobTests : World {
         static bool Running(Obj_Base_NPC npc) { return (bool)Host.Build.Get(npc.Tree(), "m_running") && !(bool)Host.Build.Get(npc.Tree(), "m_paused"); }
 
