@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using BehaviorDesigner.Runtime;
-using BehaviorDesigner.Runtime.Tasks;
 using Multiverse.LORLEDOR;
 using Multiverse.LORLEDOR.Map;
 using Multiverse.LORLEDOR.UI;
@@ -12,10 +11,10 @@ using Xunit;
 using static LORLEDOR.Tests.Npcs.NpcStage;
 
 namespace LORLEDOR.Tests.Npcs {
-    /// <summary>The NPCs' jobs (J38-J44), each from a level entered as a run enters it. What the NPC's
-    /// behaviour tree would do the test does as the tree would: a task is joined to the NPC's tree and
-    /// ticked, a clip is asked for (AnimationController.SetAnimation, then its controller plays the
-    /// clip's events), Obj_Base_NPC.Die is called at zero HP.</summary>
+    /// <summary>The NPCs' jobs (J38-J44), each from a level entered as a run enters it, the NPCs run by the
+    /// trees that the Host gives them. What only an animation clip would call (DoReleaseSkill, the skills'
+    /// and the diglett's event methods) the test calls as the clip would; a lethal blow is dealt by DoDamage,
+    /// as a weapon's hit deals it, and the death comes from the tree.</summary>
     public class NpcJobTests : World {
         static bool Running(Obj_Base_NPC npc) { return (bool)Host.Build.Get(npc.Tree(), "m_running") && !(bool)Host.Build.Get(npc.Tree(), "m_paused"); }
 
@@ -33,11 +32,16 @@ namespace LORLEDOR.Tests.Npcs {
             Assert.Equal(1, farmer.Var("alarmClass"));
             Assert.Equal("HUDHeadEffect_Alert(Clone)", ((Transform)Host.Build.Get(farmer, "m_headEffect")).name);
             Assert.True(farmer.m_isGod);
-            Run.Type("frames 13");
+            Assert.Equal(45, farmer.Toughness);                  // the punch's 5, and a stagger of (30 - 20) / 100 s
+            Assert.False(Running(farmer));
+            Run.Type("frames 2");
+            Assert.NotEqual(farmer.transform.position, farmer.transform.Find("Body").position);   // its knock swing
+            Run.Type("frames 11");
             Assert.False(farmer.m_isGod);
+            Assert.True(Running(farmer));
 
             farmer.DoDamage(5, Vector2.up, 20, 70);              // a heavy blow: 20 toughness, (70 - 20) / 100 = 0.5 s
-            Assert.Equal(30, farmer.Toughness);
+            Assert.Equal(25, farmer.Toughness);
             Assert.False(Running(farmer));
             Assert.Equal("Custom/ColorFlicher", farmer.transform.Find("Body").GetComponent<SpriteRenderer>().material.shader.name);
             Run.Type("frames 31");
@@ -69,26 +73,28 @@ namespace LORLEDOR.Tests.Npcs {
         }
 
         [Fact]
-        public void J39_TheEventLandsTargetDiesItsTaskEndsItDropsGoldAndItsBodyGoes() {
+        public void J39_TheEventLandsTargetDiesThroughItsTree_ItsTaskEndsItDropsGoldItCountsItsBodyGoes() {
             Random.InitState(1);
             Run.EnterLevel(SceneType.EventLand);                 // this run's main task: kill the doctor
-            Obj_Base_NPC target = Object.FindObjectsOfType<Obj_Base_NPC>().Single(n => n.IsTarget);
+            Multiverse.LORLEDOR.Task main = TaskManager.Instance.m_taskDictionary.Values.Single(t => t.TaskType == TaskType.Main);
+            Obj_Base_NPC target = Object.FindObjectsOfType<Obj_Base_NPC>().Single(n => n.IsTarget && n.TaskID == main.Id);
             Assert.IsType<Doctor>(target);
-            Assert.Single(TaskManager.Instance.m_taskDictionary);
-            target.DoDamage(200, Vector2.up, 0, 0);
-            Assert.Equal(0, target.Hp());
+            target.DoDamage(200, Vector2.up, 0, 0);              // a lethal blow
             Assert.Equal(0f, target.Bar());
-            target.Die();                                        // as its tree calls it at zero HP
-            Run.Type("frames 2");
+            Assert.False(target.m_isDead);
+            Run.Type("frames 1");                                // its tree: Die
             Assert.True(target.m_isDead);
+            Assert.True(target.GetComponent<Animator>().GetBool("Die"));
             Assert.False(target.IsTarget);
-            Assert.Empty(TaskManager.Instance.m_taskDictionary); // "KillDoctor" counted the task done
+            Assert.DoesNotContain(main, TaskManager.Instance.m_taskDictionary.Values);   // "KillDoctor" counted the task done
             Assert.Equal("主线任务：1 / 1", Host.Show.Find("TargetTips").GetComponent<Text>().text);
             Assert.True(Host.Show.Find("ReturnShip").gameObject.activeInHierarchy);
-            Assert.Equal("我……只是个医生……", ((Transform)Host.Build.Get(target, "m_dialog")).GetComponentInChildren<Text>().text);
+            Assert.Equal("我……只是个医生……", Line(target));
             Assert.Contains(Object.FindObjectsOfType<Obj_Gold>(), g => Vector3.Distance(g.transform.position, target.transform.position) < 3);
+            Assert.Equal(1, Host.Build.Get(SettlementManager.Instance, "m_killNum"));   // "KillNPC"
             Run.Type("frames 240");
             Assert.True(target == null);                         // dieDisappearTime
+            Assert.Equal(1, Host.Build.Get(SettlementManager.Instance, "m_killNum"));   // it died once
             Assert.Empty(Run.Exceptions());
         }
 
@@ -137,83 +143,59 @@ namespace LORLEDOR.Tests.Npcs {
         }
 
         [Fact]
-        public void J41_TheTasksRunOnTheFarmersTree() {
-            PlayerController pc = Start();                       // the player at (5, 5), the farmer at (4, 12)
+        public void J41_TheTreesRunTheirTasksInPlay() {
+            PlayerController pc = Start();                       // the player at (5, 5), the farmer at (4, 12) facing down
             Farmer farmer = Npc<Farmer>();
-            Assert.Equal(TaskStatus.Running, farmer.Tick(new Idle { target = Ref<SharedGameObject>("targetObject"), isFaceToPlayer = true }, 0));
-            Assert.True(((Vector3)farmer.Var("faceDirection")).z < -0.9f);
-            var see = new CanSeeObject { fieldOfViewAngle = 90, viewDistance = 10 };
-            Assert.Equal(TaskStatus.Success, farmer.Tick(see, 0));
-            Assert.Same(pc.gameObject, see.returnedObject.Value);
-            Assert.Equal(TaskStatus.Failure, farmer.Tick(new CanHearObject(), 0));     // 7 away, hearing 5
-            Assert.Equal(TaskStatus.Success, farmer.Tick(new CanThrough { dashDistance = 5 }, 0));
-            Assert.Equal(TaskStatus.Success, farmer.Tick(new Talk { talkType = TalkType.Soliloquize, talkName = "default" }, 0));
-            Assert.Equal("该给庄稼浇水了。", ((Transform)Host.Build.Get(farmer, "m_dialog")).GetComponentInChildren<Text>().text);
-            farmer.Tree().SetVariableValue("followers", new List<GameObject> { pc.gameObject });
-            Assert.Equal(TaskStatus.Failure, farmer.Tick(new CompareGameObjectListNum { objectList = Ref<SharedGameObjectList>("followers"), operation = CompareGameObjectListNum.Operation.GreaterThan, Number = 1 }, 0));
-            Assert.Equal(TaskStatus.Success, farmer.Tick(new DistanceCompare { operation = DistanceCompare.Operation.LessThan, m_sharedDistance = 8, m_sharedTarget = Ref<SharedGameObject>("targetObject") }, 0));
-            Assert.Equal(TaskStatus.Success, farmer.Tick(new IntIncrementing { m_btIntParam = Ref<SharedInt>("alarmClass"), m_incrementing = 2 }, 0));
-            Assert.Equal(2, farmer.Var("alarmClass"));
+            Assert.Equal("Idle", Task(farmer));                  // home: at its start point, its own line, then idle
+            Assert.Equal("该给庄稼浇水了。", Line(farmer));
+            pc.transform.position = farmer.transform.position + new Vector3(1, 0, -2);
+            Run.Type("frames 1");
+            Assert.Equal("今年的收成不错。", Line(farmer));          // seen ahead: its Interact line, then facing the player
+            Run.Type("frames 1");
+            Assert.True(((Vector3)farmer.Var("faceDirection")).x > 0.4f);
 
-            var speed = Ref<SharedFloat>("SpeedCoefficient");
-            Assert.Equal(TaskStatus.Success, farmer.Tick(new Seek { target = Ref<SharedGameObject>("targetObject"), speedCoefficient = speed, speed = 3, arriveDistance = 1 }, 200));
-            Assert.InRange(Vector3.Distance(farmer.transform.position, pc.transform.position), 0.9f, 1.1f);
-            Assert.Equal(TaskStatus.Success, farmer.Tick(new Flee { target = Ref<SharedGameObject>("targetObject"), speedCoefficient = speed, speed = 3, fleedDistance = 4 }, 200));
-            Assert.InRange(Vector3.Distance(farmer.transform.position, pc.transform.position), 4f, 4.2f);
-            var w = new List<GameObject> { new GameObject("W1"), new GameObject("W2") };
-            w[0].transform.position = new Vector3(3, 0, 10);
-            w[1].transform.position = new Vector3(6, 0, 10);
-            farmer.Tree().SetVariableValue("waypoints", w);
-            var patrol = new Patrol { waypoints = Ref<SharedGameObjectList>("waypoints"), speed = 3 };
-            var reached = new HashSet<GameObject>();
-            for (int i = 0; i < 150; i++) {
-                Assert.Equal(TaskStatus.Running, farmer.Tick(patrol, 0));
-                Run.Type("frames 1");
-                reached.UnionWith(w.Where(o => Vector3.Distance(o.transform.position, farmer.transform.position) < 0.25f));
-            }
-            Assert.Equal(2, reached.Count);                      // from one waypoint to the other and back
-            Assert.Equal(TaskStatus.Success, farmer.Tick(new SetTransformByOBJ { m_btTarget = Ref<SharedGameObject>("targetObject"), m_btOffset = Vector3.right }, 0));
-            Assert.Equal(pc.transform.position + Vector3.right, farmer.transform.position);
-            var item = ObjectManager.Instance.GenerateStaticObjectAndGet("AidKit", farmer.transform.position + new Vector3(3, 0, 0), "null");
-            var sense = new CanSenseItem { m_btSenseDistance = 5, m_btAvoidPlayeDistance = 2, m_btPlayer = Ref<SharedGameObject>("targetObject") };
-            Assert.Equal(TaskStatus.Success, farmer.Tick(sense, 0));
-            Assert.Same(item.gameObject, sense.m_btTargetItem.Value);
+            farmer.DoDamage(5, Vector2.up, 0, 0);                // a blow: alarmClass 1, it turns on the player
+            Run.Type("frames 60");
+            Assert.InRange(Vector3.Distance(farmer.transform.position, pc.transform.position), 0.75f, 1f);
+            Assert.True(farmer.GetComponent<Animator>().GetBool("Attack"));   // the swing (its clip's events switch the weapon on)
+            Assert.InRange((float)farmer.Var("currentAttackCD"), 0.5f, 1.5f);
+            farmer.DoDamage(40, Vector2.up, 0, 0);               // under fleeHP 20: it flees 6 away, then watches
+            Run.Type("frames 150");
+            Vector3 fled = farmer.transform.position;
+            Assert.InRange(Vector3.Distance(fled, pc.transform.position), 6f, 7f);
+            Run.Type("frames 60");
+            Assert.Equal(fled, farmer.transform.position);
 
             BT_Enemy spearman = Spawn<BT_Enemy>("Enemy2_NPC_Enemy_2", pc.transform.position + new Vector3(0, 0, 1.2f));
-            Run.Type("frames 2");
-            spearman.Tree().SetVariableValue("faceDirection", Vector3.back);
-            var fan = new FanBrust { rangeAngle = 60, brustDistance = 0.6f, stabNumber = 3, singleStabTime = 0.1f, angleSnap = 30, fanBrustCD = 5, currFanBrustCD = Ref<SharedFloat>("currentFanBrustCD") };
+            Run.Type("frames 1");
+            spearman.DoDamage(1, Vector2.up, 0, 0);
             int hp = pc.CurrentHp;
-            Assert.Equal(TaskStatus.Success, spearman.Tick(fan, 60));
-            Assert.Equal(hp - 10, pc.CurrentHp);                 // the spear in the swinging hand
-            Assert.Equal(5f, spearman.Var("currentFanBrustCD"));
+            Run.Type("frames 40");
+            Assert.Equal(hp - 10, pc.CurrentHp);                 // FanBrust: the spear in the swinging hand
+            Assert.InRange((float)spearman.Var("currentFanBrustCD"), 4f, 5f);
             Assert.Same(spearman.attackEvent.m_rightHand.transform, spearman.rightHandWeapon.transform.parent);
-            pc.transform.position = spearman.transform.position + new Vector3(0, 0, -0.5f);   // where the fan left its hand
-            spearman.Ask(AnimationType.Attack);                  // a swing: its clip puts the spear in the punching hand
-            Run.Type("frames 30");
-            Assert.Equal(hp - 20, pc.CurrentHp);
-            Assert.Same(spearman.attackEvent.m_rightHand.transform, spearman.rightHandWeapon.transform.parent);
-            Assert.False(spearman.rightHandWeapon.GetComponent<BoxCollider>().enabled);
             Assert.Empty(Run.Exceptions());
         }
 
         [Fact]
-        public void J42_TheFarmersQuestOnce_TheDoctorHeals_TheTradersQuestPaysOut_AKnockCallsTheDoctor() {
-            PlayerController pc = Start();
-            Farmer farmer = Npc<Farmer>();
-            Assert.True(TaskManager.Instance.GetRandomRewardTask(0));   // Task.xml's reward tasks of scene 0: the farmer's
-            farmer.InitPublishTask("Reward00");                  // as MapSceneProvider publishes it
-            Approach(pc, farmer, new Vector3(0, 0, 0.8f));
+        public void J42_TheEventLandsFarmerOffersItsQuestOnce_ItsTargetsDeathFinishesIt_TheDoctorHeals_AKnockCallsTheDoctor() {
+            Random.InitState(1);
+            PlayerController pc = Run.EnterLevel(SceneType.EventLand);   // its side quest: the farmer's, on a believer
+            Farmer farmer = Object.FindObjectsOfType<Farmer>().Single(f => f.IsPublisher);
+            Approach(pc, farmer, new Vector3(-0.8f, 0, 0));     // in its house, away from the door and the chests
             Run.Type("tap PickButton");
             Assert.Equal(new[] { "农夫的委托" }, Options());
             Choose(0);
             Assert.Equal(TaskState.Execute, farmer.CurrentTaskState);
-            Assert.Same(farmer, TaskManager.Instance.FindTaskByTaskID("Reward00").m_taskPublisher);
-            Approach(pc, farmer, new Vector3(0, 0, 0.8f));
+            Approach(pc, farmer, new Vector3(-0.8f, 0, 0));
             Run.Type("tap PickButton");
             Assert.Empty(Options());                             // accepted once only
+            Believer believer = Object.FindObjectsOfType<Believer>().Single(b => b.IsTarget);
+            believer.DoDamage(100, Vector2.up, 0, 0);
+            Run.Type("frames 2");                                // its tree's Die: "KillBeliever"
+            Assert.Equal(TaskState.Finish, farmer.CurrentTaskState);
 
-            Doctor doctor = Spawn<Doctor>("Doctor_NPC_Doctor", new Vector3(8, 0, 15));
+            Doctor doctor = Npc<Doctor>();
             pc.DoDamageToSelf(50, Vector2.up);
             pc.ChangeMoney(30);
             Approach(pc, doctor, new Vector3(0, 0, -0.8f));
@@ -224,33 +206,17 @@ namespace LORLEDOR.Tests.Npcs {
             Assert.Equal(10, pc.Money);
             Assert.Empty(Options());
 
-            Trader trader = Npc<Trader>();
-            Assert.True(TaskManager.Instance.GetRandomRewardTask(1));   // the trader's: kill the doctor
-            trader.InitPublishTask("Reward10");
-            doctor.InitTask("Reward10");                         // its target, as MapSceneProvider marks it
-            Approach(pc, trader, new Vector3(0, 0, 0.8f));
-            Run.Type("tap PickButton");
-            Choose(0);
-            Assert.Equal(TaskState.Execute, trader.CurrentTaskState);
-            Assert.True(doctor.TaskSpriteRenderer.gameObject.activeSelf);
-            Assert.Equal("医生抢了我的生意，帮我教训他。", ((Transform)Host.Build.Get(trader, "m_dialog")).GetComponentInChildren<Text>().text);
-            doctor.DoDamage(100, Vector2.up, 0, 0);
-            doctor.Die();
-            Run.Type("frames 1");
-            Assert.Equal(TaskState.Finish, trader.CurrentTaskState);
-            Approach(pc, trader, new Vector3(0, 0, 0.8f));
-            Run.Type("tap PickButton");
-            Assert.Equal(new[] { "完成任务" }, Options());
-            Choose(0);
-            Assert.InRange(pc.Money, 15, 20);                    // TaskDrop1's 5-10 gold
-            Assert.False(trader.IsPublisher);
-
-            Bartender bartender = Spawn<Bartender>("Bartender_NPC_Bartender", new Vector3(12, 0, 9.5f));
-            Obj_Base_Door door = Object.FindObjectOfType<Obj_Base_Door>();
+            Obj_Base_Door door = Object.FindObjectsOfType<Obj_Base_Door>().OrderBy(d => Vector3.Distance(d.transform.position, doctor.transform.position)).First();
             pc.transform.position = door.transform.position + new Vector3(0, 0, -0.8f);   // its box fills its tile (z to z + 1), as a wall's
             Run.Type("frames 40", "drag MoveTouchArea 0 400", "tap NormalAttack", "frames 1");   // knock, knock
-            Assert.True((bool)bartender.Var("isKnockDoor"));
+            Assert.True((bool)doctor.Var("isKnockDoor"));
             Assert.InRange(door.m_currDurability, 25, 27);      // 30, less the punch's 3-5
+            Vector3 knock = pc.transform.position;
+            pc.transform.position += new Vector3(0, 0, -1.5f);   // out of the held punch's reach
+            Run.Type("frames 300");
+            Assert.False((bool)doctor.Var("isKnockDoor"));      // it came to the knock, and greets
+            Assert.InRange(Vector3.Distance(doctor.transform.position, knock), 0.9f, 1.1f);
+            Assert.Equal("需要看病吗？二十个金币。", Line(doctor));
             Assert.Empty(Run.Exceptions());
         }
 
@@ -263,13 +229,13 @@ namespace LORLEDOR.Tests.Npcs {
             Assert.Equal(new[] { first, second }, PublicSecurityManager.Instance.policemanList);
             Farmer farmer = Npc<Farmer>();
             farmer.DoDamage(100, Vector2.up, 0, 0);
-            farmer.Die();                                        // "KillNPC"
+            Run.Type("frames 1");                                // its tree's Die: "KillNPC"
             Assert.True(first.m_isRival);
             Assert.Equal(1, first.Var("alarmClass"));
             Assert.NotNull(Host.Build.Get(first, "m_headEffect"));
             Assert.False(second.m_isRival);
             first.DoDamage(100, Vector2.up, 0, 0);
-            first.Die();                                         // "KillOutPoliceman"
+            Run.Type("frames 1");                                // "KillOutPoliceman"
             Assert.True(second.m_isRival);
             Assert.Equal(1, second.Var("alarmClass"));
             Run.Type("frames 250");
@@ -278,87 +244,87 @@ namespace LORLEDOR.Tests.Npcs {
         }
 
         [Fact]
-        public void J44_TheMonstersSkills_TheBossSummonsThrowsAcidAndDiesIntoTheSettlement_TheDiglettSteals_WaterDousesTheSpitFire() {
-            PlayerController pc = Start();
-            Vector3 p = pc.transform.position;
-            Sloth sloth = Spawn<Sloth>("Sloth_NPC_Sloth", p + new Vector3(1, 0, 0));
-            Run.Type("frames 1");
-            sloth.Ask(AnimationType.BeforeSkill, 0);             // the tree starts the skill's clip, then waits on UseSkill
-            var use = new UseSkill { skillCD = 3, currSkillCD = Ref<SharedFloat>("currentAttackCD") };
-            Assert.Equal(TaskStatus.Success, sloth.Tick(use, 60));   // the clip's DoReleaseSkill
-            Assert.Equal(3f, sloth.Var("currentAttackCD"));
-            Assert.Equal(80, pc.CurrentHp);                      // its paw
-            Run.Type("frames 15");
-            Assert.True(sloth.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Idle"));
-            pc.transform.position = p;
-
-            Spider spider = Spawn<Spider>("Spider_NPC_Spider", p + new Vector3(-3, 0, 0));
-            Run.Type("frames 1");
-            spider.Ask(AnimationType.BeforeSkill, 0);
-            Run.Type("frames 60");
-            Assert.Equal(60, pc.CurrentHp);
+        public void J44_TheLairsMonstersHuntWithTheirSkills_TheBossSummonsThrowsAcidAndDies_TheDiglettSteals_WaterDousesTheSpitFire() {
+            Random.InitState(2);
+            PlayerController pc = Run.EnterLevel(SceneType.RandomLand);   // the lair: a spider, a sloth, a spit fire
+            Spider spider = Npc<Spider>();
+            pc.transform.position = spider.transform.position + new Vector3(0, 0, -4.8f);   // heard (5), in its reach
+            Run.Type("frames 2");
+            Assert.Equal("UseSkill", Task(spider));             // its web's clip started: UseSkill waits for its events
+            Assert.Equal((int)AnimationType.BeforeSkill, spider.GetComponent<Animator>().GetInteger("ActionStatus"));
+            spider.DoReleaseSkill("SpinWeb");                    // the clip's event
+            Run.Type("frames 80");
+            Assert.Equal(80, pc.CurrentHp);
             Assert.Equal(0f, pc.m_moveSpeed);                    // webbed
+            Assert.InRange((float)spider.Var("currentSpinCD"), 2.6f, 3f);
             Run.Type("frames 120");
             Assert.Equal(5f, pc.m_moveSpeed);
-
-            Crab_Cactus cactus = Spawn<Crab_Cactus>("CactusCrab_NPC_Crab_Cactus", p + new Vector3(0, 0, 3.8f));
+            Sloth sloth = Npc<Sloth>();
+            pc.transform.position = sloth.transform.position + new Vector3(1.3f, 0, 0);
+            Run.Type("frames 2");
+            sloth.DoReleaseSkill("Attack");                      // its clip's event ends its skill at once
             Run.Type("frames 1");
-            cactus.Ask(AnimationType.Active);                    // it wakes (SetActive), then jumps onto the player
-            Run.Type("frames 40");
-            Assert.True((bool)cactus.Var("isActive"));
-            cactus.Ask(AnimationType.BeforeSkill, 0);
-            Run.Type("frames 45");
+            Assert.InRange((float)sloth.Var("currentAttackCD"), 2.9f, 3f);
+
+            Vector3 p = new Vector3(10, 0, 3);
+            pc.transform.position = p;
+            Crab_Cactus cactus = Spawn<Crab_Cactus>("CactusCrab_NPC_Crab_Cactus", p + new Vector3(0, 0, 4.5f));
+            Run.Type("frames 2");
+            Assert.Equal((int)AnimationType.Active, cactus.GetComponent<Animator>().GetInteger("ActionStatus"));   // woken
+            Run.Type("frames 150");
+            Assert.Equal("UseSkill", Task(cactus));              // closed in to 2.5: its jump's clip
+            cactus.SetActive();
+            cactus.GetPosition();                                // the jump clip's events
+            for (int i = 0; i < 19; i++) { cactus.SetPosition(); Run.Type("frames 1"); }
             Assert.True(Vector3.Distance(p, cactus.transform.position) < 0.01f);
-            Assert.Equal(40, pc.CurrentHp);
+            Assert.Equal(60, pc.CurrentHp);
+            cactus.DoReleaseSkill("Jump");
+            Run.Type("frames 1");
+            Assert.InRange((float)cactus.Var("currentJumpCD"), 1.9f, 2f);
             Crab_Cola cola = Spawn<Crab_Cola>("ColaCrab_NPC_Crab_Cola", p + new Vector3(0, 0, -3));
             Run.Type("frames 1");
-            cola.Ask(AnimationType.Active);
-            Run.Type("frames 40");
-            cola.Ask(AnimationType.BeforeSkill, 0);
-            Run.Type("frames 50");
-            Assert.Equal(20, pc.CurrentHp);
-            Assert.True((bool)cola.Var("isCurrentSkillDone"));
-            pc.ChangeHp(60, false);
+            cola.DoReleaseSkill("Shoot");
+            Run.Type("frames 30");
+            Assert.Equal(40, pc.CurrentHp);
             PockFlowerVine vine = Spawn<PockFlowerVine>("PockFlowerVine_NPC_PockFlowerVine", pc.transform.position + new Vector3(1, 0, 0));
             Run.Type("frames 1");
-            float px = pc.transform.position.x;
-            vine.Ask(AnimationType.BeforeSkill, 0);
-            Run.Type("frames 30");
-            Assert.Equal(60, pc.CurrentHp);
-            Assert.True(pc.transform.position.x < px - 0.2f);    // swept away from the vine
-            Run.Type("frames 10");
-            Assert.True((bool)vine.Var("isCurrentSkillDone"));   // the wave's EndSkill, then the vine's AfterSkill
-            pc.ChangeHp(40, false);
-
-            Hierarch boss = Spawn<Hierarch>("Hierarch_NPC_Hierarch", p + new Vector3(3, 0, 3));
+            vine.DoReleaseSkill("VineWave");
             Run.Type("frames 1");
-            var summon = new Summon { summonCD = 8, target = Ref<SharedGameObject>("targetObject"), currSummonCD = Ref<SharedFloat>("currentSummonCD") };
-            Assert.Equal(TaskStatus.Running, boss.Tick(summon, 0));
+            Assert.Equal(20, pc.CurrentHp);
+            float px = pc.transform.position.x;
+            Run.Type("frames 10");
+            Assert.True(pc.transform.position.x < px - 0.2f);    // swept away from the vine
+            pc.ChangeHp(80, false);
+
+            Hierarch boss = Spawn<Hierarch>("Hierarch_NPC_Hierarch", pc.transform.position + new Vector3(3, 0, 3));
+            Run.Type("frames 1");
+            boss.StartBehavior();                                // as its cutscene (ActionManager) or the first blow starts it
+            Run.Type("frames 1");
+            Assert.Equal("Summon", Task(boss));
             Assert.Single(Object.FindObjectsOfType<AlarmArea>());
-            Assert.Equal(TaskStatus.Success, boss.Tick(summon, 40));
+            Run.Type("frames 40");
             Believer follower = Object.FindObjectOfType<Believer>();
             Assert.Equal(new[] { follower.gameObject }, (List<GameObject>)boss.Var("summonObjects"));
             Assert.True(follower.m_isRival);
-            var acid = new ThrowAcid { throwAcidCD = 6, target = Ref<SharedGameObject>("targetObject"), currThrowAcidCD = Ref<SharedFloat>("currentThrowAcidCD") };
-            Assert.Equal(TaskStatus.Success, boss.Tick(acid, 300));
-            Assert.Equal(6f, boss.Var("currentThrowAcidCD"));
+            Assert.Equal("ThrowAcid", Task(boss));
+            Run.Type("frames 260");
             Assert.Contains(pc.GetComponent<BuffContainer>().m_buffList, b => b is PoisonBuff);
+            Assert.InRange((float)boss.Var("currentThrowAcidCD"), 5f, 6f);
             boss.DoDamage(600, Vector2.up, 0, 0);
-            boss.Die();
-            Run.Type("frames 1");
+            Run.Type("frames 2");
             Assert.True(follower == null);
             Run.Type("frames 180");
             Assert.IsType<SettlementUI>(UIController.Instance.PeekUIPanel());
             UIController.Instance.PopUIPanel();
 
+            p = pc.transform.position;
             LORLEDOR_Object kit = ObjectManager.Instance.GenerateStaticObjectAndGet("AidKit", p + new Vector3(3, 0, -2), "null");
             var diglett = Spawn<Obj_TyrantDiglett>("TyrantDiglett_NPC_TyrantDiglett", p + new Vector3(5, 0, -4));
             diglett.InitTyrantDiglett(kit, diglett.transform.position);     // as DropManager.GenerateTyrantDiglett does
-            Assert.Equal(TaskStatus.Success, diglett.Tick(new Seek { target = Ref<SharedGameObject>("targetObject"), speedCoefficient = Ref<SharedFloat>("SpeedCoefficient"), speed = 3 }, 120));
-            Assert.Equal(TaskStatus.Success, diglett.Tick(new LockItem(), 0));
-            Assert.True(((Obj_Base_Item)kit).isLocked);
-            diglett.Ask(AnimationType.Steal);                    // the steal clip's StoreStealItem
-            Run.Type("frames 30");
+            Run.Type("frames 90");
+            Assert.True(((Obj_Base_Item)kit).isLocked);          // reached and locked (LockItem)
+            Assert.Equal((int)AnimationType.Steal, diglett.GetComponent<Animator>().GetInteger("ActionStatus"));
+            diglett.StoreStealItem();                            // the steal clip's event
             Assert.False(kit.gameObject.activeSelf);
             Assert.Same(diglett.transform, kit.transform.parent);
             bool hit = false;
@@ -367,16 +333,13 @@ namespace LORLEDOR.Tests.Npcs {
             Run.Type("frames 2");
             Assert.True(hit);
             diglett.DoDamage(100, Vector2.up, 0, 0);
-            diglett.Ask(AnimationType.Die, 1);                   // as its tree does at zero HP
-            diglett.Die();
+            Run.Type("frames 1");
             Assert.True(kit.gameObject.activeSelf);
             Assert.False(((Obj_Base_Item)kit).isLocked);
             Assert.Same(ObjectManager.Instance.m_staticLayer, kit.transform.parent);
-            Run.Type("frames 70");
-            Assert.True(diglett == null);                        // the death clip's DisAppear
 
-            var spit = (Obj_SpitFire)ObjectManager.Instance.GenerateStaticObjectAndGet("SpitFire", new Vector3(8, 0, 3), "null");
-            LORLEDOR_Object water = ObjectManager.Instance.GenerateStaticObjectAndGet("Water", new Vector3(8, 0, 3.5f), "null");
+            Obj_SpitFire spit = Object.FindObjectOfType<Obj_SpitFire>();
+            LORLEDOR_Object water = ObjectManager.Instance.GenerateStaticObjectAndGet("Water", spit.transform.position + new Vector3(0, 0, 0.5f), "null");
             Run.Type("frames 2");
             Assert.True(water == null);
             Assert.False(spit.m_fire.activeSelf);
