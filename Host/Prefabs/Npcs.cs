@@ -229,6 +229,7 @@ namespace Host {
             hand.GetComponent<SpriteRenderer>().enabled = false;
 
             WeaponAttack weapon = Hitbox<WeaponAttack>("Weapon", right.transform);
+            weapon.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);   // the swing's reach around the hand (in the hand's plane too), as no clip sweeps it
             weapon.transform.localPosition = new Vector3(0, 0, 0.1f);
             weapon.gameObject.AddComponent<SpriteRenderer>();
             weapon.m_damage = 10;

@@ -127,19 +127,20 @@ namespace Host {
             return Hunt(Sel(Seq(Is("isActive", Op.EqualTo, false), Anim(AnimationType.Active, 0), new Wait { waitTime = 1 }, Engaged()), Engaged()));
         }
 
-        /// <summary>Within reach: the attack whenever it is ready (it breaks into the facing), else facing the
-        /// target; out of reach (which breaks into the attack's branch): closing in.</summary>
-        static BTask Engage(float reach, BTask attack, BTask approach) {
-            return Sel(Guard(AbortType.Both, Near(reach), Sel(attack, Face())), approach);
+        /// <summary>Within reach: the attack whenever it is ready (it breaks into the facing or the closing in, and
+        /// once begun runs to its end), else facing the target; out of reach (which ends the facing): closing in.</summary>
+        static BTask Engage(float reach, Sequence attack, BTask approach) {
+            attack.children.Insert(0, Near(reach));
+            return Sel(attack, Guard(AbortType.Both, Near(reach), Face()), approach);
         }
 
-        static BTask Skill(int skill, string cooldown, float seconds) {
+        static Sequence Skill(int skill, string cooldown, float seconds) {
             return Guard(AbortType.LowerPriority, Is(cooldown, Op.EqualTo, 0f), Anim(AnimationType.BeforeSkill, skill), Use(cooldown, seconds));
         }
 
         static BTask Use(string cooldown, float seconds) { return new UseSkill { currSkillCD = V<SharedFloat>(cooldown), skillCD = seconds }; }
 
-        static BTask Swing() {
+        static Sequence Swing() {
             return Guard(AbortType.LowerPriority, Is("currentAttackCD", Op.EqualTo, 0f), Anim(AnimationType.Attack, 0), Call("Behavior", "SetVariableValue", "currentAttackCD", 1.5f));
         }
 

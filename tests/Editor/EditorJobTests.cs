@@ -173,7 +173,7 @@ namespace LORLEDOR.Tests.Editor {
                 Assert.False(Active("BrowseWindow"));
                 Assert.Equal(36, ObjectManager.Instance.m_backGroundLayer.childCount);
                 Assert.Equal(23, editor.m_staticObjectList.Count);
-                Assert.Empty(editor.m_dynamicObjectList);
+                Assert.Single(editor.m_dynamicObjectList);       // its farmer
                 Assert.Empty(Run.Exceptions());
             } finally {
                 File.WriteAllText(building, buildings);

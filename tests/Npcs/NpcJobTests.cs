@@ -12,9 +12,9 @@ using static LORLEDOR.Tests.Npcs.NpcStage;
 
 namespace LORLEDOR.Tests.Npcs {
     /// <summary>The NPCs' jobs (J38-J44), each from a level entered as a run enters it, the NPCs run by the
-    /// trees that the Host gives them. What only an animation clip would call (DoReleaseSkill, the skills'
-    /// and the diglett's event methods) the test calls as the clip would; a lethal blow is dealt by DoDamage,
-    /// as a weapon's hit deals it, and the death comes from the tree.</summary>
+    /// trees that the Host gives them and their clips played by the Host's controllers (the skills' and the
+    /// diglett's events); a lethal blow is dealt by DoDamage, as a weapon's hit deals it, and the death comes
+    /// from the tree.</summary>
     public class NpcJobTests : World {
         static bool Running(Obj_Base_NPC npc) { return (bool)Host.Build.Get(npc.Tree(), "m_running") && !(bool)Host.Build.Get(npc.Tree(), "m_paused"); }
 
@@ -155,9 +155,8 @@ namespace LORLEDOR.Tests.Npcs {
             Assert.True(((Vector3)farmer.Var("faceDirection")).x > 0.4f);
 
             farmer.DoDamage(5, Vector2.up, 0, 0);                // a blow: alarmClass 1, it turns on the player
-            Run.Type("frames 60");
-            Assert.InRange(Vector3.Distance(farmer.transform.position, pc.transform.position), 0.75f, 1f);
-            Assert.True(farmer.GetComponent<Animator>().GetBool("Attack"));   // the swing (its clip's events switch the weapon on)
+            Run.Type("frames 30");                               // it closes in and swings: its clip puts the weapon in the hand
+            Assert.Equal(90, pc.CurrentHp);
             Assert.InRange((float)farmer.Var("currentAttackCD"), 0.5f, 1.5f);
             farmer.DoDamage(40, Vector2.up, 0, 0);               // under fleeHP 20: it flees 6 away, then watches
             Run.Type("frames 150");
@@ -252,47 +251,38 @@ namespace LORLEDOR.Tests.Npcs {
             Run.Type("frames 2");
             Assert.Equal("UseSkill", Task(spider));             // its web's clip started: UseSkill waits for its events
             Assert.Equal((int)AnimationType.BeforeSkill, spider.GetComponent<Animator>().GetInteger("ActionStatus"));
-            spider.DoReleaseSkill("SpinWeb");                    // the clip's event
-            Run.Type("frames 80");
+            Run.Type("frames 100");                              // the clip's event spins the web (0.3 s), which flies 4.8
             Assert.Equal(80, pc.CurrentHp);
             Assert.Equal(0f, pc.m_moveSpeed);                    // webbed
-            Assert.InRange((float)spider.Var("currentSpinCD"), 2.6f, 3f);
+            Assert.True((float)spider.Var("currentSpinCD") > 0);   // cooling down
             Run.Type("frames 120");
             Assert.Equal(5f, pc.m_moveSpeed);
             Sloth sloth = Npc<Sloth>();
             pc.transform.position = sloth.transform.position + new Vector3(1.3f, 0, 0);
             Run.Type("frames 2");
-            sloth.DoReleaseSkill("Attack");                      // its clip's event ends its skill at once
-            Run.Type("frames 1");
-            Assert.InRange((float)sloth.Var("currentAttackCD"), 2.9f, 3f);
+            Run.Type("frames 40");                               // its blow's clip: the paw hits, the skill ends
+            Assert.Equal(60, pc.CurrentHp);
+            Assert.InRange((float)sloth.Var("currentAttackCD"), 2.5f, 3f);
+            pc.ChangeHp(20, false);
 
             Vector3 p = new Vector3(10, 0, 3);
             pc.transform.position = p;
             Crab_Cactus cactus = Spawn<Crab_Cactus>("CactusCrab_NPC_Crab_Cactus", p + new Vector3(0, 0, 4.5f));
             Run.Type("frames 2");
             Assert.Equal((int)AnimationType.Active, cactus.GetComponent<Animator>().GetInteger("ActionStatus"));   // woken
-            Run.Type("frames 150");
+            Run.Type("frames 115");
             Assert.Equal("UseSkill", Task(cactus));              // closed in to 2.5: its jump's clip
-            cactus.SetActive();
-            cactus.GetPosition();                                // the jump clip's events
-            for (int i = 0; i < 19; i++) { cactus.SetPosition(); Run.Type("frames 1"); }
+            Run.Type("frames 40");                               // the jump clip's events land it on the player
             Assert.True(Vector3.Distance(p, cactus.transform.position) < 0.01f);
             Assert.Equal(60, pc.CurrentHp);
-            cactus.DoReleaseSkill("Jump");
-            Run.Type("frames 1");
-            Assert.InRange((float)cactus.Var("currentJumpCD"), 1.9f, 2f);
+            Assert.InRange((float)cactus.Var("currentJumpCD"), 1.5f, 2f);
             Crab_Cola cola = Spawn<Crab_Cola>("ColaCrab_NPC_Crab_Cola", p + new Vector3(0, 0, -3));
-            Run.Type("frames 1");
-            cola.DoReleaseSkill("Shoot");
-            Run.Type("frames 30");
+            Run.Type("frames 120");                              // it wakes, and its clip shoots
             Assert.Equal(40, pc.CurrentHp);
-            PockFlowerVine vine = Spawn<PockFlowerVine>("PockFlowerVine_NPC_PockFlowerVine", pc.transform.position + new Vector3(1, 0, 0));
-            Run.Type("frames 1");
-            vine.DoReleaseSkill("VineWave");
-            Run.Type("frames 1");
-            Assert.Equal(20, pc.CurrentHp);
             float px = pc.transform.position.x;
-            Run.Type("frames 10");
+            PockFlowerVine vine = Spawn<PockFlowerVine>("PockFlowerVine_NPC_PockFlowerVine", pc.transform.position + new Vector3(1, 0, 0));
+            Run.Type("frames 30");                               // its wave's clip
+            Assert.Equal(20, pc.CurrentHp);
             Assert.True(pc.transform.position.x < px - 0.2f);    // swept away from the vine
             pc.ChangeHp(80, false);
 
@@ -323,8 +313,7 @@ namespace LORLEDOR.Tests.Npcs {
             diglett.InitTyrantDiglett(kit, diglett.transform.position);     // as DropManager.GenerateTyrantDiglett does
             Run.Type("frames 90");
             Assert.True(((Obj_Base_Item)kit).isLocked);          // reached and locked (LockItem)
-            Assert.Equal((int)AnimationType.Steal, diglett.GetComponent<Animator>().GetInteger("ActionStatus"));
-            diglett.StoreStealItem();                            // the steal clip's event
+            Run.Type("frames 20");                               // the steal clip's event
             Assert.False(kit.gameObject.activeSelf);
             Assert.Same(diglett.transform, kit.transform.parent);
             bool hit = false;

@@ -25,8 +25,6 @@ namespace LORLEDOR.Tests.Npcs {
         public static int Hp(this Obj_Base_NPC npc) { return (int)npc.Var("currentHP"); }
         public static float Bar(this Obj_Base_NPC npc) { return npc.transform.Find("BloodBar").localScale.x; }
 
-        /// <summary>What the tree asks of the NPC's animator (AnimationController.SetAnimation); its controller plays the rest.</summary>
-        public static void Ask(this Obj_Base_NPC npc, AnimationType type, int status = 0) { npc.GetComponent<AnimationController>().SetAnimation(type, status); }
 
         /// <summary>The task the NPC's tree is running, as `show` prints it.</summary>
         public static string Task(Obj_Base_NPC npc) { return Host.Trees.Running(npc.Tree()); }
