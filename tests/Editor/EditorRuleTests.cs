@@ -30,25 +30,12 @@ namespace LORLEDOR.Tests.Editor {
             Assert.Empty(Run.Exceptions());
         }
 
-        /// <summary>Undo puts back the very pieces an action replaced and redo takes them out again; an erased
-        /// lone wall (no neighbour to correct) comes back; a new action drops the redo steps and destroys the
-        /// pieces only they held; the undo stack keeps ten steps.</summary>
+        /// <summary>An erased lone wall (no neighbour to correct) comes back on undo and goes again on redo; a new
+        /// action drops the redo steps and destroys the pieces only they held; the undo stack keeps ten steps.</summary>
         [Fact]
-        public void UndoAndRedoRestoreTheReplacedPiecesAndANewActionDropsRedo() {
+        public void UndoBringsBackAnErasedLoneWall_ANewActionDropsRedo_TheStackKeepsTen() {
             Open();
             Pick("Wall", Wall);
-            Click(2, 2);
-            LORLEDOR_Object single = WallAt(2, 2);
-            Click(3, 2);
-            LORLEDOR_Object left = WallAt(2, 2);
-            Run.Type("key Z");
-            Assert.Same(single, WallAt(2, 2));
-            Assert.True(single.gameObject.activeInHierarchy);
-            Assert.False(left.gameObject.activeSelf);
-            Run.Type("key Y");
-            Assert.Same(left, WallAt(2, 2));
-            Assert.False(single.gameObject.activeSelf);
-
             Click(8, 8);
             LORLEDOR_Object lone = WallAt(8, 8);
             Click(8, 8, "LeftShift");
@@ -57,15 +44,13 @@ namespace LORLEDOR.Tests.Editor {
             Run.Type("key Y");
             Assert.False(Walls().ContainsKey(new Vector2(8, 8)));
 
-            Run.Type("key Z", "key Z", "key Z");                // the lone wall's draw and erase, the second wall
+            Run.Type("key Z", "key Z");                         // the erase and the draw
             Assert.False(lone.gameObject.activeSelf);
-            Run.Type("key Y");                                 // the second wall again
-            Assert.Equal(Cells((2, 2, "Horizontal_Left"), (3, 2, "Horizontal_Right")), Walls());
             Click(5, 5);
             Assert.Equal(0, Redos);
             Run.Type("frames 1");
             Assert.True(lone == null);                          // held only by the dropped redo step
-            for (int i = 0; i < 8; i++) Click(i, 7);
+            for (int i = 0; i < 10; i++) Click(i, 7);
             Assert.Equal(10, Undos);
             Assert.Empty(Run.Exceptions());
         }

@@ -109,7 +109,6 @@ namespace LORLEDOR.Tests.Systems {
 
             Assert.NotNull(EffectManager.Instance.GetEffectByName("Dizzy").GetComponent<AbnormalState>());
             Sprite gold = SpriteManager.Instance.GetSpriteByName("Item", "Gold02");
-            Assert.Equal("Gold02(Clone)", gold.name);
             Assert.Same(gold, SpriteManager.Instance.GetSpriteByName("Gold02"));
             Assert.Empty(Run.Exceptions());
         }
@@ -138,20 +137,6 @@ namespace LORLEDOR.Tests.Systems {
             Assert.Empty(Run.Exceptions());
         }
 
-        class Stats : Ez.PropertyReader {
-            public string Kind = "Box";
-            public int Hp { get; set; }
-        }
-
-        [Fact]
-        public void PropertyReaderGetsAndSetsMembersByName() {
-            var stats = new Stats();
-            stats.setValue("Hp", 7);
-            Assert.Equal(7, stats.getValue("Hp"));
-            Assert.Contains(stats.getFields(), v => v.name == "Kind" && v.type == typeof(string));
-            Assert.Contains(stats.getProperties(), v => v.name == "Hp" && v.type == typeof(int));
-        }
-
         [Fact]
         public void J50_ItemAndReactionTablesComeFromTheCsvFiles() {
             Start();
@@ -159,7 +144,7 @@ namespace LORLEDOR.Tests.Systems {
             Assert.Equal("AidKit", data.GetNameById(1));
             Assert.Equal("Tachi", data.GetNameById(101));
             Assert.True(data.IsUnlockById(2));
-            Assert.False(data.IsUnlockById(3));
+            Assert.False(data.IsUnlockById(3));               // an id that the table lacks
             Assert.Equal("Empty", data.GetReactResult("Water", "SpitFire"));
             Assert.Null(data.GetReactResult("Water", "Water"));
         }

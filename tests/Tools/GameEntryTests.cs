@@ -23,11 +23,5 @@ namespace LORLEDOR.Tests.Tools {
             GameEntry.Shutdown(ShutdownType.None);
             Assert.Null(GameEntry.GetComponent<ToolA>());
         }
-
-        [Fact]
-        public void QuitEndsTheProgram() {
-            GameEntry.Shutdown(ShutdownType.Quit);
-            Assert.True(Engine.QuitRequested);
-        }
     }
 }

@@ -113,7 +113,6 @@ namespace LORLEDOR.Tests.WorldMap {
             Assert.Empty(Run.Exceptions());
         }
 
-        /// <summary>The graph's rules, over twenty maps regenerated as J4 does.</summary>
         static IEnumerable<Map> Maps() {
             Map map = OpenMap();
             for (int seed = 1; seed <= 20; seed++) {
@@ -125,8 +124,10 @@ namespace LORLEDOR.Tests.WorldMap {
             }
         }
 
+        /// <summary>Over twenty maps regenerated as J4 does: one start, one end, every node on a route; links join
+        /// only neighbouring levels, both ways; the inner nodes keep their shares of the types.</summary>
         [Fact]
-        public void TheGraphHasOneStartOneEndAndEveryNodeLiesOnARoute() {
+        public void TheGraphHasOneStartAndEnd_RoutesCoverItsNodes_LinksJoinNeighbours_TypesKeepTheirShares() {
             foreach (Map map in Maps()) {
                 int levels = map.mapSetting.levelCount;
                 List<NodeData> live = Live(map);
@@ -137,14 +138,8 @@ namespace LORLEDOR.Tests.WorldMap {
                     Assert.Equal(Enumerable.Range(0, levels), route.routeNodeData.nodesData.Select(n => n.mapPosition.x));
                 var onRoutes = map.mapDataManager.routes.Values.SelectMany(r => r.routeNodeData.nodesData).Select(n => n.mapPosition).Distinct();
                 Assert.Equal(live.Select(n => n.mapPosition).OrderBy(p => p.x * 100 + p.y), onRoutes.OrderBy(p => p.x * 100 + p.y));
-            }
-            Assert.Empty(Run.Exceptions());
-        }
 
-        [Fact]
-        public void LinksJoinOnlyNeighbouringLevelsBothWays() {
-            foreach (Map map in Maps()) {
-                foreach (NodeData node in Live(map)) {
+                foreach (NodeData node in live) {
                     Assert.All(node.toConnectNodes, to => {
                         Assert.Equal(node.mapPosition.x + 1, to.mapPosition.x);
                         Assert.NotEqual(SceneType.None, to.nodeType);
@@ -154,19 +149,15 @@ namespace LORLEDOR.Tests.WorldMap {
                     Assert.Equal(node.nodeType == SceneType.EndLand, node.toConnectNodes.Count == 0);
                     Assert.Equal(node.nodeType == SceneType.StartLand, node.fromConnectNodes.Count == 0);
                 }
-            }
-        }
 
-        [Fact]
-        public void InnerNodesAreTenPercentPeacefulAtLeastTwentyPercentEventAndSomeRandom() {
-            foreach (Map map in Maps()) {
-                List<NodeData> inner = Live(map).Where(n => n.nodeType != SceneType.StartLand && n.nodeType != SceneType.EndLand).ToList();
+                List<NodeData> inner = live.Where(n => n.nodeType != SceneType.StartLand && n.nodeType != SceneType.EndLand).ToList();
                 int Count(SceneType type) { return inner.Count(n => n.nodeType == type); }
                 Assert.Equal(Mathf.CeilToInt(inner.Count * 0.1f), Count(SceneType.PeacefulLand));
                 Assert.InRange(Count(SceneType.EventLand), Mathf.CeilToInt(inner.Count * 0.2f), inner.Count);
                 Assert.NotEqual(0, Count(SceneType.RandomLand));
                 Assert.Equal(inner.Count, Count(SceneType.PeacefulLand) + Count(SceneType.EventLand) + Count(SceneType.RandomLand) + Count(SceneType.BattleLand));
             }
+            Assert.Empty(Run.Exceptions());
         }
     }
 }
