@@ -86,8 +86,14 @@ namespace Multiverse.LORLEDOR
                 if (CurrentTaskState.Equals(TaskState.UnAccept))
                 {
                     Task task = MonoSingleton<TaskManager>.Instance.FindTaskByTaskID(PublishTaskID);
-                    // Picking the button passes the task to the task table's AddItem and marks it accepted.
-                    MonoSingleton<UIManager>.Instance.CreateOptionButton(task.Name, _task => { MonoSingleton<UIManager>.Instance.m_taskTable.AddItem(_task); CurrentTaskState = TaskState.Execute; _task.m_taskPublisher = this; }, task);
+                    // Picking the button passes the task to the task table's AddItem, marks it accepted
+                    // and records this farmer as its publisher, who gives the reward when it is finished.
+                    MonoSingleton<UIManager>.Instance.CreateOptionButton(task.Name, _task =>
+                    {
+                        MonoSingleton<UIManager>.Instance.m_taskTable.AddItem(_task);
+                        CurrentTaskState = TaskState.Execute;
+                        _task.m_taskPublisher = this;
+                    }, task);
                     return true;
                 }
                

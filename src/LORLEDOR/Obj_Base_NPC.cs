@@ -222,7 +222,10 @@ namespace Multiverse.LORLEDOR
 		public virtual void Die()
 		{
 			MonoSingleton<EventManager>.Instance.DispatchEvent("KillNPC", null);
-			MonoSingleton<EventManager>.Instance.DispatchEvent("DropItems", new Hashtable { { "object", this }, { "position", transform.position } });
+			Hashtable args = new Hashtable();
+			args.Add("object", this);
+			args.Add("position", transform.position);
+			MonoSingleton<EventManager>.Instance.DispatchEvent("DropItems", args);
 			m_isRival = false;
 			m_isDead = true;
 			// The object is destroyed dieDisappearTime seconds after death, 4 by default, so the
