@@ -114,9 +114,6 @@ namespace BehaviorDesigner.Runtime {
             if (!m_events.TryGetValue(name, out var handlers)) m_events[name] = handlers = new List<System.Action>();
             handlers.Add(handler);
         }
-        public void UnregisterEvent(string name, System.Action handler) {
-            if (m_events.TryGetValue(name, out var handlers)) handlers.Remove(handler);
-        }
     }
 
     public class BehaviorTree : Behavior { }

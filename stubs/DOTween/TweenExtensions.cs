@@ -1,7 +1,7 @@
 // Stand-in for DOTween (DG.Tweening): the extension methods that set up and control a tween
 // (SetEase, SetUpdate, SetLoops, SetDelay, SetAutoKill, SetRelative, OnComplete/OnKill/OnUpdate,
-// Play, Pause, Restart, Kill, Complete, IsComplete, IsPlaying, WaitForCompletion) and the Sequence
-// builders (Append, Join, Insert, AppendCallback, AppendInterval, PrependInterval). Being extension
+// Play, Pause, Restart, Kill, Complete, IsComplete, WaitForCompletion) and the Sequence builders
+// (Append, Join, Insert). Being extension
 // methods, they accept a null tween and then do nothing (Kill on a null tween is fine).
 using UnityEngine;
 
@@ -63,18 +63,6 @@ namespace DG.Tweening {
             if (s != null && !s.m_started) s.Add(t, Mathf.Max(0f, atPosition));
             return s;
         }
-        public static Sequence AppendCallback(this Sequence s, TweenCallback callback) {
-            if (s != null && !s.m_started && callback != null) s.AddCallback(callback, s.m_duration);
-            return s;
-        }
-        public static Sequence AppendInterval(this Sequence s, float interval) {
-            if (s != null && !s.m_started) s.m_duration += Mathf.Max(0f, interval);
-            return s;
-        }
-        public static Sequence PrependInterval(this Sequence s, float interval) {
-            if (s != null && !s.m_started) s.Prepend(Mathf.Max(0f, interval));
-            return s;
-        }
     }
 
     public static class TweenExtensions {
@@ -93,7 +81,6 @@ namespace DG.Tweening {
             if (t != null && t.m_sequence == null) t.DoRestart(includeDelay);
         }
         public static bool IsComplete(this Tween t) { return t != null && !t.m_killed && t.m_complete; }
-        public static bool IsPlaying(this Tween t) { return t != null && !t.m_killed && t.m_playing && !t.m_complete; }
         /// <summary>For a coroutine: waits until the tween completes or is killed.</summary>
         public static CustomYieldInstruction WaitForCompletion(this Tween t) { return new WaitForTweenCompletion(t); }
     }

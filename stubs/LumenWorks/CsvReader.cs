@@ -21,13 +21,6 @@ namespace LumenWorks.Framework.IO.Csv {
             m_hasHeaders = hasHeaders;
         }
 
-        /// <summary>Fields of a record: the header's count, or else the first record's.</summary>
-        public int FieldCount {
-            get {
-                Start();
-                return m_headers != null ? m_headers.Length : m_record != null ? m_record.Length : 0;
-            }
-        }
 
         /// <summary>Reads the next record (after the header row); false at the end.</summary>
         public bool ReadNextRecord() {

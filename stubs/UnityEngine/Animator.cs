@@ -1,6 +1,6 @@
 // Stand-in for Unity: Animator, AnimatorStateInfo and StateMachineBehaviour. The Animator is a store
 // of parameters (bools, ints, floats; a trigger is a bool that SetTrigger sets and that stays true, as
-// GetBool reads it, until a transition that it fires, ResetTrigger or SetBool(false) consumes it) and
+// GetBool reads it, until a transition that it fires or SetBool(false) consumes it) and
 // plays its controller (AnimatorController.cs: the data that the Host declares for Unity's controller
 // asset and clips). Once a frame after Update (Engine.AfterUpdate), while the animator is enabled,
 // each layer's state advances by deltaTime * speed; its clip's events and values fall due, then the
@@ -25,8 +25,6 @@ namespace UnityEngine {
         internal float m_normalizedTime, m_length;
 
         public bool IsName(string name) { return m_name != null && (name == m_name || name == m_fullPath); }
-        public int shortNameHash { get { return Animator.StringToHash(m_name ?? ""); } }
-        public int fullPathHash { get { return Animator.StringToHash(m_fullPath ?? ""); } }
         public float normalizedTime { get { return m_normalizedTime; } }
         /// <summary>The clip's length; a state without a clip is taken to last 1 s.</summary>
         public float length { get { return m_length; } }
@@ -66,7 +64,6 @@ namespace UnityEngine {
             if (!value) m_triggers.Remove(name);
         }
         public void SetTrigger(string name) { m_bools[name] = true; m_triggers.Add(name); }
-        public void ResetTrigger(string name) { m_bools[name] = false; m_triggers.Remove(name); }
         public int GetInteger(string name) {
             if (m_ints.TryGetValue(name, out int v)) return v;
             return m_controller != null && m_controller.m_intDefaults.TryGetValue(name, out v) ? v : 0;
@@ -90,10 +87,6 @@ namespace UnityEngine {
             l.pending = stateName;
             l.pendingTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
             l.hasPending = true;
-        }
-        /// <summary>Without blending a cross-fade is a cut to the state.</summary>
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity) {
-            Play(stateName, layer, normalizedTimeOffset);
         }
 
         /// <summary>For the Host's show: the state that a layer plays.</summary>

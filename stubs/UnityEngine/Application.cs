@@ -12,13 +12,10 @@ namespace UnityEngine {
             get { return s_dataPath ?? AppContext.BaseDirectory.TrimEnd('/', '\\'); }
             set { s_dataPath = value; }
         }
-        public static string persistentDataPath { get { return Path.Combine(dataPath, "persistent"); } }
-        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
         public static RuntimePlatform platform { get { return RuntimePlatform.WindowsEditor; } }
         public static bool isEditor { get { return true; } }
         public static bool isPlaying { get { return true; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.ChineseSimplified; } }
         public static void Quit() { Engine.QuitRequested = true; }
     }
 }

@@ -60,7 +60,6 @@ namespace UnityEngine {
     public class AsyncOperation : YieldInstruction {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
         internal void Finish() { progress = 1f; isDone = true; completed?.Invoke(this); }

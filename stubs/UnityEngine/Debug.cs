@@ -5,12 +5,10 @@ namespace UnityEngine {
     public static class Debug {
         public static void Log(object message) { Console.WriteLine(message); }
         public static void Log(object message, Object context) { Console.WriteLine(message); }
-        public static void LogFormat(string format, params object[] args) { Console.WriteLine(format, args); }
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) {
             string at = exception.StackTrace?.Split('\n')[0].Trim();
             Console.WriteLine("Exception: " + exception.GetType().Name + ": " + exception.Message + (at != null ? " " + at : ""));

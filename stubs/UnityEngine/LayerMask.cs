@@ -35,17 +35,5 @@ namespace UnityEngine
             return layerName != null && s_layers.TryGetValue(layerName, out layer) ? layer : -1;
         }
         // "" for an unnamed or out-of-range layer.
-        public static string LayerToName(int layer) {
-            return layer >= 0 && layer < 32 && s_names[layer] != null ? s_names[layer] : "";
-        }
-        public static int GetMask(params string[] layerNames) {
-            if (layerNames == null) throw new ArgumentNullException(nameof(layerNames));
-            int mask = 0;
-            foreach (string name in layerNames) {
-                int layer = NameToLayer(name);
-                if (layer != -1) mask |= 1 << layer;
-            }
-            return mask;
-        }
     }
 }

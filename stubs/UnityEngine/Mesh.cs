@@ -7,6 +7,5 @@ namespace UnityEngine {
 
         public Vector3[] vertices { get { return (Vector3[])m_vertices.Clone(); } set { m_vertices = (Vector3[])(value ?? new Vector3[0]).Clone(); } }
         public int[] triangles { get { return (int[])m_triangles.Clone(); } set { m_triangles = (int[])(value ?? new int[0]).Clone(); } }
-        public int vertexCount { get { return m_vertices.Length; } }
     }
 }

@@ -61,8 +61,5 @@ namespace UnityEngine
                 return new Vector3(r * MathF.Cos(angle), r * MathF.Sin(angle), z);
             }
         }
-        public static Vector3 insideUnitSphere {
-            get { return onUnitSphere * MathF.Pow(NextFloat(), 1f / 3f); }
-        }
     }
 }

@@ -32,7 +32,7 @@ namespace UnityEngine {
         static Material s_default;
         [SerializeField] Sprite m_sprite;
         [SerializeField] Color m_color = Color.white;
-        [SerializeField] bool m_flipX, m_flipY;
+        [SerializeField] bool m_flipX;
         [SerializeField] Vector2 m_size = Vector2.one;
         [SerializeField] SpriteDrawMode m_drawMode;
 
@@ -52,17 +52,14 @@ namespace UnityEngine {
         }
         public Color color { get { return m_color; } set { m_color = value; } }
         public bool flipX { get { return m_flipX; } set { m_flipX = value; } }
-        public bool flipY { get { return m_flipY; } set { m_flipY = value; } }
         public Vector2 size { get { return m_size; } set { m_size = value; } }
         public SpriteDrawMode drawMode { get { return m_drawMode; } set { m_drawMode = value; } }
     }
 
     public class TrailRenderer : Renderer {
         [SerializeField] float m_time = 5f;
-        [SerializeField] bool m_emitting = true;
 
         public float time { get { return m_time; } set { m_time = value; } }
-        public bool emitting { get { return m_emitting; } set { m_emitting = value; } }
         /// <summary>Drops the trail drawn so far: there are no trail points here, so it only accepts the call.</summary>
         public void Clear() { }
     }
@@ -72,6 +69,5 @@ namespace UnityEngine {
     public class MeshFilter : Component {
         [SerializeField] Mesh m_mesh;
         public Mesh mesh { get { return m_mesh; } set { m_mesh = value; } }
-        public Mesh sharedMesh { get { return m_mesh; } set { m_mesh = value; } }
     }
 }

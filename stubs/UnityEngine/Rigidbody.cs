@@ -19,7 +19,6 @@ namespace UnityEngine {
 
         public Vector3 velocity { get { return m_velocity; } set { m_velocity = value; } }
         public float drag { get { return m_drag; } set { m_drag = value; } }
-        public float mass { get { return m_mass; } set { m_mass = Mathf.Max(1e-7f, value); } }
         public bool isKinematic { get { return m_isKinematic; } set { m_isKinematic = value; } }
 
         /// <summary>Applied at the next physics step, as in Unity (velocity does not change until then).</summary>

@@ -1,9 +1,5 @@
-// Stand-in for Unity: the UnityEngine.Serialization namespace, which Seek.cs imports.
-using System;
-
+// Stand-in for Unity: the UnityEngine.Serialization namespace, which Seek.cs imports without using
+// anything from it, so it must exist. Nothing else is here.
 namespace UnityEngine.Serialization {
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class FormerlySerializedAsAttribute : Attribute {
-        public FormerlySerializedAsAttribute(string oldName) { }
-    }
+    internal static class SerializationNamespace { }
 }

@@ -19,7 +19,6 @@ namespace UnityEngine {
 
         public Rect rect { get { return m_rect; } }
         public Vector2 pivot { get { return m_pivot; } }
-        public float pixelsPerUnit { get { return m_pixelsPerUnit; } }
         /// <summary>The local box around the pivot, in world units.</summary>
         public Bounds bounds {
             get {

@@ -3,7 +3,7 @@
 // NavMesh.Raycast never meets an edge. An agent walks in a straight line toward its destination at
 // its speed, on the x/z plane (it keeps its height), once a frame after Update (Engine.AfterUpdate),
 // from wherever its transform is then (so a Rigidbody push or a moved transform carries it, as in
-// Unity), and stops at stoppingDistance. No acceleration: its velocity is its speed toward the
+// Unity), and stops there. No acceleration: its velocity is its speed toward the
 // destination while it walks, zero otherwise. With updateRotation (Unity's default) it turns about
 // the y axis toward where it walks at angularSpeed degrees a second, replacing the transform's
 // rotation as Unity does.
@@ -35,8 +35,6 @@ namespace UnityEngine.AI {
     public class NavMeshAgent : Behaviour {
         float m_speed = 3.5f;
         float m_angularSpeed = 120f;
-        float m_acceleration = 8f;
-        float m_stoppingDistance;
         bool m_updateRotation = true;
         [NonSerialized] bool m_isStopped, m_hasPath;
         [NonSerialized] Vector3 m_destination, m_velocity;
@@ -50,14 +48,9 @@ namespace UnityEngine.AI {
 
         public float speed { get { return m_speed; } set { m_speed = value; } }
         public float angularSpeed { get { return m_angularSpeed; } set { m_angularSpeed = value; } }
-        /// <summary>Kept for the Host to set; the agent reaches its speed at once.</summary>
-        public float acceleration { get { return m_acceleration; } set { m_acceleration = value; } }
-        public float stoppingDistance { get { return m_stoppingDistance; } set { m_stoppingDistance = value; } }
         public bool updateRotation { get { return m_updateRotation; } set { m_updateRotation = value; } }
         public bool isStopped { get { return m_isStopped; } set { m_isStopped = value; } }
-        public bool isOnNavMesh { get { return isActiveAndEnabled; } }
         public bool pathPending { get { return false; } }
-        public bool hasPath { get { return m_hasPath; } }
         public Vector3 destination { get { return m_hasPath ? m_destination : transform.position; } set { SetDestination(value); } }
         public Vector3 velocity { get { return m_velocity; } }
         /// <summary>The next corner of the path: the destination itself on the open plane.</summary>
@@ -99,7 +92,7 @@ namespace UnityEngine.AI {
             if (!m_hasPath || m_isStopped || dt <= 0f) return;
             Transform t = transform;
             Vector3 to = Flat(m_destination - t.position);
-            float left = to.magnitude - m_stoppingDistance;
+            float left = to.magnitude;
             if (left <= 1e-5f) return;
             Vector3 dir = to.normalized;
             float step = Mathf.Min(m_speed * dt, left);

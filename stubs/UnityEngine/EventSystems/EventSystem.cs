@@ -50,7 +50,6 @@ namespace UnityEngine.EventSystems {
         public bool eligibleForClick { get; set; }
         /// <summary>The camera of the canvas that was pressed (null for a Screen Space Overlay canvas).</summary>
         public Camera pressEventCamera { get { return pointerPressRaycast.module?.eventCamera; } }
-        public Camera enterEventCamera { get { return pointerCurrentRaycast.module?.eventCamera; } }
     }
 
     public struct RaycastResult {
@@ -60,7 +59,6 @@ namespace UnityEngine.EventSystems {
         public int depth;
         public int index;
         public Vector2 screenPosition;
-        public bool isValid { get { return module != null && gameObject != null; } }
         public void Clear() { this = default(RaycastResult); }
         public override string ToString() { return "Name: " + (gameObject != null ? gameObject.name : "null") + ", depth: " + depth; }
     }

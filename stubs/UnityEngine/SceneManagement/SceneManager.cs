@@ -25,11 +25,6 @@ namespace UnityEngine.SceneManagement {
         public int buildIndex { get { return m_data?.buildIndex ?? -1; } }
         public int handle { get { return m_data?.handle ?? 0; } }
         public bool isLoaded { get { return m_data != null && m_data.isLoaded; } }
-        public bool IsValid() { return m_data != null; }
-        public GameObject[] GetRootGameObjects() {
-            SceneData d = m_data;
-            return Engine.Roots().Where(g => g.m_scene == d).ToArray();
-        }
         internal static SceneData DontDestroyOnLoadScene { get { return Engine.s_ddol; } }
         public static bool operator ==(Scene a, Scene b) { return a.m_data == b.m_data; }
         public static bool operator !=(Scene a, Scene b) { return a.m_data != b.m_data; }
@@ -42,7 +37,6 @@ namespace UnityEngine.SceneManagement {
         internal static void RaiseLoaded(Scene s) { sceneLoaded?.Invoke(s, LoadSceneMode.Single); }
 
         public static Scene GetActiveScene() { return new Scene(Engine.s_activeScene); }
-        public static int sceneCountInBuildSettings { get { return Engine.SceneNames.Count(); } }
 
         public static void LoadScene(string sceneName) { Engine.RequestLoad(sceneName, null); }
         public static void LoadScene(int sceneBuildIndex) { Engine.RequestLoad(Engine.SceneName(sceneBuildIndex), null); }

@@ -5,7 +5,7 @@
 // A Dropdown opens its option list on a click (a child "Dropdown List" holding a Toggle "Item i: text"
 // per option, as Unity names them); a click on an item sets the value and closes the list. An InputField gets its text from code or from
 // the Host's `type` command (InputFeed.EndEdit), which also ends the edit. A ScrollRect moves its
-// content with a drag, keeping a content larger than the viewport over the whole viewport.
+// content with a drag, keeping a content larger than the ScrollRect's rect over the whole of it.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -96,7 +96,6 @@ namespace UnityEngine.UI {
             foreach (string s in options) m_Options.Add(new OptionData(s));
             RefreshShownValue();
         }
-        public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
 
         [NonSerialized] GameObject m_List;
 
@@ -152,26 +151,19 @@ namespace UnityEngine.UI {
 
     public class ScrollRect : UIBehaviour, IDragHandler {
         [SerializeField] RectTransform m_Content;
-        [SerializeField] RectTransform m_Viewport;
-        [SerializeField] bool m_Horizontal = true;
-        [SerializeField] bool m_Vertical = true;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        /// <summary>The visible area; its own rect when unset.</summary>
-        public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
-        public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
-        public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
 
         public virtual void OnDrag(PointerEventData eventData) {
             if (m_Content == null || !IsActive() || eventData.button != PointerEventData.InputButton.Left) return;
-            RectTransform view = m_Viewport != null ? m_Viewport : (RectTransform)transform;
-            // Works in the viewport's space: the pointer's delta, and the content's rect there.
+            RectTransform view = (RectTransform)transform;
+            // Works in the view's space: the pointer's delta, and the content's rect there.
             Vector3 move = view.InverseTransformVector(new Vector3(eventData.delta.x, eventData.delta.y, 0f));
             Rect c = m_Content.rect, v = view.rect;
             Vector3 cMin = view.InverseTransformPoint(m_Content.TransformPoint(c.min));
             Vector3 cMax = view.InverseTransformPoint(m_Content.TransformPoint(c.max));
-            move.x = m_Horizontal ? Keep(move.x, cMin.x, cMax.x, v.xMin, v.xMax) : 0f;
-            move.y = m_Vertical ? Keep(move.y, cMin.y, cMax.y, v.yMin, v.yMax) : 0f;
+            move.x = Keep(move.x, cMin.x, cMax.x, v.xMin, v.xMax);
+            move.y = Keep(move.y, cMin.y, cMax.y, v.yMin, v.yMax);
             move.z = 0f;
             m_Content.position += view.TransformVector(move);
         }
