@@ -8,13 +8,9 @@ namespace Multiverse.LORLEDOR
         {
             if(other.CompareTag("Enemy") || other.CompareTag("NPC"))
             {
-                // Enemies and NPCs take the buff on the collider's object, the player on the
-                // collider's parent.
+                // Enemies and NPCs take the buff on the collider's object. The player is no
+                // combustible, which a fire buff needs (FireBuff.Begin).
                 MonoSingleton<BuffSystem>.Instance.AttachBuff(BUFFType.Fire,other.gameObject,5);
-            }
-            if (other.CompareTag("Player"))
-            {
-                MonoSingleton<BuffSystem>.Instance.AttachBuff(BUFFType.Fire, other.transform.parent.gameObject, 5);
             }
         }
     }

@@ -328,6 +328,8 @@ namespace LORLEDOR.Tests.Npcs {
             Assert.Same(ObjectManager.Instance.m_staticLayer, kit.transform.parent);
 
             Obj_SpitFire spit = Object.FindObjectOfType<Obj_SpitFire>();
+            pc.transform.position = spit.m_fire.transform.position;   // the player in its flame, no combustible: unburnt
+            Run.Type("frames 2");
             LORLEDOR_Object water = ObjectManager.Instance.GenerateStaticObjectAndGet("Water", spit.transform.position + new Vector3(0, 0, 0.5f), "null");
             Run.Type("frames 2");
             Assert.True(water == null);
