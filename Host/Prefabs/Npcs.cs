@@ -92,7 +92,9 @@ namespace Host {
             go.AddComponent<BoxCollider>().isTrigger = true;
             GameObject fire = Build.Object("Fire", go.transform, typeof(SpriteRenderer));
             fire.transform.localPosition = new Vector3(0, 0, -1f);
-            Hitbox<SpitFire_Fire>(fire);
+            SpitFire_Fire flame = Hitbox<SpitFire_Fire>(fire);
+            flame.m_temperatureChange = 120f;   // the molotov's fire
+            flame.m_resultTemperature = 150f;
             spit.m_fire = fire;
         }
 

@@ -243,7 +243,7 @@ namespace LORLEDOR.Tests.Npcs {
         }
 
         [Fact]
-        public void J44_TheLairsMonstersHuntWithTheirSkills_TheBossSummonsThrowsAcidAndDies_TheDiglettSteals_WaterDousesTheSpitFire() {
+        public void J44_TheLairsMonstersHuntWithTheirSkills_TheBossSummonsThrowsAcidAndDies_TheDiglettSteals_TheSpitFireBurnsAMonster_WaterDousesIt() {
             Random.InitState(2);
             PlayerController pc = Run.EnterLevel(SceneType.RandomLand);   // the lair: a spider, a sloth, a spit fire
             Spider spider = Npc<Spider>();
@@ -330,6 +330,10 @@ namespace LORLEDOR.Tests.Npcs {
             Obj_SpitFire spit = Object.FindObjectOfType<Obj_SpitFire>();
             pc.transform.position = spit.m_fire.transform.position;   // the player in its flame, no combustible: unburnt
             Run.Type("frames 2");
+            spider.transform.position = spit.m_fire.transform.position;   // a monster in it is heated and burns
+            Run.Type("frames 2");
+            Assert.True(spider.isBurning);
+            Assert.Equal(150 - 4, spider.Hp());                 // sqrt(150) / 3
             LORLEDOR_Object water = ObjectManager.Instance.GenerateStaticObjectAndGet("Water", spit.transform.position + new Vector3(0, 0, 0.5f), "null");
             Run.Type("frames 2");
             Assert.True(water == null);
