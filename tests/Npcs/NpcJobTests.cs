@@ -164,6 +164,10 @@ namespace LORLEDOR.Tests.Npcs {
             Assert.InRange(Vector3.Distance(fled, pc.transform.position), 6f, 7f);
             Run.Type("frames 60");
             Assert.Equal(fled, farmer.transform.position);
+            pc.transform.position = fled + new Vector3(2, 0, 0);   // it flees to the level's edge (x 0): its flight fails there
+            Run.Type("frames 60");
+            Assert.InRange(farmer.transform.position.x, 0f, 0.05f);   // within a step of it
+            Assert.Equal("Idle", Task(farmer));
 
             BT_Enemy spearman = Spawn<BT_Enemy>("Enemy2_NPC_Enemy_2", pc.transform.position + new Vector3(0, 0, 1.2f));
             Run.Type("frames 1");
@@ -307,7 +311,7 @@ namespace LORLEDOR.Tests.Npcs {
             Assert.IsType<SettlementUI>(UIController.Instance.PeekUIPanel());
             UIController.Instance.PopUIPanel();
 
-            p = pc.transform.position;
+            p = new Vector3(6, 0, 5);                            // in the lair (18 x 14), whose navmesh the diglett walks
             LORLEDOR_Object kit = ObjectManager.Instance.GenerateStaticObjectAndGet("AidKit", p + new Vector3(3, 0, -2), "null");
             var diglett = Spawn<Obj_TyrantDiglett>("TyrantDiglett_NPC_TyrantDiglett", p + new Vector3(5, 0, -4));
             diglett.InitTyrantDiglett(kit, diglett.transform.position);     // as DropManager.GenerateTyrantDiglett does
