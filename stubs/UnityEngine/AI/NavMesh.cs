@@ -3,11 +3,11 @@
 // NavMesh.Raycast never meets an edge. An agent walks in a straight line toward its destination at
 // its speed, on the x/z plane (it keeps its height), once a frame after Update (Engine.AfterUpdate),
 // from wherever its transform is then (so a Rigidbody push or a moved transform carries it, as in
-// Unity), and stops at stoppingDistance, or where its next step would leave the area a
-// NavMeshSurface baked (stubs/NavMeshSurface). No acceleration: its velocity is its speed toward the
+// Unity), and stops at stoppingDistance. No acceleration: its velocity is its speed toward the
 // destination while it walks, zero otherwise. With updateRotation (Unity's default) it turns about
 // the y axis toward where it walks at angularSpeed degrees a second, replacing the transform's
-// rotation as Unity does.
+// rotation as Unity does. It stops too where its next step would leave the area that a
+// NavMeshSurface baked (stubs/NavMeshSurface).
 using System;
 
 namespace UnityEngine.AI {
