@@ -164,6 +164,10 @@ namespace LORLEDOR.Tests.Npcs {
             Assert.InRange(Vector3.Distance(fled, pc.transform.position), 6f, 7f);
             Run.Type("frames 60");
             Assert.Equal(fled, farmer.transform.position);
+            pc.transform.position = fled + new Vector3(2, 0, 0);   // it flees to the level's edge (x 0): its flight fails there
+            Run.Type("frames 60");
+            Assert.InRange(farmer.transform.position.x, 0f, 0.05f);   // within a step of it
+            Assert.Equal("Idle", Task(farmer));
 
             BT_Enemy spearman = Spawn<BT_Enemy>("Enemy2_NPC_Enemy_2", pc.transform.position + new Vector3(0, 0, 1.2f));
             Run.Type("frames 1");
@@ -243,7 +247,7 @@ namespace LORLEDOR.Tests.Npcs {
         }
 
         [Fact]
-        public void J44_TheLairsMonstersHuntWithTheirSkills_TheBossSummonsThrowsAcidAndDies_TheDiglettSteals_WaterDousesTheSpitFire() {
+        public void J44_TheLairsMonstersHuntWithTheirSkills_TheBossSummonsThrowsAcidAndDies_TheDiglettSteals_TheSpitFireBurnsAMonster_WaterDousesIt() {
             Random.InitState(2);
             PlayerController pc = Run.EnterLevel(SceneType.RandomLand);   // the lair: a spider, a sloth, a spit fire
             Spider spider = Npc<Spider>();
@@ -307,7 +311,7 @@ namespace LORLEDOR.Tests.Npcs {
             Assert.IsType<SettlementUI>(UIController.Instance.PeekUIPanel());
             UIController.Instance.PopUIPanel();
 
-            p = pc.transform.position;
+            p = new Vector3(6, 0, 5);                            // in the lair (18 x 14), whose navmesh the diglett walks
             LORLEDOR_Object kit = ObjectManager.Instance.GenerateStaticObjectAndGet("AidKit", p + new Vector3(3, 0, -2), "null");
             var diglett = Spawn<Obj_TyrantDiglett>("TyrantDiglett_NPC_TyrantDiglett", p + new Vector3(5, 0, -4));
             diglett.InitTyrantDiglett(kit, diglett.transform.position);     // as DropManager.GenerateTyrantDiglett does
@@ -328,6 +332,12 @@ namespace LORLEDOR.Tests.Npcs {
             Assert.Same(ObjectManager.Instance.m_staticLayer, kit.transform.parent);
 
             Obj_SpitFire spit = Object.FindObjectOfType<Obj_SpitFire>();
+            pc.transform.position = spit.m_fire.transform.position;   // the player in its flame, no combustible: unburnt
+            Run.Type("frames 2");
+            spider.transform.position = spit.m_fire.transform.position;   // a monster in it is heated and burns
+            Run.Type("frames 2");
+            Assert.True(spider.isBurning);
+            Assert.Equal(150 - 4, spider.Hp());                 // sqrt(150) / 3
             LORLEDOR_Object water = ObjectManager.Instance.GenerateStaticObjectAndGet("Water", spit.transform.position + new Vector3(0, 0, 0.5f), "null");
             Run.Type("frames 2");
             Assert.True(water == null);

@@ -6,7 +6,8 @@
 // Unity), and stops there. No acceleration: its velocity is its speed toward the
 // destination while it walks, zero otherwise. With updateRotation (Unity's default) it turns about
 // the y axis toward where it walks at angularSpeed degrees a second, replacing the transform's
-// rotation as Unity does.
+// rotation as Unity does. It stops too where its next step would leave the area that a
+// NavMeshSurface baked (stubs/NavMeshSurface).
 using System;
 
 namespace UnityEngine.AI {
@@ -96,7 +97,7 @@ namespace UnityEngine.AI {
             if (left <= 1e-5f) return;
             Vector3 dir = to.normalized;
             float step = Mathf.Min(m_speed * dt, left);
-            if (step <= 0f) return;
+            if (step <= 0f || !NavMeshSurface.Walkable(t.position + dir * step)) return;
             t.position += dir * step;
             m_velocity = dir * (step / dt);
             if (m_updateRotation && m_angularSpeed > 0f)
