@@ -110,7 +110,7 @@ namespace Host {
         /// watches, else the fight.</summary>
         static BTask Hostile(string alarm, int level, bool flees, BTask fight) {
             if (flees) fight = Sel(Guard(AbortType.LowerPriority, new CompareSharedVariable { variable = V<SharedInt>("currentHP"), operation = Op.LessThan, compareTo = V<SharedInt>("fleeHP") },
-                Sel(Guard(AbortType.LowerPriority, Near(6), new Flee { target = Target(), speedCoefficient = Coefficient(), speed = 3, fleedDistance = 6, lookAheadDistance = 1 }), Face())), fight);
+                Sel(Guard(AbortType.LowerPriority, Near(6), new Flee { target = Target(), fleeHP = V<SharedInt>("fleeHP"), speedCoefficient = Coefficient(), speed = 3, fleedDistance = 6, lookAheadDistance = 1 }), Face())), fight);
             return Guard(AbortType.LowerPriority, Is(alarm, Op.GreaterThanOrEqualTo, level), fight);
         }
 
