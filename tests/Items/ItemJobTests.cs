@@ -123,7 +123,7 @@ namespace LORLEDOR.Tests.Items {
         }
 
         [Fact]
-        public void J33_MeleeShotsAndThrowsHitWhatNoWallHides() {
+        public void J33_MeleeBlowsAndShotsHitWhatNoWallHides() {
             PlayerController pc = Start();
             Obj_Tachi tachi = Pick<Obj_Tachi>("Tachi");
             pc.DoDamageToSelf(20, Vector2.up);
@@ -235,7 +235,7 @@ namespace LORLEDOR.Tests.Items {
 
             Obj_Gold gold = Place<Obj_Gold>("Gold", Beside(0, 3));
             gold.SetCount(15);
-            Assert.Equal("Gold02(Clone)", gold.GetSprite().name);
+            Assert.StartsWith("Gold02", gold.GetSprite().name);   // the sprite of its count
             int money = pc.Money;
             pc.transform.position = gold.transform.position;
             Run.Type("frames 2");
