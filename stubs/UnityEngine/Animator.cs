@@ -148,7 +148,7 @@ namespace UnityEngine {
                     Notify(l, i, (b, info, layer) => b.OnStateUpdate(this, info, layer));
                     AnimatorTransition next = Next(l, i);
                     if (next != null) {
-                        foreach (var c in next.conditions) if (c.mode == 0 && m_triggers.Remove(c.parameter)) m_bools[c.parameter] = false;
+                        foreach (var c in next.conditions) if (c.mode == AnimatorTransition.Mode.If && m_triggers.Remove(c.parameter)) m_bools[c.parameter] = false;
                         Enter(l, i, next.destination, 0f);
                     }
                 }
@@ -169,7 +169,8 @@ namespace UnityEngine {
         bool Holds(AnimatorTransition t, Layer l) {
             if (t.exitTime >= 0 && l.time < t.exitTime * l.Length) return false;
             foreach (var c in t.conditions) {
-                bool holds = c.mode == 0 ? GetBool(c.parameter) : c.mode == 1 ? !GetBool(c.parameter) : GetInteger(c.parameter) == c.value;
+                bool holds = c.mode == AnimatorTransition.Mode.If ? GetBool(c.parameter)
+                    : c.mode == AnimatorTransition.Mode.IfNot ? !GetBool(c.parameter) : GetInteger(c.parameter) == c.value;
                 if (!holds) return false;
             }
             return true;

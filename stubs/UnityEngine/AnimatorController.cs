@@ -55,13 +55,14 @@ namespace UnityEngine {
     public sealed class AnimatorTransition {
         internal AnimatorState destination;
         internal float exitTime = -1f;
-        internal readonly List<(string parameter, int mode, int value)> conditions = new List<(string, int, int)>();
+        internal enum Mode { If, IfNot, Equal }
+        internal readonly List<(string parameter, Mode mode, int value)> conditions = new List<(string, Mode, int)>();
 
         /// <summary>The bool or trigger is set (a trigger is consumed by the transition that it fires).</summary>
-        public AnimatorTransition If(string parameter) { conditions.Add((parameter, 0, 0)); return this; }
-        public AnimatorTransition IfNot(string parameter) { conditions.Add((parameter, 1, 0)); return this; }
+        public AnimatorTransition If(string parameter) { conditions.Add((parameter, Mode.If, 0)); return this; }
+        public AnimatorTransition IfNot(string parameter) { conditions.Add((parameter, Mode.IfNot, 0)); return this; }
         /// <summary>The int parameter equals the value.</summary>
-        public AnimatorTransition Equal(string parameter, int value) { conditions.Add((parameter, 2, value)); return this; }
+        public AnimatorTransition Equal(string parameter, int value) { conditions.Add((parameter, Mode.Equal, value)); return this; }
         /// <summary>The state's clip has played to this normalized time (1: its end).</summary>
         public AnimatorTransition ExitTime(float normalizedTime = 1f) { exitTime = normalizedTime; return this; }
     }
