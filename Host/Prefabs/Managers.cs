@@ -94,7 +94,7 @@ namespace Host {
 
         /// <summary>The pool items of the HUD (floating texts, dialog bubbles, head effects), of the weapons and of the NPCs' menus, in the Pooly's item list as
         /// its inspector holds them (Pooly.Register needs a Pooly in a scene; this one may be in the canvas prefab).</summary>
-        static void Pools(Ez.Pooly.Pooly pooly) {
+        internal static void Pools(Ez.Pooly.Pooly pooly) {
             foreach (var item in Effects.HudPools().Concat(Weapons.Pools()))
                 pooly.items.Add(new Ez.Pooly.Pooly.Item { itemName = item.Key, prefab = item.Value });
         }

@@ -12,6 +12,7 @@
 //   "SpriteManager", "WeaponManager"   what ObjectManager asks for the tiles' sprites and prefabs;
 //   "EventManager", "Common"   what the placed map objects ask for when they start (a door, a Believer).
 //   "UIManager"     the play HUD's, inactive and empty: what a placed NPC's Awake asks for the player (none).
+//   "DialogueManager", "HUDManager", "Pooly"   what a placed NPC's tree asks for its line's bubble, as in a level.
 //   "MapEditor"     MapEditor with the components it requires: TileSetManager (the palette, EditorUI.TileSets),
 //                   LayerManager (Level.LayerInfos; the non-background layers draw half a cell down,
 //                   m_posOffset, so a placed piece's box fills the cell under the cursor), GridManager, SelectionManager (its
@@ -51,6 +52,9 @@ namespace Host {
             GameObject hud = Build.Object("UIManager");
             hud.SetActive(false);
             hud.AddComponent<UIManager>();
+            Build.Object<DialogueManager>("DialogueManager");
+            Build.Set(Build.Object<HUDManager>("HUDManager"), "m_canvasTransform", canvas.transform);
+            Managers.Pools(Build.Object<Ez.Pooly.Pooly>("Pooly"));
 
             GameObject go = new GameObject("MapEditor");
             go.AddComponent<BoxCollider>().isTrigger = true;

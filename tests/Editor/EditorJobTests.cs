@@ -68,6 +68,11 @@ namespace LORLEDOR.Tests.Editor {
             Assert.Equal(Cells((1, 5, "Corner_SW"), (2, 5, "Horizontal"), (3, 5, "Horizontal"), (4, 5, "Horizontal"),
                                (5, 5, "Horizontal_Right"), (1, 6, "Vertical_Top")), Walls());
             Assert.Equal(6, ObjectManager.Instance.m_staticLayer.childCount);
+
+            Pick("NPC", "Farmer_NPC_Farmer");                // the placed farmer's tree says its line
+            Click(6, 8);
+            Run.Type("frames 3");
+            Assert.Equal(new Vector3(6, 0, 7.5f), Object.FindObjectOfType<Farmer>().transform.position);
             Assert.Empty(Run.Exceptions());
         }
 
