@@ -140,5 +140,13 @@ namespace Multiverse.Tools
 
             s_ToolmoduleComponents.AddLast(toolModuleComponent);
         }
+
+        /// <summary>
+        /// 注销组件
+        /// </summary>
+        internal static void UnregisterComponent(TopestComponent toolModuleComponent)
+        {
+            s_ToolmoduleComponents.Remove(toolModuleComponent);
+        }
     }
 }

@@ -23,5 +23,13 @@ namespace Multiverse.Tools
             // component.
             GameEntry.RegisterComponent(this);
         }
+
+        /// <summary>
+        /// OnDestroy调用注销
+        /// </summary>
+        protected virtual void OnDestroy()
+        {
+            GameEntry.UnregisterComponent(this);
+        }
     }
 }

@@ -115,9 +115,11 @@ namespace LORLEDOR.Tests.Systems {
 
         [Fact]
         public void J49_TypedCheatCodesReachCommonAndTheDebuggerIsRegistered() {
-            Start();
+            Run.EnterLevel(Multiverse.LORLEDOR.Map.SceneType.PeacefulLand);
+            m_host.Run("tap ReturnShip");                    // back to town: Start_Scene and its debugger again
+            m_host.Run("frames 30");
             DebuggerComponent debugger = GameEntry.GetComponent<DebuggerComponent>();
-            Assert.NotNull(debugger);
+            Assert.Same(Host.Show.Find("Debugger").GetComponent<DebuggerComponent>(), debugger);
             m_host.Run("type CheatCode Addmoney 50");
             m_host.Run("type CheatCode addmoney 50");
             m_host.Run("type CheatCode Addmoney");
