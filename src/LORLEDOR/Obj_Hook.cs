@@ -29,6 +29,7 @@ namespace Multiverse.LORLEDOR
     private bool isDoExtend;    //是否正在释放抓钩
     private bool isDoShrink;
     private bool isPlayerMove;  //主角是否移动，反之为挂钩物体移动
+    private bool canPlayerEscape;   //主角失控前能否挣脱（抓钩的张力）
     /// <summary>
     /// 当前使用抓钩的对象
     /// </summary>
@@ -105,6 +106,7 @@ namespace Multiverse.LORLEDOR
         this.transform.eulerAngles = Quaternion.LookRotation(Vector3.up, shootDirection).eulerAngles;
         GetSpriteRenderer().sprite = hookOpenSprite;
         isDoExtend = true;
+        canPlayerEscape = m_playerController.DoEscapade(m_tension);
         //角色失控，用于抓钩过程进行的鞭打伤害
         m_playerController.OutOfControl(false);
         //道具长度变化，伴随抓钩变化
@@ -139,9 +141,9 @@ namespace Multiverse.LORLEDOR
         {
           isDoExtend = false;
           isDoShrink = true;
-          // On a fixed object, the player is pulled if DoEscapade succeeds. Otherwise the hook
-          // just retracts.
-          if (m_playerController.DoEscapade(m_tension))
+          // On a fixed object, the player is pulled if it could escape before the hook's own
+          // freeze. Otherwise the hook just retracts.
+          if (canPlayerEscape)
           {
             isPlayerMove = true;
           }
@@ -161,7 +163,7 @@ namespace Multiverse.LORLEDOR
           // lighter one, the creature is tried first. If neither succeeds, nothing is pulled.
           if ((_tempObject as IMoveable).Weight >= (m_playerController as IMoveable).Weight)
           {
-            if (m_playerController.DoEscapade(m_tension))
+            if (canPlayerEscape)
             {
               isPlayerMove = true;
             }
@@ -183,7 +185,7 @@ namespace Multiverse.LORLEDOR
               isPlayerMove = false;
               m_hookedNPC = other.transform.GetComponent<Obj_Base_NPC>();
             }
-            else if (m_playerController.DoEscapade(m_tension))
+            else if (canPlayerEscape)
             {
               isPlayerMove = true;
             }

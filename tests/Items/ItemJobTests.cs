@@ -187,6 +187,12 @@ namespace LORLEDOR.Tests.Items {
             Assert.Equal(MoveState.Normal, pc.CurrRoleFSMMgr.CurrMoveStateEnum);
             Assert.True(hook.transform.position.x > 1000);
             Assert.Equal(2, Uses(hook));
+            Run.Type("drag MoveTouchArea -400 0");       // facing left, a wall 3 away: the hook pulls the player to it
+            float x = pc.transform.position.x;
+            Place<Obj_StoneWall>("StoneWallWhole_Wall_StoneWall_Vertical", Beside(-3, 0));
+            Run.Type("tap Item0", "frames 120");
+            Assert.InRange(x - pc.transform.position.x, 1f, 2f);
+            Assert.Equal(1, Uses(hook));
 
             Run.Type("tap Item1");                       // a trap under the player
             SteelTrapEffect trap = Object.FindObjectOfType<SteelTrapEffect>();
