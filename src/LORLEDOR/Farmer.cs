@@ -80,7 +80,7 @@ namespace Multiverse.LORLEDOR
         public bool DoInteract()
         {
             // Shows the quest button only while it is active, friendly, alive, a publisher and its
-            // quest not yet accepted; otherwise returns false.
+            // quest not yet accepted, or the finish button once its quest is done; otherwise returns false.
             if (isActive&&!m_isRival&&!m_isDead&&IsPublisher)
             {
                 if (CurrentTaskState.Equals(TaskState.UnAccept))
@@ -96,7 +96,18 @@ namespace Multiverse.LORLEDOR
                     }, task);
                     return true;
                 }
-               
+                if (CurrentTaskState.Equals(TaskState.Finish))
+                {
+                    // The reward, then no longer a publisher, as the trader and the bartender do.
+                    MonoSingleton<UIManager>.Instance.CreateOptionButton("完成任务", () =>
+                    {
+                        MonoSingleton<TaskManager>.Instance.FindTaskByTaskID(PublishTaskID).m_taskItem.Reward();
+                        TaskSpriteRenderer.gameObject.SetActive(false);
+                        IsPublisher = false;
+                        isActive = false;
+                    });
+                    return true;
+                }
             }
             return false;
         }

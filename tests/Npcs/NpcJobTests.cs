@@ -181,7 +181,7 @@ namespace LORLEDOR.Tests.Npcs {
         }
 
         [Fact]
-        public void J42_TheEventLandsFarmerOffersItsQuestOnce_ItsTargetsDeathFinishesIt_TheDoctorHeals_AKnockCallsTheDoctor() {
+        public void J42_TheEventLandsFarmerOffersItsQuestOnce_ItsTargetsDeathFinishesIt_ItIsHandedIn_TheDoctorHeals_AKnockCallsTheDoctor() {
             Random.InitState(1);
             PlayerController pc = Run.EnterLevel(SceneType.EventLand);   // its side quest: the farmer's, on a believer
             Farmer farmer = Object.FindObjectsOfType<Farmer>().Single(f => f.IsPublisher);
@@ -197,16 +197,26 @@ namespace LORLEDOR.Tests.Npcs {
             believer.DoDamage(100, Vector2.up, 0, 0);
             Run.Type("frames 2");                                // its tree's Die: "KillBeliever"
             Assert.Equal(TaskState.Finish, farmer.CurrentTaskState);
+            int money = pc.Money;
+            Approach(pc, farmer, new Vector3(-0.8f, 0, 0));
+            Run.Type("tap PickButton");
+            Assert.Equal(new[] { "完成任务" }, Options());
+            Choose(0);                                           // handed in: the reward, the row gone
+            Assert.True(pc.Money > money);
+            Assert.Empty(UIManager.Instance.m_taskTable.content.GetComponentsInChildren<TaskItem>());
+            Run.Type("tap PickButton");
+            Assert.Empty(Options());                             // a publisher no more
 
             Doctor doctor = Npc<Doctor>();
             pc.DoDamageToSelf(50, Vector2.up);
             pc.ChangeMoney(30);
+            money = pc.Money;
             Approach(pc, doctor, new Vector3(0, 0, -0.8f));
             Run.Type("tap PickButton");
             Assert.Equal(new[] { "花费20金币\n回复40血", "完成" }, Options());
             Choose(0);
             Assert.Equal(90, pc.CurrentHp);
-            Assert.Equal(10, pc.Money);
+            Assert.Equal(money - 20, pc.Money);
             Assert.Empty(Options());
 
             Obj_Base_Door door = Object.FindObjectsOfType<Obj_Base_Door>().OrderBy(d => Vector3.Distance(d.transform.position, doctor.transform.position)).First();
