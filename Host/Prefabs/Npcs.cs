@@ -11,7 +11,8 @@
 //     interaction trigger meet), Animator (Controllers.Npc), AnimationController (flicker and super-armour materials),
 //     BuffContainer (BuffSystem's buffs go on the NPC's own object).
 //   Body         the sprite that moves on knockback (Obj_Base_NPC.m_body, AnimationController.m_body),
-//                with a box on layer NPCCollider (the player's aim sees the NPC through it)
+//                with a box on layer NPCCollider (the player's aim sees the NPC through it; the layer
+//                meets no other, so blows and shots meet the NPC's own collider)
 //   HUD          Obj_Base_NPC.m_HUDTransform (dialogue bubbles, head effects, damage numbers)
 //   BloodBar     Obj_Base_NPC.m_bloodBar (scaled by UpdateBloodUI)
 //   TaskSprite, TaskMinimap   LORLEDOR_Object.m_taskSpriteRenderer / m_taskMinimapRenderer (hidden
@@ -163,6 +164,8 @@ namespace Host {
 
             GameObject body = Build.Object("Body", t);
             body.layer = LayerMask.NameToLayer("NPCCollider");
+            // The project's layer collision matrix: NPCCollider meets no layer (queries still see it).
+            for (int layer = 0; layer < 32; layer++) Physics.IgnoreLayerCollision(body.layer, layer);
             body.AddComponent<SpriteRenderer>().sprite = new Sprite(sprite + "_Body");
             body.AddComponent<BoxCollider>().size = new Vector3(0.6f, 1f, 0.6f);
             Build.Set(npc, "m_body", body);

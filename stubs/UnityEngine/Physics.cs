@@ -4,8 +4,9 @@
 // "Ignore Raycast" layer unless a mask is given; OverlapSphere takes every layer. Raycast returns the
 // nearest hit; RaycastAll, whose order Unity leaves undefined, returns its hits nearest first.
 // After each FixedUpdate (Engine.PhysicsStep) the bodies move (Rigidbody.cs), then overlapping pairs
-// get their messages, following Unity's rule: a pair counts only if one side has a Rigidbody and
-// the two are not on the same body; if either is a trigger both get OnTriggerEnter/Stay/Exit(Collider),
+// get their messages, following Unity's rule: a pair counts only if one side has a Rigidbody, the
+// two are not on the same body and the layer collision matrix (IgnoreLayerCollision) lets their
+// layers meet (queries don't consult it); if either is a trigger both get OnTriggerEnter/Stay/Exit(Collider),
 // otherwise, if one side has a non-kinematic body, both get OnCollisionEnter/Stay/Exit(Collision).
 // Each side's message goes to the collider's object and, when the collider sits on a child, to its
 // Rigidbody's object too. Exit is also sent when a collider of a pair is disabled, deactivated or
@@ -65,6 +66,13 @@ namespace UnityEngine {
         }
         // The pairs that overlapped at the last step, by the instance ids of their colliders.
         static Dictionary<(int, int), Pair> s_pairs = new Dictionary<(int, int), Pair>();
+        // The layer collision matrix: per layer, the mask of the layers it does not meet.
+        static readonly int[] s_ignored = new int[32];
+
+        public static void IgnoreLayerCollision(int layer1, int layer2) {
+            s_ignored[layer1] |= 1 << layer2;
+            s_ignored[layer2] |= 1 << layer1;
+        }
 
         static Physics() { Engine.PhysicsStep += Step; }
         /// <summary>Touched by the first collider or body, so that the step runs from then on.</summary>
@@ -130,6 +138,7 @@ namespace UnityEngine {
                 if (bodies[i] is null) continue;
                 for (int j = 0; j < all.Count; j++) {
                     if (j == i || !(bodies[j] is null) && (j < i || ReferenceEquals(bodies[j], bodies[i]))) continue;
+                    if ((s_ignored[all[i].gameObject.layer] & (1 << all[j].gameObject.layer)) != 0) continue;
                     if (!Collider.Overlaps(volumes[i], volumes[j])) continue;
                     Collider a = all[i], b = all[j];
                     bool trigger = a.isTrigger || b.isTrigger;
