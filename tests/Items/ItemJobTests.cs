@@ -128,7 +128,7 @@ namespace LORLEDOR.Tests.Items {
             Obj_Tachi tachi = Pick<Obj_Tachi>("Tachi");
             pc.DoDamageToSelf(20, Vector2.up);
             Run.Type("frames 60", "tap Skill");          // blood sucking: hits heal
-            Obj_Base_NPC front = Target(Beside(0, -0.8f));
+            Obj_Base_NPC front = Npcs.NpcStage.Spawn<Crab_Cola>("ColaCrab_NPC_Crab_Cola", Beside(0, -0.8f));   // the Host's, with its Body
             Obj_Base_NPC hidden = Target(Beside(0.9f, 0));
             GameObject wall = Host.Build.Object("Wall", null, typeof(BoxCollider));
             wall.layer = LayerMask.NameToLayer("Wall");
@@ -151,11 +151,12 @@ namespace LORLEDOR.Tests.Items {
             Run.Type("frames 30", "tap WeaponInventory", "tap Weapon1", "tap ArmsCloseArea", "frames 8");
             Assert.Same(gun, pc.m_attackEvent.m_weapon);
             Assert.True(Active("AutoFire"));
-            front.transform.position = Beside(0, -2f);
+            front.transform.position = was = Beside(0, -2f);
             Run.Type("press AutoFire", "frames 7");      // the firing clip's first shot
             BulletController nail = Object.FindObjectOfType<BulletController>();
             Run.Type("lift AutoFire", "frames 30");
             Assert.InRange(50 - damage - Hp(front), 4, 6);
+            Assert.True(front.transform.position.z < was.z - 0.02f);   // knocked back
             Assert.False(nail.gameObject.activeSelf);    // back in the pool
             Assert.Equal(39, gun.m_currDurability);
             Assert.Empty(Run.Exceptions());
