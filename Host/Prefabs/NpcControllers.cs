@@ -14,9 +14,10 @@
 //   Monsters     skill n (SkillType n) calls DoReleaseSkill with the skill's name, which fires the
 //                projectile or hitbox; SkillFinish leads to AfterSkill (SkillEndEvent), whose clip
 //                tells the flower vine's tree that the skill is done (AfterSkillFinished; the
-//                others' code does it). The sloth's paw box is on at the blow; the cactus crab
-//                jumps onto the target (GetPosition, 19 SetPosition, PlayAttackSound). The crabs
-//                sleep (Hidden) until Active wakes them (SetActive).
+//                others' code does it). The sloth's paw box and the flower vine's wave and stab
+//                boxes are on at the blow; the cactus crab jumps onto the target (GetPosition, 19
+//                SetPosition, PlayAttackSound). The crabs sleep (Hidden) until Active wakes them
+//                (SetActive).
 //   TyrantDiglett  Steal (StoreStealItem), then Hide (SetHideTrigger: the player can find it);
 //                Appear (SetHit, the beep), Move (its loop sound); its death ends with DisAppear.
 //   Skills       the flower vine's wave, stab and each stab of its line (Skill_Base: ReleaseSkill
@@ -43,7 +44,8 @@ namespace Host {
                 for (int i = 0; i < 19; i++) jump.Event(0.1f + i * 0.03f, "SetPosition");
                 return Monster(name, true, jump);
             }
-            if (type == typeof(PockFlowerVine)) return Monster(name, false, Release("VineWave"), Release("VineStab"), Release("ContinuesStab"));
+            if (type == typeof(PockFlowerVine))
+                return Monster(name, false, Release("VineWave").Set(0.2f, "HandPivot/AttackHand/VineWave/enabled"), Release("VineStab").Set(0.2f, "VineStab/enabled"), Release("ContinuesStab"));
             if (type == typeof(Obj_TyrantDiglett)) return Diglett();
             return Human(name, type == typeof(Hierarch));
         }

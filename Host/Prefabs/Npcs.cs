@@ -252,13 +252,16 @@ namespace Host {
         }
 
         /// <summary>The flower vine's three skills: the wave swung from its attack hand, the stab that
-        /// rises under the target, and the prefab of one stab of its line of stabs.</summary>
+        /// rises under the target (their boxes off until their release clips switch them on for the blow),
+        /// and the prefab of one stab of its line of stabs.</summary>
         static void Vine(PockFlowerVine vine) {
             Transform hand = Build.Object("AttackHand", Pivot(vine.transform)).transform;
             vine.attackHand = hand.gameObject;
             vine.vineWave = Skill<Skill_VineWave>(Hitbox<Skill_VineWave>("VineWave", hand), vine);
             vine.vineWave.transform.localPosition = new Vector3(0, 0.8f, 0);
+            vine.vineWave.GetComponent<BoxCollider>().enabled = false;
             vine.vineStab = Skill<Skill_VineStab>(Hitbox<Skill_VineStab>("VineStab", vine.transform), vine);
+            vine.vineStab.GetComponent<BoxCollider>().enabled = false;
             vine.m_continuesStabPrefab = s_continuesStab;
             vine.continuesStabGap = 0.6f;
         }

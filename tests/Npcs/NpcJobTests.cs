@@ -289,6 +289,16 @@ namespace LORLEDOR.Tests.Npcs {
             Assert.Equal(20, pc.CurrentHp);
             Assert.True(pc.transform.position.x < px - 0.2f);    // swept away from the vine
             pc.ChangeHp(80, false);
+            pc.transform.position = vine.transform.position + new Vector3(0, 0, 3);   // in its stab's reach (4), not its wave's
+            Run.Type("frames 40");                               // its stab's clip: the stab rises under the player
+            Assert.Equal(80, pc.CurrentHp);
+            Vector3 stab = vine.vineStab.transform.position;
+            pc.transform.position = stab + new Vector3(0, 0, 6);   // out of its hearing while the skill ends
+            Run.Type("frames 40");
+            pc.transform.position = stab;
+            Run.Type("frames 2");
+            Assert.Equal(80, pc.CurrentHp);                      // the stab's spot is harmless after the skill
+            pc.ChangeHp(20, false);
 
             Hierarch boss = Spawn<Hierarch>("Hierarch_NPC_Hierarch", pc.transform.position + new Vector3(3, 0, 3));
             Run.Type("frames 1");
