@@ -213,6 +213,7 @@ namespace Host {
             if (npc is PockFlowerVine vine) Vine(vine);
             if (npc is Obj_TyrantDiglett diglett) {
                 DiglettHideTrigger hide = Hitbox<DiglettHideTrigger>("HideTrigger", t);
+                hide.gameObject.SetActive(false);   // its Hide clip's SetHideTrigger switches it on
                 Build.Set(hide, "m_tyrantDiglett", diglett);
                 Build.Set(diglett, "m_hideTrigger", hide.gameObject);
             }

@@ -26,11 +26,13 @@
 //                fewer than two follow it, throws acid whenever currentThrowAcidCD is 0, else swings.
 //                The tyrant diglett, once InitTyrantDiglett has given it an item (isInit), Seeks it,
 //                locks it (LockItem) and, when it holds it (isAimTarget), plays the steal
-//                (SetAnimation Steal; the clip's StoreStealItem takes the item).
+//                (SetAnimation Steal; the clip's StoreStealItem takes the item). Found by the player
+//                (HitByPlayer stops its agent and sends the event HitByPlayer), it comes up
+//                (SetAnimation Appear) and stays there (Idle).
 //   Home         back to startSeekPoint (Seek), the Soliloquize line for humans, then Idle.
 // The built-in tasks (stubs/BehaviorDesigner/BasicTasks.cs) call the NPC's own methods
 // (InvokeMethod: AnimationController.SetAnimation, Obj_Base_NPC.Die, Behavior.SetVariableValue),
-// compare its tree variables (CompareSharedVariable) and wait (Wait).
+// compare its tree variables (CompareSharedVariable), wait (Wait) and answer events (HasReceivedEvent).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -79,6 +81,8 @@ namespace Host {
                 Guard(AbortType.LowerPriority, Near(5f), Is("currentContinuesStabCD", Op.EqualTo, 0f), Anim(AnimationType.BeforeSkill, 2), Use("currentContinuesStabCD", 8)),
                 Face()));
             if (type == typeof(Obj_TyrantDiglett)) return new[] {
+                Guard(AbortType.LowerPriority, new HasReceivedEvent { eventName = "HitByPlayer" },
+                    Anim(AnimationType.Appear, 0), new Wait { waitTime = 0.5f }, new Idle()),
                 Seq(Is("isInit", Op.EqualTo, true), Chase(3, 0.2f),
                     new LockItem(), Is("isAimTarget", Op.EqualTo, true), Anim(AnimationType.Steal, 0), new Wait { waitTime = 60 }),
             };

@@ -3,7 +3,8 @@
 // compares a shared variable with a value or another variable (Behavior Designer's Compare Shared and
 // Comparison tasks, in one). InvokeMethod calls a method of a component on the owner, found by the
 // name of its class or a base class, with up to two parameters (an int passes for an enum), and
-// succeeds.
+// succeeds. HasReceivedEvent succeeds in the frame in which it first finds that its event was sent to
+// the owner (SendEvent; however often a conditional abort runs it in that frame), else fails.
 using System;
 using System.Collections;
 using System.Linq;
@@ -32,6 +33,17 @@ namespace BehaviorDesigner.Runtime.Tasks {
                 : operation == Operation.EqualTo ? c == 0 : operation == Operation.NotEqualTo ? c != 0
                 : operation == Operation.GreaterThanOrEqualTo ? c >= 0 : c > 0;
             return holds ? TaskStatus.Success : TaskStatus.Failure;
+        }
+    }
+
+    public class HasReceivedEvent : Conditional {
+        public SharedString eventName;
+        [NonSerialized] int m_frame;   // the frame in which the event was first seen; -1 once sent, until seen
+
+        public override void OnAwake() { Owner.RegisterEvent(eventName.Value, () => m_frame = -1); }
+        public override TaskStatus OnUpdate() {
+            if (m_frame < 0) m_frame = Time.frameCount;
+            return m_frame == Time.frameCount ? TaskStatus.Success : TaskStatus.Failure;
         }
     }
 

@@ -330,11 +330,10 @@ namespace LORLEDOR.Tests.Npcs {
             Run.Type("frames 20");                               // the steal clip's event
             Assert.False(kit.gameObject.activeSelf);
             Assert.Same(diglett.transform, kit.transform.parent);
-            bool hit = false;
-            diglett.Tree().RegisterEvent("HitByPlayer", () => hit = true);
+            Run.Type("frames 70");                               // it hides: the Hide clip's SetHideTrigger puts its trigger on
             pc.transform.position = diglett.transform.position + new Vector3(0.3f, 0, 0);
             Run.Type("frames 2");
-            Assert.True(hit);
+            Assert.True(diglett.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Appear"));   // found, it comes up
             diglett.DoDamage(100, Vector2.up, 0, 0);
             Run.Type("frames 1");
             Assert.True(kit.gameObject.activeSelf);
