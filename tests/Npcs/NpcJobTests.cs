@@ -299,6 +299,16 @@ namespace LORLEDOR.Tests.Npcs {
             Assert.Equal(20, pc.CurrentHp);
             Assert.True(pc.transform.position.x < px - 0.2f);    // swept away from the vine
             pc.ChangeHp(80, false);
+            pc.transform.position = vine.transform.position + new Vector3(0, 0, 3);   // in its stab's reach (4), not its wave's
+            Run.Type("frames 40");                               // its stab's clip: the stab rises under the player
+            Assert.Equal(80, pc.CurrentHp);
+            Vector3 stab = vine.vineStab.transform.position;
+            pc.transform.position = stab + new Vector3(0, 0, 6);   // out of its hearing while the skill ends
+            Run.Type("frames 40");
+            pc.transform.position = stab;
+            Run.Type("frames 2");
+            Assert.Equal(80, pc.CurrentHp);                      // the stab's spot is harmless after the skill
+            pc.ChangeHp(20, false);
 
             Hierarch boss = Spawn<Hierarch>("Hierarch_NPC_Hierarch", pc.transform.position + new Vector3(3, 0, 3));
             Run.Type("frames 1");
@@ -330,11 +340,10 @@ namespace LORLEDOR.Tests.Npcs {
             Run.Type("frames 20");                               // the steal clip's event
             Assert.False(kit.gameObject.activeSelf);
             Assert.Same(diglett.transform, kit.transform.parent);
-            bool hit = false;
-            diglett.Tree().RegisterEvent("HitByPlayer", () => hit = true);
+            Run.Type("frames 70");                               // it hides: the Hide clip's SetHideTrigger puts its trigger on
             pc.transform.position = diglett.transform.position + new Vector3(0.3f, 0, 0);
             Run.Type("frames 2");
-            Assert.True(hit);
+            Assert.True(diglett.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Appear"));   // found, it comes up
             diglett.DoDamage(100, Vector2.up, 0, 0);
             Run.Type("frames 1");
             Assert.True(kit.gameObject.activeSelf);
