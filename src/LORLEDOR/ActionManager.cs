@@ -30,6 +30,8 @@ namespace Multiverse.LORLEDOR
             GetNearbyDoor(_triggerPosition);
 
             UIManager.Instance.m_playerController.OutOfControl(false);
+            // Input stays locked (m_canControl), but the freeze is lifted so that Walk moves the player in.
+            UIManager.Instance.m_playerController.CurrRoleFSMMgr.ChangeToNormal();
 
             StartCoroutine(Walk(1, _triggerPosition));
 

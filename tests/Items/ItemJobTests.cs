@@ -291,24 +291,21 @@ namespace LORLEDOR.Tests.Items {
             Vector3 doorway = door.transform.position;
             Hierarch boss = Object.FindObjectOfType<Hierarch>();
 
-            pc.transform.position = triggers[0].transform.position;   // in through the door
-            Run.Type("frames 2");
-            Assert.True(triggers[0] == null);
-            Assert.Equal(MoveState.Freeze, pc.CurrRoleFSMMgr.CurrMoveStateEnum);
-            Run.Type("frames 250");                      // a step in, the camera on the door: shut
+            pc.transform.position = doorway + new Vector3(0, 0, -1);   // before the door: open it, walk in
+            Run.Type("frames 2", "tap PickButton", "drag MoveTouchArea 0 400", "drag MoveTouchArea 0 400");
+            Assert.False(door.isClosed);
+            Assert.True(triggers[0] == null);            // reached from before the doorway
+            Assert.True(pc.transform.position.z < doorway.z);
+            Run.Type("frames 250");                      // the scripted walk in (on over the appear trigger), the camera on the door: shut
             Assert.True(door == null);
             Assert.NotEmpty(Object.FindObjectsOfType<Obj_MetalWall>());
             Assert.All(Object.FindObjectsOfType<Obj_MetalWall>(), shut => Assert.Equal(doorway, shut.transform.position));
-            Run.Type("frames 200");                      // the camera back on the player: control again
-            Assert.Equal(MoveState.Normal, pc.CurrRoleFSMMgr.CurrMoveStateEnum);
-
-            pc.transform.position = triggers[1].transform.position;
-            Run.Type("frames 2");
-            Assert.Equal(MoveState.Freeze, pc.CurrRoleFSMMgr.CurrMoveStateEnum);
-            Run.Type("frames 245");                      // the camera on the boss: it appears
+            Assert.True(pc.transform.position.z > doorway.z + 1);   // inside, the wall behind
+            Assert.True(triggers[1] == null);
+            Run.Type("frames 40");                       // the pan to the boss ends: it appears
             Assert.Equal(boss.transform.position.x, Camera.main.transform.position.x, 1);
             Assert.NotNull(boss.transform.Find("BossAppear(Clone)"));
-            Run.Type("frames 185");
+            Run.Type("frames 185");                      // the camera back on the player: control, the fight
             Assert.Equal(MoveState.Normal, pc.CurrRoleFSMMgr.CurrMoveStateEnum);
             Assert.True(Active("BossName"));
             Assert.Equal("教主", Find<Text>("BossName").text);
