@@ -7,7 +7,8 @@
 //                "ReadyAttack"); the attack states' behaviours (AttackBeginAnimationEvent;
 //                MeleeAttackEnd and GetInputSequenceAnimationEvent on the recovery "AttackDelay";
 //                AttackEndAnimationEvent on "ShootEnd"); the throw's AttackEvent.DoThrowAttack, the
-//                death's AnimationEvent.DieHideArm, IsShooting and IsDodging.
+//                death's AnimationEvent.DieHideArm, IsShooting and IsDodging; the death clears
+//                IsAttacking and Attack, as a swing's end does.
 //   Punch, melee weapons, guns   the weapon's own WeaponStatus (0 attack, 1 charge, 2 strong attack,
 //                -1 none); the swing switches its "AttackTrigger" on and ends with EndAttack or
 //                EndStrongAttack; the nail gun's DOHoldGun and DoHit, the flamer's DoHoldAttack, DoHit
@@ -33,7 +34,7 @@ namespace Host {
             c.AddState("ShootEnd", new AnimationClip("ShootEnd", 0.1f)).AddStateMachineBehaviour<AttackEndAnimationEvent>();
             c.AddState("Dodge", new AnimationClip("Dodge", 0.35f).Set(0f, "IsDodging"));
             c.AddState("Hold", new AnimationClip("Hold", 0.1f));
-            c.AddState("Die", new AnimationClip("Die", 1f).Event(0f, "DieHideArm"));
+            c.AddState("Die", new AnimationClip("Die", 1f).Event(0f, "DieHideArm").Set(0f, "IsAttacking", false).Set(0f, "Attack", false));
             c.AddState("ReadyAttack", new AnimationClip("ReadyAttack", 0.2f));
 
             c.AddTransition(null, "Die").If("Die");

@@ -177,7 +177,7 @@ namespace LORLEDOR.Tests.Player {
         }
 
         [Fact]
-        public void J27_AnEnemyHitHurtsAndKnocksBackAndTheLastOneKills() {
+        public void J27_AnEnemyHitHurtsAndKnocksBackAndTheLastOneKills_AfterResurgenceASwingLands() {
             PlayerController pc = Start();
             Vector3 p = pc.transform.position;
             var enemy = new GameObject("Spearman").transform;
@@ -203,6 +203,7 @@ namespace LORLEDOR.Tests.Player {
 
             spear.m_damage = 100;
             spear.transform.position = pc.transform.position + new Vector3(-0.5f, 0, 0);
+            Run.Type("tap NormalAttack");                // killed mid-swing
             spear.GetComponent<BoxCollider>().enabled = true;
             Run.Type("frames 1");
             Assert.Equal(0, pc.CurrentHp);
@@ -214,6 +215,11 @@ namespace LORLEDOR.Tests.Player {
             Assert.True((pc.transform.position - dead).magnitude < 0.05f);   // only the knockback's tail
             Run.Type("frames 140");
             Assert.IsType<SettlementUI>(UIController.Instance.PeekUIPanel());
+
+            Obj_Base_NPC npc = Npc(pc.transform.position + new Vector3(0.8f, 0, 0));
+            Run.Type("tap Resurgence", "frames 2", "tap NormalAttack", "frames 1");   // back, a swing lands
+            Assert.Equal(RoleState.Attack, pc.State());
+            Assert.True((int)npc.GetComponent<BehaviorDesigner.Runtime.BehaviorTree>().GetVariable("currentHP").GetValue() < 50);
             Assert.Empty(Run.Exceptions());
         }
 
