@@ -470,7 +470,7 @@ namespace Multiverse.LORLEDOR
                 return;
             }
 
-            m_moveDir = speed.normalized;
+            m_moveDir = speed;
 
             if (m_moveDir.magnitude < 0.05)
             {

@@ -296,13 +296,18 @@ namespace LORLEDOR.Tests.Items {
             Assert.False(door.isClosed);
             Assert.True(triggers[0] == null);            // reached from before the doorway
             Assert.True(pc.transform.position.z < doorway.z);
-            Run.Type("frames 250");                      // the scripted walk in (on over the appear trigger), the camera on the door: shut
+            Run.Type("frames 250");                      // the scripted walk in, the camera on the door: shut
             Assert.True(door == null);
             Assert.NotEmpty(Object.FindObjectsOfType<Obj_MetalWall>());
             Assert.All(Object.FindObjectsOfType<Obj_MetalWall>(), shut => Assert.Equal(doorway, shut.transform.position));
             Assert.True(pc.transform.position.z > doorway.z + 1);   // inside, the wall behind
-            Assert.True(triggers[1] == null);
-            Run.Type("frames 40");                       // the pan to the boss ends: it appears
+            Assert.False(triggers[1] == null);           // short of the boss's trigger
+            Run.Type("frames 200");                      // the camera back on the player: control again
+            Assert.Equal(MoveState.Normal, pc.CurrRoleFSMMgr.CurrMoveStateEnum);
+
+            for (int i = 0; i < 10 && triggers[1] != null; i++) Run.Type("drag MoveTouchArea 0 400");
+            Assert.Equal(MoveState.Freeze, pc.CurrRoleFSMMgr.CurrMoveStateEnum);
+            Run.Type("frames 245");                      // the camera on the boss: it appears
             Assert.Equal(boss.transform.position.x, Camera.main.transform.position.x, 1);
             Assert.NotNull(boss.transform.Find("BossAppear(Clone)"));
             Run.Type("frames 185");                      // the camera back on the player: control, the fight
