@@ -76,6 +76,8 @@ namespace Host {
             s_hitEffect = Build.Prefab("WeaponHit", go => go.AddComponent<ParticleSystem>());
             // One stab of the vine's line of stabs (the last one is handed its owner when it lands).
             s_continuesStab = Build.Prefab("ContinuesStab", go => Skill(Hitbox<Skill_ContinuesStab>(go), null));
+            // The project's layer collision matrix: the Body's layer, NPCCollider, meets no layer (queries still see it).
+            for (int layer = 0; layer < 32; layer++) Physics.IgnoreLayerCollision(LayerMask.NameToLayer("NPCCollider"), layer);
             foreach (var t in s_types) s_prefabs[t.key] = Build.Prefab(t.key, go => Fill(go, t.sprite, t.type, t.hp, blood));
             // The boss's summon: Summon instantiates the tree's summonPrefab and hands it the list.
             s_prefabs["Hierarch"].GetComponent<Behavior>().SetVariable("summonPrefab", new SharedGameObject { Value = s_prefabs["Believer"] });
@@ -164,8 +166,6 @@ namespace Host {
 
             GameObject body = Build.Object("Body", t);
             body.layer = LayerMask.NameToLayer("NPCCollider");
-            // The project's layer collision matrix: NPCCollider meets no layer (queries still see it).
-            for (int layer = 0; layer < 32; layer++) Physics.IgnoreLayerCollision(body.layer, layer);
             body.AddComponent<SpriteRenderer>().sprite = new Sprite(sprite + "_Body");
             body.AddComponent<BoxCollider>().size = new Vector3(0.6f, 1f, 0.6f);
             Build.Set(npc, "m_body", body);
