@@ -32,12 +32,16 @@ namespace Multiverse.LORLEDOR
         [HideInInspector]
         public PlayerController m_playerCtrl;
 
-        void Start()
+        void OnEnable()
         {
             // Subscriptions are paired with DetachEvent in OnDisable; adding more here needs a
             // matching detach.
             MonoSingleton<UIManager>.Instance.AttachEvent(UIEvent.RemoveWeapon, RemoveWeapon);
             MonoSingleton<UIManager>.Instance.AttachEvent(UIEvent.EquipWeapon, EquipWeapon);
+        }
+
+        void Start()
+        {
             MonoSingleton<EventManager>.Instance.AddEvent("DoThrow");
             m_playerCtrl = MonoSingleton<UIManager>.Instance.m_player.GetComponent<PlayerController>();
             // The z of 0.1 is the same local offset EquipWeapon gives a newly held weapon.
