@@ -238,12 +238,12 @@ namespace Multiverse.LORLEDOR
 
 
         /// <summary>
-        /// Each group alarm moves hateClass up one step, 0 to 1 to 2; at 2 it is already hostile
-        /// and nothing changes.
+        /// Each group alarm moves hateClass up one step, 0 to 1 to 2; at 2 or more it is already
+        /// hostile and nothing changes.
         /// </summary>
         void DoAlert(Hashtable _args)
         {
-            if (hateClass == 2)
+            if (hateClass >= 2)
             {
             }
             else if (hateClass == 1)
