@@ -46,11 +46,11 @@ namespace Multiverse.LORLEDOR
         }
 
         /// <summary>
-        /// Resuming also hides the view, the same as pausing.
+        /// Resuming shows the view again after pausing hid it.
         /// </summary>
         public override void DoOnResuming()
         {
-            transform.gameObject.SetActive(false);
+            transform.gameObject.SetActive(true);
         }
     }
 }
