@@ -184,10 +184,10 @@ namespace Multiverse.LORLEDOR
                                 Vector2 dir = new Vector2(dif.x, dif.z);
                                 GameObject effect = Instantiate(m_hitEffect, other.gameObject.transform.position, m_hitEffect.transform.rotation);
                                 Destroy(effect, 1f);
-                                // Here the component is read from the collider itself, not from
-                                // its parent as in the other branch. A breakable whose collider is
-                                // on a child object would not be found.
-                                other.GetComponent<Obj_Base_Decorator_Breakable>().DoDamageToSelf(m_damage);
+                                // Here the component is the one already found from the collider's
+                                // parents, so a breakable whose collider is on a child object is
+                                // found too.
+                                (go as Obj_Base_Decorator_Breakable).DoDamageToSelf(m_damage);
 
                                 Hashtable hashTable = new Hashtable();
                                 hashTable.Add("Direction", dir);
