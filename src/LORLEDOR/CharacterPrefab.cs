@@ -35,7 +35,7 @@ namespace Multiverse.LORLEDOR
             {
                 // The camera keeps its own height above this character, so only the horizontal
                 // offset and the orthographic size are animated.
-                Vector3 m_targetPos = transform.position + Vector3.up * m_camera.transform.position.y;
+                Vector3 m_targetPos = new Vector3(transform.position.x, m_camera.transform.position.y, transform.position.z);
                 m_camera.transform.position = Vector3.Lerp(m_camera.transform.position, m_targetPos, m_positionSmoothing * Time.deltaTime);
                 m_camera.orthographicSize = Mathf.Lerp(m_camera.orthographicSize, m_targetSize, m_positionSmoothing * Time.deltaTime);
 
