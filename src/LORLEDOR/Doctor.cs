@@ -201,7 +201,7 @@ namespace Multiverse.LORLEDOR
         {
             // Each alert raises hateClass by one step, 0 to 1 to 2, and stops at 2, the hostile
             // level.
-            if (hateClass == 2)
+            if (hateClass >= 2)
                 return;
             if (hateClass == 1)
             {
