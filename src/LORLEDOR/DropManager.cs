@@ -233,7 +233,11 @@ namespace Multiverse.LORLEDOR
             }
             else if (m_dropTable != null && m_dropTable != string.Empty)
             {
-                m_playerLuck = UI.UIManager.Instance.m_playerController.Luck;
+                if (m_playerLuck != UI.UIManager.Instance.m_playerController.Luck)
+                {
+                    m_playerLuck = UI.UIManager.Instance.m_playerController.Luck;
+                    UpdateWeightsSum();
+                }
                 // First drop for this name: parse the table and cache it. dropRoot is null, and
                 // the next lines throw, if the XML has no Droper with this name.
                 xmlDoc.LoadXml(m_dropTable);
@@ -424,7 +428,11 @@ namespace Multiverse.LORLEDOR
             }
             else if (m_dropTable != null && m_dropTable != string.Empty)
             {
-                m_playerLuck = UI.UIManager.Instance.m_playerController.Luck;
+                if (m_playerLuck != UI.UIManager.Instance.m_playerController.Luck)
+                {
+                    m_playerLuck = UI.UIManager.Instance.m_playerController.Luck;
+                    UpdateWeightsSum();
+                }
                 xmlDoc.LoadXml(m_dropTable);
                 XmlElement xmlElement = xmlDoc.DocumentElement;
                 XmlNode dropRoot = xmlElement.SelectSingleNode("//Droper[@name='"
@@ -572,13 +580,13 @@ namespace Multiverse.LORLEDOR
                 float x = Random.Range(-2f, 2f);
                 float z = Random.Range(-2f, 2f);
                 randomPostion.x += x;
-                // The sample is taken 50 units above the drop height and the same offset is
-                // removed on success. The returned y is therefore the input y, not the NavMesh
-                // height.
+                // A 50 unit offset is added here; the sample is taken at the drop height and the
+                // same offset is removed on success. The returned y is therefore the input y, not
+                // the NavMesh height.
                 randomPostion.y += 50f;
                 randomPostion.z += z;
                 NavMeshHit hit;
-                if (NavMesh.SamplePosition(randomPostion, out hit, 0.1f, NavMesh.AllAreas))
+                if (NavMesh.SamplePosition(randomPostion - Vector3.up * 50f, out hit, 0.1f, NavMesh.AllAreas))
                 {
                     randomPostion.y -= 50;
                     return randomPostion;
