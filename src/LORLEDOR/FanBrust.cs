@@ -97,8 +97,8 @@ namespace Multiverse.LORLEDOR
         {
             // In fixed mode the fan ends when currAngle passes maxAngle; in random mode only
             // currStabNum grows, so stabNumber decides the end. With angleSnap at zero and
-            // isRandom off, only the stab count could stop it, and it never grows in that mode.
-            if (currAngle >= maxAngle || currStabNum >= stabNumber)
+            // isRandom off, nothing advances, so the fan never ends.
+            if (currAngle >= maxAngle || (isRandom && currStabNum >= stabNumber))
             {
                 hand.transform.GetComponent<SpriteRenderer>().enabled = false;
                 transform.GetComponent<Animator>().enabled = true;
