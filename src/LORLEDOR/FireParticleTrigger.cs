@@ -59,7 +59,7 @@ namespace Multiverse.LORLEDOR
 					// NPCs flagged m_isGod take no knockback or damage.
 					if (lorledor_Object is Obj_Base_NPC && !(lorledor_Object as Obj_Base_NPC).m_isGod)
 					{
-						Vector3 vector2 = lorledor_Object.transform.position - this.m_boxCollider.center;
+						Vector3 vector2 = lorledor_Object.transform.position - this.m_boxCollider.transform.TransformPoint(this.m_boxCollider.center);
 						vector2.Normalize();
 						Debug.Log("dir" + vector2.ToString());
 						(lorledor_Object as Obj_Base_NPC).DoKnockBack(this.m_knockBackPower, vector2);
