@@ -181,8 +181,8 @@ namespace Multiverse.LORLEDOR
         private float ComputeHeatTemperature(float _time, float _startTemperature)
         {
             // At t 0 this returns the start temperature. For example, ambient 20, start -40 and t
-            // 2 give -(20 + 20·e^-1) ≈ -27.4.
-            m_afterTemp = -(Common.Instance.currEnvironmentTemperature + (-_startTemperature - Common.Instance.currEnvironmentTemperature) * Mathf.Exp(-0.5f * _time));
+            // 2 give 20 - 60·e^-1 ≈ -2.07.
+            m_afterTemp = Common.Instance.currEnvironmentTemperature + (_startTemperature - Common.Instance.currEnvironmentTemperature) * Mathf.Exp(-0.5f * _time);
             Debug.Log("m_afterTemp" + m_afterTemp);
             if (m_afterTemp > m_edgeTemperature)
             {
