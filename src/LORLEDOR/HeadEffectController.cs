@@ -52,12 +52,16 @@ namespace Multiverse.LORLEDOR
 
         /// <summary>
         /// The wait length is fixed when this starts. The object destroyed is whatever curEffect
-        /// refers to when the wait ends.
+        /// refers to when this starts.
         /// </summary>
         IEnumerator RemoveEffect() {
+            AbnormalState effect = curEffect;
             yield return new WaitForSeconds(m_duration);
 
-            Destroy(curEffect.gameObject);
+            if (effect != null)
+            {
+                Destroy(effect.gameObject);
+            }
 		}
 
 }
