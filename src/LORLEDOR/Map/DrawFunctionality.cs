@@ -195,7 +195,7 @@ namespace Multiverse.LORLEDOR.Map
             if (_objectList.Count == 0)
                 return null;
             var _newObjectList = new List<LORLEDOR_Object>();
-            if (_layerInfo.m_layerLevel == LayerLevel.BackgroundLayer)
+            if (_layerInfo.m_layerLevel == LayerLevel.BackgroundLayer || _layerInfo.m_layerLevel == LayerLevel.Record)
             {
                 foreach (var _sceneObject in _objectList)
                 {
