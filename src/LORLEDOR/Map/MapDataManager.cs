@@ -60,7 +60,8 @@ namespace Multiverse.LORLEDOR.Map
 
         ~MapDataManager()
         {
-            map.onMoveToNodeEvent -= OnMoveToNodeCallback;
+            if (map != null)
+                map.onMoveToNodeEvent -= OnMoveToNodeCallback;
         }
 
         /// <summary>
@@ -154,7 +155,7 @@ namespace Multiverse.LORLEDOR.Map
             }
 
             // 规则2: 处理连线
-            nodeDataMap.Filter(new MapProcessConnectLines());
+            seccess = nodeDataMap.Filter(new MapProcessConnectLines());
             if (!seccess)
             {
                 Debug.LogError("generate rule");
