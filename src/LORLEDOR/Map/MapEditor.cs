@@ -166,11 +166,11 @@ namespace Multiverse.LORLEDOR.Map
 
             ChangeMapSize(_mapWidth, _mapHeight);
 
-            // The passed-in array and lists are not used; the map is rebuilt empty at the new
-            // size.
-            m_backgroundObjectInfoArray = new BackgroundObjectInfo[_mapWidth, _mapHeight];
-            m_staticObjectList = new List<LORLEDOR_Object>();
-            m_dynamicObjectList = new List<LORLEDOR_Object>();
+            // The passed-in array and lists become the map's data; a null argument falls back to
+            // an empty collection at the new size.
+            m_backgroundObjectInfoArray = _backgroundObjectInfoArray ?? new BackgroundObjectInfo[_mapWidth, _mapHeight];
+            m_staticObjectList = _staticObjectList ?? new List<LORLEDOR_Object>();
+            m_dynamicObjectList = _dynamicObjectList ?? new List<LORLEDOR_Object>();
             m_recordList = new List<Record>();
         }
 
@@ -385,9 +385,10 @@ namespace Multiverse.LORLEDOR.Map
                     {
                         // Sorting order is derived from the distance to the top edge: with height
                         // 10 and z = 3.5 the order is FloorToInt(6.5 * 5) = 32, so rows lower on
-                        // the map draw in front. A height change shifts every order, which is why
-                        // the loop recomputes them only when the height differs.
-                        g.SetSpriteOrderInLayer(Mathf.FloorToInt((_mapHeight - g.transform.position.z) * 5f));
+                        // the map draw in front. A height change shifts every depth order, which is
+                        // why the loop recomputes them only when the height differs; on-ground
+                        // tiles keep order 0.
+                        g.SetSpriteOrderInLayer(m_layerManager.GetLayerInfo(m_tileSetManager.GetTileSetBySpriteName(g.m_spriteName)).m_staticLayer_IsOnGround ? 0 : Mathf.FloorToInt((_mapHeight - g.transform.position.z) * 5f));
                     }
                 }
             }
@@ -684,7 +685,10 @@ namespace Multiverse.LORLEDOR.Map
             {
                 // Selection runs every frame while Shift is held, so the erase target follows the
                 // mouse; the erase itself happens on mouse release.
-                m_selectionManager.SingleSelection(_pos, m_currentLayerInfo.m_segmentPerGrid, m_currentLayerInfo.m_posOffset, true, false); 
+                if (null != m_currentLayerInfo)
+                {
+                    m_selectionManager.SingleSelection(_pos, m_currentLayerInfo.m_segmentPerGrid, m_currentLayerInfo.m_posOffset, true, false); 
+                }
 
                 // Erase it!
                 // cannot erase at GUI (ex: a button or a textfield)
