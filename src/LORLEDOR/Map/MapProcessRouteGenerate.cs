@@ -44,8 +44,8 @@ namespace Multiverse.LORLEDOR.Map
                 {
                     if (node.mapPosition.x == mapWidth - 1)
                     {
-                        // Adds the end node to the shared prefix copy, so a second end-level child
-                        // in the same loop would inherit the first one.
+                        // Adds the end node to the shared prefix copy for this route only;
+                        // it is removed again once the route has been built.
                         nowNodes.Add(node);
 
                         RouteNodeData currentRoute = new RouteNodeData();
@@ -56,6 +56,7 @@ namespace Multiverse.LORLEDOR.Map
 
                         // Keys are 0..n-1 in discovery order.
                         routes.Add(routes.Count, currentRoute);
+                        nowNodes.RemoveAt(nowNodes.Count - 1);
                     }
                     else
                     {
