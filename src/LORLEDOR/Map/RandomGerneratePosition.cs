@@ -68,6 +68,10 @@ namespace Multiverse.LORLEDOR.Map
             {
                 _count -= 1;
                 _randomDic = new Vector3(Mathf.FloorToInt(UnityEngine.Random.Range(0, MapGlobalModelBase.Instance.m_mapWidth) + 0.5f), Mathf.FloorToInt(UnityEngine.Random.Range(0, MapGlobalModelBase.Instance.m_mapHeight) + 0.5f), 0);
+                if (MapGlobalModelBase.Instance.CanContain((int)_randomDic.x, (int)_randomDic.y, 1, 1, _overGroundType, 1))
+                {
+                    return new Vector2(_randomDic.x, _randomDic.y);
+                }
             }
             Debug.LogError("Can't locate player");
             return new Vector2(_randomDic.x, _randomDic.y);
