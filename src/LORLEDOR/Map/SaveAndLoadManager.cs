@@ -828,7 +828,7 @@ namespace Multiverse.LORLEDOR.Map {
                                                 tmpStaticNode.m_isTaskTarget = true;
                                                 tmpStaticNode.m_taskId = _taskID;
                                                 tmpStaticNode.m_taskTargetType = _taskTargetType;
-                                                _targetsCount--;
+                                                if(0 < _targetsCount) _targetsCount--;
                                             }
                                         }
                                     }
@@ -850,7 +850,7 @@ namespace Multiverse.LORLEDOR.Map {
                                                 tmpDynamicNode.m_isTaskTarget = true;
                                                 tmpDynamicNode.m_taskId = _taskID;
                                                 tmpDynamicNode.m_taskTargetTye = _taskTargetType;
-                                                _targetsCount--;
+                                                if(0 < _targetsCount) _targetsCount--;
                                             }
                                         }
                                     }
@@ -950,9 +950,9 @@ namespace Multiverse.LORLEDOR.Map {
                                                 // This decrements the config's own counter, so the
                                                 // caller's BuildingConfig sees the reduced count
                                                 // afterwards; -1 means no limit, since the check
-                                                // accepts -1 and decrementing it only goes further
-                                                // negative after the first match.
-                                                _buildingConfig.TargetsCount--;
+                                                // accepts -1 and the counter is only decremented
+                                                // while it is positive.
+                                                if(0 < _buildingConfig.TargetsCount) _buildingConfig.TargetsCount--;
                                             }
                                         }
                                     }
@@ -974,7 +974,7 @@ namespace Multiverse.LORLEDOR.Map {
                                                 tmpDynamicNode.m_isTaskTarget = true;
                                                 tmpDynamicNode.m_taskId = _buildingConfig.TaskId;
                                                 tmpDynamicNode.m_taskTargetTye = _buildingConfig.TaskTargetType;
-                                                _buildingConfig.TargetsCount--;
+                                                if(0 < _buildingConfig.TargetsCount) _buildingConfig.TargetsCount--;
                                             }
                                         }
                                     }
