@@ -131,9 +131,10 @@ namespace Multiverse.LORLEDOR.Map
 
             if (_ignoreLayer)
             {
-                // A single remaining selection is kept here, so clicking that tile again reaches
-                // AddSelectedTiles and toggles it off.
-                if (_needClean && m_selectedObjectList.Count > 1)
+                // A single remaining selection is kept only when it lies under the box, so clicking
+                // that tile again reaches AddSelectedTiles and toggles it off.
+                if (_needClean && (m_selectedObjectList.Count > 1
+                    || (m_selectedObjectList.Count == 1 && !IsInsideBox(m_selectedObjectList[0]))))
                 {
                     SetSelectedTiles(false);
                 }
@@ -293,6 +294,12 @@ namespace Multiverse.LORLEDOR.Map
             {
                 Debug.LogError("null _tileObject");
             }
+        }
+
+        private bool IsInsideBox(LORLEDOR_Object _tileObject)
+        {
+            Collider _collider = null != _tileObject ? _tileObject.GetComponent<Collider>() : null;
+            return null != _collider && _boxTrigger.bounds.Intersects(_collider.bounds);
         }
 
         private void RemoveSelectedTiles(LORLEDOR_Object _tileObject)
