@@ -12,7 +12,7 @@ namespace Multiverse.LORLEDOR
         public void Check(TaskEventArgs _e)
         {
             // Subscribers run synchronously, in subscription order, before Check returns.
-            checkEvent(this, _e);
+            checkEvent?.Invoke(this, _e);
         }
     }
 }
