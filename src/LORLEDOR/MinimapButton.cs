@@ -31,8 +31,8 @@ namespace Multiverse.LORLEDOR
             // 300×300 rect and anchoredPosition (-20,-20) give (1750, 910).
             minimapCenter = 
                 new Vector3(
-                    Screen.currentResolution.width - m_rectTransform.rect.width / 2 + m_rectTransform.anchoredPosition.x,
-                    Screen.currentResolution.height - m_rectTransform.rect.height / 2 + m_rectTransform.anchoredPosition.y
+                    Screen.width - m_rectTransform.rect.width / 2 + m_rectTransform.anchoredPosition.x,
+                    Screen.height - m_rectTransform.rect.height / 2 + m_rectTransform.anchoredPosition.y
                     );
         }
         #region INTERFACE METHODS
@@ -51,10 +51,10 @@ namespace Multiverse.LORLEDOR
         {
             // This is the minimap's screen rectangle, built on the same top-right anchoring as
             // minimapCenter.
-            if (eventData.position.x < Screen.currentResolution.width + m_rectTransform.anchoredPosition.x 
-                && eventData.position.x > Screen.currentResolution.width - m_rectTransform.rect.width + m_rectTransform.anchoredPosition.x
-                && eventData.position.y < Screen.currentResolution.height + m_rectTransform.anchoredPosition.y
-                && eventData.position.y > Screen.currentResolution.height - m_rectTransform.rect.height + m_rectTransform.anchoredPosition.y)
+            if (eventData.position.x < Screen.width + m_rectTransform.anchoredPosition.x 
+                && eventData.position.x > Screen.width - m_rectTransform.rect.width + m_rectTransform.anchoredPosition.x
+                && eventData.position.y < Screen.height + m_rectTransform.anchoredPosition.y
+                && eventData.position.y > Screen.height - m_rectTransform.rect.height + m_rectTransform.anchoredPosition.y)
             {
                 // Once the finger has left the minimap, a return inside places the camera at an
                 // absolute offset from the player. Until then it moves by each frame's delta.
