@@ -275,7 +275,7 @@ namespace Multiverse.LORLEDOR
                         {
                             Transform _hitWallEffect = Pooly.Spawn("HitWallEffect", _obj.transform.position, Quaternion.identity);
                             m_canHitWall = false;
-                            StartCoroutine(MonoSingleton<TimeManager>.Instance.DelayToInvokeDo(()=> {
+                            MonoSingleton<TimeManager>.Instance.StartCoroutine(MonoSingleton<TimeManager>.Instance.DelayToInvokeDo(()=> {
                                 Pooly.Despawn(_hitWallEffect);
                             },1));
                         }
