@@ -84,8 +84,8 @@ namespace Multiverse.LORLEDOR
 
 		public float EscapadeForce
 		{
-			get => m_weight;
-			set => m_weight = value;
+			get => m_escapadeForce;
+			set => m_escapadeForce = value;
 		}
 
 		public float Weight
@@ -411,9 +411,12 @@ namespace Multiverse.LORLEDOR
 			// 减速移动并停止行为树
 			SlowDown(0f);
 			PauseBehavior();
-			// The speed is saved before zeroing; a second DoDizzy while dizzy would save 0 and
-			// restore 0.
-			m_speed = m_meshAgent.speed;
+			// The speed is saved before zeroing, only when not already dizzy, so the real speed
+			// is kept.
+			if (!m_isDizzy)
+			{
+				m_speed = m_meshAgent.speed;
+			}
 			m_meshAgent.speed = 0;
 			GetComponent<AnimationController>().SetAnimation(AnimationType.Idle, GetComponent<AnimationController>().GetAnimationDirection());
 			m_isDizzy = true;
@@ -527,7 +530,7 @@ namespace Multiverse.LORLEDOR
 		public bool DoEscapade(float _force)
 		{
 			// Escape succeeds only when the force strictly exceeds EscapadeForce, which reads
-			// m_weight.
+			// m_escapadeForce.
 			if (_force > EscapadeForce)
 			{
 				return true;
