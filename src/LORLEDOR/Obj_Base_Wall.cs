@@ -315,6 +315,8 @@ namespace Multiverse.LORLEDOR
                     // The collider is disabled and the nav mesh rebaked here because this path
                     // never goes through DoDamageToSelf.
                     MonoSingleton<MapManagement>.Instance.BakeNavMesh();
+                    m_currDurability = 0;
+                    EndBurning();
                     DoBreak();
                 }
             }
