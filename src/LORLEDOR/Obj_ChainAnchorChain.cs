@@ -60,15 +60,15 @@ namespace Multiverse.LORLEDOR
                             GameObject clone = Instantiate(m_chainAnchor.m_hitEffect, other.transform.position, quat, other.transform);
                             Destroy(clone, 1f);
                             Vector3 knockBackDir;
-                            // This branch avoids dividing by zero. Otherwise dir (2, 0, 4) gives
-                            // (2, 0, 1).
+                            // This branch handles a target on the wielder's Z axis. Otherwise dir
+                            // (2, 0, 4) gives (2, 0, 4).
                             if (dir.x == 0)
                             {
-                                knockBackDir = new Vector3(0, 0, -1);
+                                knockBackDir = new Vector3(0, 0, Mathf.Sign(dir.z));
                             }
                             else
                             {
-                                knockBackDir = new Vector3(dir.z / dir.x, 0, 1);
+                                knockBackDir = new Vector3(dir.x, 0, dir.z);
                             }
                             MonoSingleton<AudioManager>.Instance.PlaySound("HurtBody");
 
