@@ -140,7 +140,7 @@ namespace Multiverse.LORLEDOR
                                 Vector2 _direction = new Vector2(_knockBackDir.x, _knockBackDir.z);
                                 GameObject _tempEffect = GameObject.Instantiate(m_hitEffect, other.transform.position, m_hitEffect.transform.rotation);
                                 GameObject.Destroy(_tempEffect, 1f);
-                                other.GetComponent<Obj_Base_Decorator_Breakable>().DoDamageToSelf(m_maxDamage);
+                                (_lorledorObj as Obj_Base_Decorator_Breakable).DoDamageToSelf(m_maxDamage);
                                 Hashtable _hashtable = new Hashtable();
                                 _hashtable.Add("Direction", _direction);
                                 EventManager.Instance.DispatchEvent("Attack", _hashtable);
