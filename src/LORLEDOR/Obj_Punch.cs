@@ -424,7 +424,7 @@ namespace Multiverse.LORLEDOR
                             GameObject newHitEffect = GameObject.Instantiate(m_hitEffect, other.transform.position, m_hitEffect.transform.rotation);
                             GameObject.Destroy(newHitEffect, 1);
                             //摸过一次就消失
-                            other.GetComponent<IBreakable>().DoDamageToSelf(m_maxDamage);
+                            other.GetComponentInParent<IBreakable>().DoDamageToSelf(m_maxDamage);
                             Hashtable args = new Hashtable();
                             args.Add("Direction", attackDir);
                             MonoSingleton<EventManager>.Instance.DispatchEvent(m_eventType, args);
