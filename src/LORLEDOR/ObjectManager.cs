@@ -431,9 +431,10 @@ namespace Multiverse.LORLEDOR {
             // down. Anything from 100 above to 400 below the position's height is therefore hit.
             pos = _position + new Vector3(0, 100f, 0);
             Ray ray = new Ray(pos, new Vector3(0, -1f, 0));
-            // The hits from RaycastAll are in no guaranteed order, so hits[0] is not necessarily
-            // the topmost collider.
+            // The hits from RaycastAll are in no guaranteed order, so they are sorted by distance
+            // to make hits[0] the topmost collider.
             RaycastHit[] hits = Physics.RaycastAll(ray,500);
+            Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
             if (hits.Length > 0)
             {
                 /*因为带碰撞体的非LWS_Object物体应该很少，此处先不做越界保护*/
