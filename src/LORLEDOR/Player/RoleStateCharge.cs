@@ -14,6 +14,7 @@ namespace Multiverse.LORLEDOR.Player
         private int m_dir;
         private Vector2 move_dir;
         private bool m_isChargeFinish;
+        private float m_speedReduce;
 
         public RoleStateCharge(RoleFSMManager roleFSMMgr) : base(roleFSMMgr)
         {
@@ -41,8 +42,9 @@ namespace Multiverse.LORLEDOR.Player
             }
 
             // Lowers speed by 40% of MoveSpeed, e.g. 5 to 3 if nothing else changes it; OnLeave
-            // adds the same amount back, so MoveSpeed must not change meanwhile.
-            CurrRoleFSMMgr.IncreaseSpeed(-((IMoveable)CurrRoleFSMMgr.CurrRoleCtrl).MoveSpeed * 0.4f);
+            // adds the same stored amount back.
+            m_speedReduce = ((IMoveable)CurrRoleFSMMgr.CurrRoleCtrl).MoveSpeed * 0.4f;
+            CurrRoleFSMMgr.IncreaseSpeed(-m_speedReduce);
 
             CurrRoleFSMMgr.ChangeToAcceleration(true);
         }
@@ -109,7 +111,7 @@ namespace Multiverse.LORLEDOR.Player
                 CurrRoleFSMMgr.CurrRoleCtrl.m_attackEvent.Weapon.GetComponent<Obj_Base_Weapon>().EndCharge();
             }
 
-            CurrRoleFSMMgr.IncreaseSpeed(((IMoveable)CurrRoleFSMMgr.CurrRoleCtrl).MoveSpeed * 0.4f);
+            CurrRoleFSMMgr.IncreaseSpeed(m_speedReduce);
 
             // Ends the acceleration move state started on entry.
             CurrRoleFSMMgr.ChangeToNormal();
