@@ -1226,6 +1226,19 @@ namespace Multiverse.LORLEDOR
         }
         #endregion
 
+        private void OnEnable()
+        {
+            // Start attaches the handlers on the first enable; this attaches them again after a
+            // disable.
+            if (CurrRoleFSMMgr != null && UIManager.Instance != null)
+            {
+                UIManager.Instance.AttachEvent(UIEvent.Move, new UIManager.EventHandler(ToMove));
+                UIManager.Instance.AttachEvent(UIEvent.Fire, new UIManager.EventHandler(ToAttack));
+                UIManager.Instance.AttachEvent(UIEvent.Dodge, new UIManager.EventHandler(ToDodge));
+                UIManager.Instance.AttachEvent(UIEvent.Charge, new UIManager.EventHandler(ToCharge));
+            }
+        }
+
         private void OnDisable()
         {
             if(UIManager.Instance != null)
