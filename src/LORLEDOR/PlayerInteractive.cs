@@ -154,6 +154,12 @@ namespace Multiverse.LORLEDOR
                         m_dialog = MonoSingleton<HUDManager>.Instance.GenerateDialog((obj as Obj_Goods).m_HUDTransform, "\n价格：" + (obj as Obj_Goods).m_price);
                     }
                 }
+                else if (m_dialog)
+                {
+                    Transform m_diag = m_dialog;
+                    m_dialog = null;
+                    Pooly.Despawn(m_diag);
+                }
 
                 // Only the current target glows, and every other listed object gets the default
                 // material.
