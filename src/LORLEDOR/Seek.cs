@@ -72,7 +72,7 @@ namespace Multiverse.LORLEDOR
         public override TaskStatus OnUpdate()
         {
             // 判断 是否丢失 跟 随宠物
-            if (GetComponent<Obj_TyrantDiglett>())
+            if (GetComponent<Obj_TyrantDiglett>() && target.Value != null)
             {
                 // A target with no LORLEDOR_Object component is dropped, and the task fails.
                 LORLEDOR_Object temp = target.Value.transform.GetComponent<LORLEDOR_Object>();
@@ -107,7 +107,7 @@ namespace Multiverse.LORLEDOR
             {
                 navMeshAgent.isStopped = true;
 
-                if (GetComponent<Obj_TyrantDiglett>())
+                if (GetComponent<Obj_TyrantDiglett>() && target.Value != null)
                 {
                     // On arrival the Obj_TyrantDiglett is snapped to the same 0.3 forward offset
                     // that Target uses for it.
