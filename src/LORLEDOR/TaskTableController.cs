@@ -42,6 +42,7 @@ namespace Multiverse.LORLEDOR
             {
                 GameObject mainTaskItem = MonoBehaviour.Instantiate(m_mainTaskItem);
                 mainTaskItem.transform.parent = content.transform;
+                mainTaskItem.transform.localPosition = new Vector3(itemLocalPos.x, itemLocalPos.y - dictionary.Count * itemHeight, 0);
                 TaskItem item = mainTaskItem.GetComponent<MainTaskItem>();
                 // A task id can be added only once; Dictionary.Add throws on a repeated id, after
                 // the row object has already been created.
@@ -52,6 +53,7 @@ namespace Multiverse.LORLEDOR
             {
                 GameObject rewardTaskItem = MonoBehaviour.Instantiate(m_rewardTaskItem);
                 rewardTaskItem.transform.parent = content.transform;
+                rewardTaskItem.transform.localPosition = new Vector3(itemLocalPos.x, itemLocalPos.y - dictionary.Count * itemHeight, 0);
                 TaskItem itemreward = rewardTaskItem.GetComponent<RewardTaskItem>();
                 dictionary.Add(_task.Id, itemreward);
                 itemreward.Init(_task);
