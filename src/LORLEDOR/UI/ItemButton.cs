@@ -239,7 +239,7 @@ namespace Multiverse.LORLEDOR.UI
                 (temp as IUsable).DoUse(MonoSingleton<UIManager>.Instance.m_playerController);
 
                 //判断Item是否还可用
-                if ((temp as IDurable).m_currItemDurability > 0)
+                if (!(temp is IDurable) || (temp as IDurable).m_currItemDurability > 0)
                 {
                     //更新Item
                     UpdateButton(temp);
