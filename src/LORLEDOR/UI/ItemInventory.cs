@@ -224,6 +224,9 @@ namespace Multiverse.LORLEDOR.UI
                         // before the shared reset below.
                         m_draggingImage.rectTransform.position = m_draggingImageStartPos;
                         m_draggingImage.color = new Color(1, 1, 1, 0);
+                        m_itemIntroduction.SetActive(false);
+                        CloseUI();
+                        isDrag = false;
                         return;
                     }
                     else
@@ -372,8 +375,9 @@ namespace Multiverse.LORLEDOR.UI
         {
             if (null != m_object)
             {
-                (m_object as IUsable).DoUse(MonoSingleton<UIManager>.Instance.m_playerController, null);
-                if ((m_object as IDurable).m_currItemDurability <= 0)
+                if (m_object is IUsable)
+                    (m_object as IUsable).DoUse(MonoSingleton<UIManager>.Instance.m_playerController, null);
+                if (m_object is IDurable && (m_object as IDurable).m_currItemDurability <= 0)
                 {
                     ClearButton();
                     MonoSingleton<UIManager>.Instance.ArrangeItem();
