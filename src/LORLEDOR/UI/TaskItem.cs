@@ -68,11 +68,12 @@ namespace Multiverse.LORLEDOR.UI
                         {
                             (this as RewardTaskItem).Finish(true, _task, i);
                             (this as RewardTaskItem).m_rewardID = _task.m_rewardID[i];
-                            // If no condition is finished under "Or", nothing is written, and the
-                            // label keeps its prefab text.
+                            // If no condition is finished under "Or", the progress text is
+                            // written after the loop.
                             return;
                         }
                     }
+                    (this as RewardTaskItem).Finish(false, m_task);
                 }
                 else
                 {
