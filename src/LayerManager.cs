@@ -72,14 +72,13 @@ namespace Multiverse
                     {
                         // The list can't be changed while foreach is iterating over it, so a
                         // destroyed or inactive collider is only noted here and removed after the
-                        // loop. Only the first such collider found per call is removed, and the
-                        // check stops there, so colliders later in the list are skipped on this
-                        // call.
+                        // loop. Only one such collider is removed per call, and the check goes on
+                        // to the colliders later in the list.
                         if (null == tmpCollider || !tmpCollider.gameObject.activeInHierarchy)
                         {
                             m_hasNonexistCollider = true;
                             m_nonexistCollider = tmpCollider;
-                            break;
+                            continue;
                         }
 
                         m_detectConflictTileSet = m_mapEditor.m_tileSetManager.GetTileSetBySpriteName(tmpCollider.transform.GetComponent<LORLEDOR_Object>().m_spriteName);
