@@ -353,7 +353,7 @@ namespace Multiverse.LORLEDOR
                             GameObject hiteffect = Instantiate(m_hitEffect, other.transform.position,
                                 m_hitEffect.transform.rotation);//产生的特效
                             Destroy(hiteffect, 1f);
-                            other.GetComponent<Obj_Base_Decorator_Breakable>().DoDamageToSelf(m_maxDamage);
+                            (_obj as Obj_Base_Decorator_Breakable).DoDamageToSelf(m_maxDamage);
                             Hashtable _args = new Hashtable();
                             _args.Add("Direction", direction);
                             MonoSingleton<EventManager>.Instance.DispatchEvent("Attack", _args);

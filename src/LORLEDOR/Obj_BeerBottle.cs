@@ -254,7 +254,7 @@ namespace Multiverse.LORLEDOR {
 							Vector2 knockBackDir = new Vector2(temp.x, temp.z);
 							GameObject temp2 = GameObject.Instantiate(m_hitEffect, other.transform.position, m_hitEffect.transform.rotation);
 							Destroy(temp2, 1f);
-							other.GetComponent<Obj_Base_Decorator_Breakable>().DoDamageToSelf(m_maxDamage);
+							(lorledor_obj as Obj_Base_Decorator_Breakable).DoDamageToSelf(m_maxDamage);
 							Hashtable args = new Hashtable();
 							args.Add("Direction", knockBackDir);
 							MonoSingleton<EventManager>.Instance.DispatchEvent("Attack", args);

@@ -105,9 +105,7 @@ namespace Multiverse.LORLEDOR
                             GameObject clone = Instantiate(m_chainAnchor.m_hitEffect, other.transform.position, m_chainAnchor.m_hitEffect.transform.rotation);
                             Destroy(clone, 1f);
 
-                            // Decorator breakables are looked up on the hit collider itself, not
-                            // on its parents.
-                            other.GetComponent<Obj_Base_Decorator_Breakable>().DoDamageToSelf(realDamage);
+                            (temp as Obj_Base_Decorator_Breakable).DoDamageToSelf(realDamage);
 
                             Hashtable directionData = new Hashtable();
                             directionData.Add("Direction", dir2D);
