@@ -189,7 +189,7 @@ namespace Multiverse.LORLEDOR {
 
 							Transform hitWallEffect = Ez.Pooly.Pooly.Spawn("HitWallEffect", lorledor_obj.transform.position, Quaternion.identity);
 							m_canHitWall = false;
-							StartCoroutine(MonoSingleton<TimeManager>.Instance.DelayToInvokeDo(() => Ez.Pooly.Pooly.Despawn(hitWallEffect), 1f));
+							MonoSingleton<TimeManager>.Instance.StartCoroutine(MonoSingleton<TimeManager>.Instance.DelayToInvokeDo(() => Ez.Pooly.Pooly.Despawn(hitWallEffect), 1f));
 						}
 						return;
 					}

@@ -142,7 +142,7 @@ namespace Multiverse.LORLEDOR
                 Transform hitWallEffect = Pooly.Spawn("HitWallEffect", other.transform.position, Quaternion.identity);
                 // The pooled effect is returned after 1 second and is not destroyed, so the pool
                 // can reuse it.
-                StartCoroutine(TimeManager.Instance.DelayToInvokeDo(() =>
+                TimeManager.Instance.StartCoroutine(TimeManager.Instance.DelayToInvokeDo(() =>
                 {
                     Pooly.Despawn(hitWallEffect);
                 }

@@ -71,7 +71,7 @@ namespace Multiverse.LORLEDOR
                         {
                             Transform hitWallEffect = Pooly.Spawn("HitWallEffect", _lorledorObj.transform.position, Quaternion.identity);
                             m_canHitWall = false;
-                            StartCoroutine(TimeManager.Instance.DelayToInvokeDo(() =>
+                            TimeManager.Instance.StartCoroutine(TimeManager.Instance.DelayToInvokeDo(() =>
                             {
                                 Pooly.Despawn(hitWallEffect);
                             }

@@ -327,7 +327,7 @@ namespace Multiverse.LORLEDOR
                         m_canHitWall = false;
 
                         // Pooled effect is handed back after one second, not destroyed.
-                        StartCoroutine(MonoSingleton<TimeManager>.Instance.DelayToInvokeDo(() => Ez.Pooly.Pooly.Despawn(hitWallEffect), 1.0f));
+                        MonoSingleton<TimeManager>.Instance.StartCoroutine(MonoSingleton<TimeManager>.Instance.DelayToInvokeDo(() => Ez.Pooly.Pooly.Despawn(hitWallEffect), 1.0f));
                     }
 
                     RaycastHit rayHit;
