@@ -79,6 +79,7 @@ namespace LORLEDOR.Tests.Editor {
         [Fact]
         public void J12_ShiftErasesCtrlSelectsArrowsMoveAndDDeletes() {
             MapEditor editor = Open();
+            Run.Type("hold LeftAlt", "release LeftAlt", "hold LeftShift", "frames 2", "release LeftShift");   // before any tile is picked
             Pick("Wall", Wall);
             Drag(1, 5, 4, 5);
             Click(4, 5, "LeftShift");

@@ -31,6 +31,11 @@ namespace LORLEDOR.Tests.Items {
             Run.Type("frames 2");
             Assert.Equal("Buy(Clone)", Find<Image>("PickButton").sprite.name);
             Assert.Contains(HUDManager.Instance.GetComponentsInChildren<Text>(), t => t.text == "\n价格：30");
+            Drop<Obj_AidKit>("AidKit", Beside(0.5f, 0));
+            Run.Type("frames 2");                        // the kit is nearest now: the price goes
+            Assert.DoesNotContain(HUDManager.Instance.GetComponentsInChildren<Text>(), t => t.text == "\n价格：30");
+            Run.Type("tap PickButton");                  // picked: the goods' price again
+            Assert.Contains(HUDManager.Instance.GetComponentsInChildren<Text>(), t => t.text == "\n价格：30");
             Run.Type("tap PickButton");                  // no money yet
             Assert.True(good != null);
             pc.ChangeMoney(50);
@@ -99,7 +104,7 @@ namespace LORLEDOR.Tests.Items {
             Obj_AidKit kit = Pick<Obj_AidKit>("AidKit");
             Pick<Obj_AidKit>("AidKit");                  // the same name: one stack
             Pick<Obj_Hide>("Hide");
-            Pick<Obj_Hook>("Hook");
+            Obj_Hook hook = Pick<Obj_Hook>("Hook");
             Assert.Same(kit, Ui.m_itemInventory.m_object);
             Assert.Equal(4, Uses(kit));
             Assert.Equal("4", Find<Text>("BagDurability").text);
@@ -119,6 +124,9 @@ namespace LORLEDOR.Tests.Items {
             Assert.Equal(pc.transform.position, kit.transform.position);
             Assert.Equal("Hook", Held(Ui.m_itemInventory.m_object));
             Assert.Equal(new[] { "Hide", null, null }, Ui.m_itemButtons.Select(b => Held(b.m_object)));
+            int uses = Uses(hook);
+            Run.Type("tap Bag");                         // and a tap after the drop uses it
+            Assert.Equal(uses - 1, Uses(hook));
             Assert.Empty(Run.Exceptions());
         }
 

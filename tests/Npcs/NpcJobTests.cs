@@ -63,6 +63,12 @@ namespace LORLEDOR.Tests.Npcs {
             Assert.Equal(2f, farmer.GetComponent<NavMeshAgent>().speed);
             Assert.True(Running(farmer));
             Assert.Equal(hp - 10, farmer.Hp());                  // 5 a half second, twice
+            BuffSystem.Instance.AttachBuff(BUFFType.SteelTrap, farmer.gameObject, 2);
+            Run.Type("frames 30");
+            BuffSystem.Instance.AttachBuff(BUFFType.SteelTrap, farmer.gameObject, 2);   // a second bite while stunned
+            Run.Type("frames 151");
+            Assert.False(farmer.m_isDizzy);
+            Assert.NotEqual(0f, farmer.GetComponent<NavMeshAgent>().speed);   // it walks again
 
             Trader trader = Npc<Trader>();
             Obj_Goods glass = Object.FindObjectsOfType<Obj_Goods>().First();
@@ -190,6 +196,9 @@ namespace LORLEDOR.Tests.Npcs {
             Assert.Equal(new[] { "农夫的委托" }, Options());
             Choose(0);
             Assert.Equal(TaskState.Execute, farmer.CurrentTaskState);
+            TaskTableController table = UIManager.Instance.m_taskTable;   // its row under the main task's
+            Assert.Equal(new[] { table.itemLocalPos.y, table.itemLocalPos.y - table.itemHeight },
+                table.dictionary.Values.Select(row => row.transform.localPosition.y));
             Approach(pc, farmer, new Vector3(-0.8f, 0, 0));
             Run.Type("tap PickButton");
             Assert.Empty(Options());                             // accepted once only
