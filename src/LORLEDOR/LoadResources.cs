@@ -22,13 +22,13 @@ namespace Multiverse.LORLEDOR
         {
             if (!s_isCloneCamera)
             {
-                GameObject Camera = Instantiate(m_list[0]) as GameObject;
+                GameObject Camera = Instantiate(m_list[0]);
                 DontDestroyOnLoad(Camera);
                 s_isCloneCamera = true;
             }
             if (!s_isCloneCanvas)
             {
-                GameObject Canvas = Instantiate(m_list[1]) as GameObject;
+                GameObject Canvas = Instantiate(m_list[1]);
                 DontDestroyOnLoad(Canvas);
                 s_isCloneCanvas = true;
 

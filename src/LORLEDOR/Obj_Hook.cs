@@ -161,7 +161,7 @@ namespace Multiverse.LORLEDOR
           isDoShrink = true;
           // Against a creature at least as heavy, the player tries to move first. Against a
           // lighter one, the creature is tried first. If neither succeeds, nothing is pulled.
-          if ((_tempObject as IMoveable).Weight >= (m_playerController as IMoveable).Weight)
+          if ((_tempObject as IMoveable).Weight >= m_playerController.Weight)
           {
             if (canPlayerEscape)
             {

@@ -27,7 +27,7 @@ namespace Multiverse.LORLEDOR
             Debug.Log("Aaaa wat1111er!");
             // Water is consumed, the flame hides, and a coroutine relights it after five seconds;
             // no new object is returned.
-            if ((_other as LORLEDOR_Object) is Obj_Water)
+            if (_other is Obj_Water)
             {
                 Debug.Log("Aaaa water!");
                 Destroy((_other as LORLEDOR_Object).gameObject);

@@ -907,7 +907,7 @@ namespace Multiverse.LORLEDOR
         /// <param name="_context">信息文本</param>
         public void GenerateHUDOnPlayer(string _context)
         {
-            MonoSingleton<HUDManager>.Instance.GenerateDialog(m_HUDTransform, _context.ToString(), 1);
+            MonoSingleton<HUDManager>.Instance.GenerateDialog(m_HUDTransform, _context, 1);
         }
 
         #endregion

@@ -100,7 +100,7 @@ namespace Multiverse.LORLEDOR
             MonoSingleton<AudioManager>.Instance.PlaySound("CallFollower");
 
             // The prefab's own rotation is used, not the boss's facing.
-            summonObject = Instantiate(summonPrefab.Value, position, summonPrefab.Value.transform.rotation) as GameObject;
+            summonObject = Instantiate(summonPrefab.Value, position, summonPrefab.Value.transform.rotation);
 
             // The new follower is added to the shared list and given that same list, so every
             // follower refers to one collection.

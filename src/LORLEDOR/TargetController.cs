@@ -190,9 +190,9 @@ namespace Multiverse.LORLEDOR
             }
             else
             { 
-                // Both values are cast to float so the ratio is fractional, for example 3 / 10
-                // gives 0.3.
-                m_currentEnergy.localScale = new Vector3((float)m_targetFinishDegree / (float)m_energyForReturnShip, 1, 1);
+                // The count is cast to float (the target already is one) so the ratio is
+                // fractional, for example 3 / 10 gives 0.3.
+                m_currentEnergy.localScale = new Vector3((float)m_targetFinishDegree / m_energyForReturnShip, 1, 1);
             }
         }
 
@@ -211,7 +211,7 @@ namespace Multiverse.LORLEDOR
                 }
                 else
                 {
-                    m_currentEnergy.localScale = new Vector3((float)m_targetFinishDegree / (float)m_energyForReturnShip, 1, 1);
+                    m_currentEnergy.localScale = new Vector3((float)m_targetFinishDegree / m_energyForReturnShip, 1, 1);
                 }
             }
         }

@@ -232,8 +232,8 @@ namespace Multiverse.LORLEDOR
                 // listener.
                 TaskCondition taskCondition = new TaskCondition(conditionName, ((XmlAttribute)_conditionsNode[i].Attributes.GetNamedItem("conditionID")).Value, 0, amount);
                 taskConditions.Add(taskCondition);
-                MonoSingleton<EventManager>.Instance.AddEvent(((XmlAttribute)_conditionsNode[i].Attributes.GetNamedItem("conditionID")).Value.ToString());
-                MonoSingleton<EventManager>.Instance.AddEventListener(((XmlAttribute)_conditionsNode[i].Attributes.GetNamedItem("conditionID")).Value.ToString(), Check);
+                MonoSingleton<EventManager>.Instance.AddEvent(((XmlAttribute)_conditionsNode[i].Attributes.GetNamedItem("conditionID")).Value);
+                MonoSingleton<EventManager>.Instance.AddEventListener(((XmlAttribute)_conditionsNode[i].Attributes.GetNamedItem("conditionID")).Value, Check);
             }
             // "And" reads one rewardID and talk. "Or" reads rewardID0, talk0 and so on, one per
             // condition in list order.

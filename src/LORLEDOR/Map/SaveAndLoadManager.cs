@@ -598,7 +598,7 @@ namespace Multiverse.LORLEDOR.Map {
                 tmpElement.SetAttribute("RecordType", tmp_rr.m_recordType.ToString());
                 // Instantiated objects carry a "(Clone)" suffix in their name; stripping it keeps
                 // the stored name usable for looking the sprite up again on load.
-                tmpElement.SetAttribute("SpriteName", tmp_rr.m_name.Replace("(Clone)",string.Empty).ToString());
+                tmpElement.SetAttribute("SpriteName", tmp_rr.m_name.Replace("(Clone)",string.Empty));
 
                 tmp_xe.AppendChild(tmpElement);
             }

@@ -64,7 +64,7 @@ namespace Multiverse.LORLEDOR.Map
                 for (var i = 0; i < descriptions.Length; i++)
                 {
                     var node = Resources.Load("Node Description") as GameObject;
-                    GameObject go = Instantiate(node, descriptionContent) as GameObject;
+                    GameObject go = Instantiate(node, descriptionContent);
                     Text text = go.GetComponent<Text>();
                     text.text = descriptions[i];
                 }

@@ -36,7 +36,7 @@ namespace Multiverse.LORLEDOR.Player
 
             m_canChangeDir = _canChangeDir;
             // Boosted speed is the role's base MoveSpeed plus the manager's AccelerationAmount.
-            m_speed = (CurrRoleFSMMgr.CurrRoleCtrl as IMoveable).MoveSpeed + CurrRoleFSMMgr.AccelerationAmount;
+            m_speed = CurrRoleFSMMgr.CurrRoleCtrl.MoveSpeed + CurrRoleFSMMgr.AccelerationAmount;
 
             // A standing role dashes toward its last facing instead of a zero move vector.
             if (CurrRoleFSMMgr.CurrRoleCtrl.IsMoving)

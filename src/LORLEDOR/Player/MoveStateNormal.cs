@@ -44,7 +44,7 @@ namespace Multiverse.LORLEDOR.Player
 
             // 限定移动速度无惯性
             move_dir = CurrRoleFSMMgr.CurrRoleCtrl.m_moveDir;
-            m_speed = (CurrRoleFSMMgr.CurrRoleCtrl as IMoveable).MoveSpeed + CurrRoleFSMMgr.AccelerationAmount;
+            m_speed = CurrRoleFSMMgr.CurrRoleCtrl.MoveSpeed + CurrRoleFSMMgr.AccelerationAmount;
 
             // Zero or negative speed leaves the velocity as it was.
             if (m_speed <= 0)

@@ -43,7 +43,7 @@ namespace Multiverse.LORLEDOR.Player
 
             // Lowers speed by 40% of MoveSpeed, e.g. 5 to 3 if nothing else changes it; OnLeave
             // adds the same stored amount back.
-            m_speedReduce = ((IMoveable)CurrRoleFSMMgr.CurrRoleCtrl).MoveSpeed * 0.4f;
+            m_speedReduce = CurrRoleFSMMgr.CurrRoleCtrl.MoveSpeed * 0.4f;
             CurrRoleFSMMgr.IncreaseSpeed(-m_speedReduce);
 
             CurrRoleFSMMgr.ChangeToAcceleration(true);

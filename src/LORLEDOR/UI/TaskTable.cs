@@ -43,7 +43,7 @@ namespace Multiverse.LORLEDOR.UI
             if (_task.TaskType == TaskType.Main || _task.TaskType == TaskType.Boss)
             {  
                 //进度条实例化
-                GameObject itemEntity = (GameObject)Instantiate(m_mainTaskItem);
+                GameObject itemEntity = Instantiate(m_mainTaskItem);
                 // Setting transform.parent keeps world position. The localPosition on the next
                 // line then places the row.
                 itemEntity.transform.parent = content.transform;
@@ -63,7 +63,7 @@ namespace Multiverse.LORLEDOR.UI
             else
             {
                 //进度条实例化
-                GameObject itemEntity = (GameObject)Instantiate(m_rewardTaskItem);
+                GameObject itemEntity = Instantiate(m_rewardTaskItem);
                 itemEntity.transform.parent = content.transform;
                 itemEntity.transform.localPosition = new Vector3(itemLocalPos.x, itemLocalPos.y - dictionary.Count * itemHeight, 0);
                 //获取对象

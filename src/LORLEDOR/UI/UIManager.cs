@@ -590,7 +590,7 @@ namespace Multiverse.LORLEDOR.UI
                 m_inputSequence.Clear();
                 var temp = m_toBeArmedWeapon.Peek();
                 m_toBeArmedWeapon.Clear();
-                (m_weaponInventory as WeaponInventory).ShowCurrWeapon(temp);
+                m_weaponInventory.ShowCurrWeapon(temp);
                 TriggerEvent(UIEvent.EquipWeapon, temp);
             }
         }
