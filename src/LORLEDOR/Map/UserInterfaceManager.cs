@@ -585,9 +585,8 @@ namespace Multiverse.LORLEDOR.Map
 					// 改变大小并加载
 					m_mapEditor.m_cacheManager.PushUndoOperationStack(new Operation_ChangeMapSize(m_mapEditor.m_mapWidth, m_mapEditor.m_mapHeight, width, height, m_mapEditor.ResizeMap(width, height, true)));
 					m_mapEditor.CleanMapIfBuilded();
-					// A return value of 0 means success. Numbers are shown starting at 1 while the
-					// load index starts at 0, hence the -1.
-					if(0 == m_mapEditor.m_saveAndLoadManager.LoadMap(MapType.Building, m_mapEditor.m_saveAndLoadManager.m_mapDefaultName, out m_mapEditor.m_backgroundObjectInfoArray, out m_mapEditor.m_staticObjectList, out m_mapEditor.m_dynamicObjectList, out m_mapEditor.m_recordList,
+					// Numbers are shown starting at 1 while the load index starts at 0, hence the -1.
+					if(FileEvent.Success == m_mapEditor.m_saveAndLoadManager.LoadMap(MapType.Building, m_mapEditor.m_saveAndLoadManager.m_mapDefaultName, out m_mapEditor.m_backgroundObjectInfoArray, out m_mapEditor.m_staticObjectList, out m_mapEditor.m_dynamicObjectList, out m_mapEditor.m_recordList,
 						ref width, ref height, buildingType, buildingIndex - 1))
 					{
 						// 设置建筑类型菜单

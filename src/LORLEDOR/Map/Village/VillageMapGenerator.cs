@@ -559,7 +559,6 @@ namespace Multiverse.LORLEDOR.Map.Village {
                 // Grass is removed under the footprint before the prefab loads its own ground.
                 m_villageMapGlobalModel.m_mapBackgroundLayerInfo.Remove_MapBackgroundObjectNode(SpriteType.Ground_Grass_Grass,
                     (int)model.m_minPos.x, (int)model.m_minPos.y, (int)model.m_size.x, (int)model.m_size.y);
-                // A return value of 0 counts as success.
                 if (MonoSingleton<SaveAndLoadManager>.Instance.LoadBuildingPrefabs(
                     ref m_villageMapGlobalModel.m_mapBackgroundLayerInfo,
                     ref m_villageMapGlobalModel.m_mapStaticLayerInfo,
@@ -575,7 +574,7 @@ namespace Multiverse.LORLEDOR.Map.Village {
                     model.m_targetsCount,
                     model.m_targetName,
                     buildingID
-                ) == 0) {
+                ) == FileEvent.Success) {
                     m_villageMapGlobalModel.m_buildingInfoList.Add(model);
                     // A one-cell ring around the building is marked occupied and edge-detect. For
                     // example, size 4×3 at (10,10) marks x 9..14 and y 9..13. Forests and boundary
@@ -695,7 +694,7 @@ namespace Multiverse.LORLEDOR.Map.Village {
                                 new Vector2(_width, _height),
                                 _config,
                                 buildingID
-                            ) == 0) {
+                            ) == FileEvent.Success) {
                                 BuildingModel _buildingModel = new BuildingModel();
                                 _buildingModel.m_buildingID = buildingID++;
                                 _buildingModel.m_minPos = _pos;
