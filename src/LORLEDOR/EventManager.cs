@@ -81,8 +81,7 @@ namespace Multiverse.LORLEDOR
                 // during dispatch wait for the next dispatch.
                 for (int i = listener.Count - 1; i >= 0; i--)
                 {
-                    EventListenerDelegate listen = listener[i];
-                    listen(_args);
+                    listener[i](_args);
                 }
             }
             else

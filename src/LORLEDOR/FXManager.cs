@@ -25,8 +25,7 @@ namespace Multiverse.LORLEDOR
         {
             if (FXDictionary.TryGetValue(FXName, out FXPrefab))
             {
-                var go = Instantiate(FXPrefab, position, FXPrefab.transform.rotation, parent);
-                return go;
+                return Instantiate(FXPrefab, position, FXPrefab.transform.rotation, parent);
             }
             return null;
         }

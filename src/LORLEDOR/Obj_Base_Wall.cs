@@ -156,13 +156,13 @@ namespace Multiverse.LORLEDOR
             pos.z += 0.5f;
             pos.x += 1;
             LORLEDOR_Object obj;
-            LORLEDOR_Object[] result = new LORLEDOR_Object[1] { obj = 
+            obj =
                     MonoSingleton<ObjectManager>.Instance.GetObjectByLocateRay_FivePointSamplingDetection(
                         pos,
-                        this)};
+                        this);
             // The found object is assumed to be an Obj_Base_Wall; another LORLEDOR_Object type here
             // makes the cast null.
-            if (result[0] != null)
+            if (obj != null)
             {
 
                 (obj as Obj_Base_Wall).m_left.sortingOrder = (obj as Obj_Base_Wall).GetComponentInParent<SpriteRenderer>().sortingOrder;
@@ -172,11 +172,11 @@ namespace Multiverse.LORLEDOR
             pos = transform.position;
             pos.z += 0.5f;
             pos.x -= 1;
-            result = new LORLEDOR_Object[1] { obj =
+            obj =
                     MonoSingleton<ObjectManager>.Instance.GetObjectByLocateRay_FivePointSamplingDetection(
                         pos,
-                        this)};
-            if (result[0] != null)
+                        this);
+            if (obj != null)
             {
                 (obj as Obj_Base_Wall).m_right.sortingOrder = (obj as Obj_Base_Wall).GetComponentInParent<SpriteRenderer>().sortingOrder;
                 (obj as Obj_Base_Wall).m_right.sprite = MonoSingleton<SpriteManager>.Instance.GetSpriteByName("Wall", "wall_broken_right");
@@ -184,11 +184,11 @@ namespace Multiverse.LORLEDOR
             //顶平面是否存在
             pos = transform.position;
             pos.z += 1.5f;
-            result = new LORLEDOR_Object[1] { obj =
+            obj =
                     MonoSingleton<ObjectManager>.Instance.GetObjectByLocateRay_FivePointSamplingDetection(
                         pos,
-                        this)};
-            if (result[0] != null)
+                        this);
+            if (obj != null)
             {
                 (obj as Obj_Base_Wall).m_bottom.sortingOrder = (obj as Obj_Base_Wall).GetComponentInParent<SpriteRenderer>().sortingOrder;
                 (obj as Obj_Base_Wall).m_bottom.sprite = MonoSingleton<SpriteManager>.Instance.GetSpriteByName("Wall", "wall_broken_bottom");
@@ -196,11 +196,11 @@ namespace Multiverse.LORLEDOR
             //底平面是否存在
             pos = transform.position;
             pos.z -= 0.5f;
-            result = new LORLEDOR_Object[1] { obj =
+            obj =
                     MonoSingleton<ObjectManager>.Instance.GetObjectByLocateRay_FivePointSamplingDetection(
                         pos,
-                        this)};
-            if (result[0] != null)
+                        this);
+            if (obj != null)
             {
                 (obj as Obj_Base_Wall).m_top.sortingOrder = (obj as Obj_Base_Wall).GetComponentInParent<SpriteRenderer>().sortingOrder;
                 (obj as Obj_Base_Wall).m_top.sprite = MonoSingleton<SpriteManager>.Instance.GetSpriteByName("Wall", "wall_broken_top");
@@ -514,8 +514,8 @@ namespace Multiverse.LORLEDOR
             _pos.z += 0.5f;
             _pos.x += 1;
             LORLEDOR_Object obj;
-            LORLEDOR_Object[] result = new LORLEDOR_Object[1] { obj = MonoSingleton<ObjectManager>.Instance.GetObjectByLocateRay_FivePointSamplingDetection(_pos, this) };
-            if (result[0] != null)
+            obj = MonoSingleton<ObjectManager>.Instance.GetObjectByLocateRay_FivePointSamplingDetection(_pos, this);
+            if (obj != null)
             {
                 (obj as Obj_Base_Wall).m_left.sortingOrder = (obj as Obj_Base_Wall).GetComponentInParent<SpriteRenderer>().sortingOrder;
                 (obj as Obj_Base_Wall).m_left.sprite = MonoSingleton<SpriteManager>.Instance.GetSpriteByName("Wall", "wall_broken_left");
@@ -524,8 +524,8 @@ namespace Multiverse.LORLEDOR
             _pos = transform.position;
             _pos.z += 0.5f;
             _pos.x -= 1;
-            result = new LORLEDOR_Object[1] { obj = MonoSingleton<ObjectManager>.Instance.GetObjectByLocateRay_FivePointSamplingDetection(_pos, this) };
-            if (result[0] != null)
+            obj = MonoSingleton<ObjectManager>.Instance.GetObjectByLocateRay_FivePointSamplingDetection(_pos, this);
+            if (obj != null)
             {
                 (obj as Obj_Base_Wall).m_right.sortingOrder = (obj as Obj_Base_Wall).GetComponentInParent<SpriteRenderer>().sortingOrder;
                 (obj as Obj_Base_Wall).m_right.sprite = MonoSingleton<SpriteManager>.Instance.GetSpriteByName("Wall", "wall_broken_right");
@@ -533,8 +533,8 @@ namespace Multiverse.LORLEDOR
             //顶平面是否存在
             _pos = transform.position;
             _pos.z += 1.5f;
-            result = new LORLEDOR_Object[1] { obj = MonoSingleton<ObjectManager>.Instance.GetObjectByLocateRay_FivePointSamplingDetection(_pos, this) };
-            if (result[0] != null)
+            obj = MonoSingleton<ObjectManager>.Instance.GetObjectByLocateRay_FivePointSamplingDetection(_pos, this);
+            if (obj != null)
             {
                 (obj as Obj_Base_Wall).m_bottom.sortingOrder = (obj as Obj_Base_Wall).GetComponentInParent<SpriteRenderer>().sortingOrder;
                 (obj as Obj_Base_Wall).m_bottom.sprite = MonoSingleton<SpriteManager>.Instance.GetSpriteByName("Wall", "wall_broken_bottom");
@@ -542,8 +542,8 @@ namespace Multiverse.LORLEDOR
             //底平面是否存在
             _pos = transform.position;
             _pos.z -= 0.5f;
-            result = new LORLEDOR_Object[1] { obj = MonoSingleton<ObjectManager>.Instance.GetObjectByLocateRay_FivePointSamplingDetection(_pos, this) };
-            if (result[0] != null)
+            obj = MonoSingleton<ObjectManager>.Instance.GetObjectByLocateRay_FivePointSamplingDetection(_pos, this);
+            if (obj != null)
             {
                 (obj as Obj_Base_Wall).m_top.sortingOrder = (obj as Obj_Base_Wall).GetComponentInParent<SpriteRenderer>().sortingOrder;
                 (obj as Obj_Base_Wall).m_top.sprite = MonoSingleton<SpriteManager>.Instance.GetSpriteByName("Wall", "wall_broken_top");

@@ -38,10 +38,9 @@ namespace Multiverse.LORLEDOR
                 return;
             }
 
-            LORLEDOR_Object lorledor_Object;
             // Refuses to place a trap where an existing SteelTrapEffect is detected, and then
             // costs no durability.
-            if ((lorledor_Object = MonoSingleton<ObjectManager>.Instance.GetObjectByLocateRay_FivePointSamplingDetection(_playerCtrl.transform.position, "Multiverse.LORLEDOR.SteelTrapEffect")) != null)
+            if (MonoSingleton<ObjectManager>.Instance.GetObjectByLocateRay_FivePointSamplingDetection(_playerCtrl.transform.position, "Multiverse.LORLEDOR.SteelTrapEffect") != null)
             {
                 MonoSingleton<Multiverse.LORLEDOR.UI.UIManager>.Instance.SetText("这个位置已经有捕兽夹了", 1.5f);
             }

@@ -78,15 +78,13 @@ namespace Multiverse.LORLEDOR
         {
             // Each row shows this level first and then the run total; the currency counts are
             // summed but never shown.
-            string _goal = "当前关卡 | 本次游戏\n"
+            return "当前关卡 | 本次游戏\n"
                 + "杀敌数：  " + m_killNum.ToString() + " | " + (m_totalKill + m_killNum).ToString()
                 + "\n场景破坏: " + m_breakNum.ToString() + " | " + (m_totalBreak + m_breakNum).ToString()
                 + "\n承受伤害：" + m_receiveDamage.ToString() + " | " + (m_totalReceiveDamage + m_receiveDamage).ToString()
                 + "\n完成任务：" + m_taskNum.ToString()  + " | " + (m_totalTaskNum + m_taskNum).ToString()
                 + "\n拾取金币：" + m_goldNum.ToString() + " | " + (m_totalGoldNum + m_goldNum).ToString()
                 + "\n";
-             
-            return _goal;
         }
 
         //初始化每场游戏的总数据

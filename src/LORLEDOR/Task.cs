@@ -350,8 +350,7 @@ namespace Multiverse.LORLEDOR
         private TaskTargetType GetTargetTypeByString(string _name)
         {
             // Enum.Parse is case-sensitive and throws ArgumentException on an unknown name.
-            TaskTargetType r = (TaskTargetType)System.Enum.Parse(typeof(TaskTargetType), _name);
-            return r;
+            return (TaskTargetType)System.Enum.Parse(typeof(TaskTargetType), _name);
         }
         /// <summary>
         /// 通过string取到bool，用来读取XML文件

@@ -95,8 +95,7 @@ namespace Multiverse.LORLEDOR.Map
                 if (m_mapEditor.m_currentSprite.name.Contains("Wall") && !m_mapEditor.m_currentSprite.name.Contains("Wall"))
                     Debug.LogError("!!!");
             }
-            var _sceneObject = CreateTile(_spriteName, _pos, m_mapEditor.m_currentLayerInfo, out _newObject);
-            return _sceneObject;
+            return CreateTile(_spriteName, _pos, m_mapEditor.m_currentLayerInfo, out _newObject);
         }
 
         /// <summary>

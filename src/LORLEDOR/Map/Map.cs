@@ -156,9 +156,7 @@ namespace Multiverse.LORLEDOR.Map
 
         public bool EnterNodeCondition()
         {
-            bool flag = true;
-            flag &= !enterNodeFlag;
-            return flag;
+            return !enterNodeFlag;
         }
 
         private void Start()

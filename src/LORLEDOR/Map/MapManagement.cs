@@ -87,7 +87,6 @@ namespace Multiverse.LORLEDOR.Map
             // AddRange calls on the config also grow the setting's list.
             if (config.CustomBuilding == null)
             {
-                config.CustomBuilding = new List<BuildingConfig>();
                 config.CustomBuilding = _sceneSetting.Common_CustomBuilding;
             }
             else if (_sceneSetting.Common_CustomBuilding != null)
@@ -98,7 +97,6 @@ namespace Multiverse.LORLEDOR.Map
             }
             if (config.CustomTerrian == null)
             {
-                config.CustomTerrian = new List<TerrianConfig>();
                 config.CustomTerrian = _sceneSetting.Common_CustomTerrian;
             }
             else if (_sceneSetting.Common_CustomTerrian != null)
@@ -108,7 +106,6 @@ namespace Multiverse.LORLEDOR.Map
 
             if (config.CustomNPC == null)
             {
-                config.CustomNPC = new List<NPCConfig>();
                 config.CustomNPC = _sceneSetting.Common_CustomNPC;
             }
             else if (_sceneSetting.Common_CustomNPC != null)

@@ -42,10 +42,9 @@ namespace Multiverse.LORLEDOR.Map
                 else
                 {
                     bool        isJiShu        = existLevelCount % 2 != 0;
-                    int levelNodeCount = nodeMap.levelNodes[levelIndex].Count(node => node.nodeType != SceneType.None);
                     // An odd count is rounded up so the loop makes pairs, and the extra copy at y
                     // 0 is skipped. Example: 3 nodes give positions at y 0, +h and -h.
-                    int        jiShuCount     = isJiShu ? levelNodeCount + 1 : levelNodeCount;
+                    int        jiShuCount     = isJiShu ? existLevelCount + 1 : existLevelCount;
 
                     int halfCount = jiShuCount / 2;
 

@@ -194,12 +194,10 @@ namespace Multiverse.LORLEDOR.Map {
             ref MapStaticLayerInfo _mapStaticLayerInfo, ref MapDynamicLayerInfo _mapDynamicLayerInfo, ref MapRecordInfo _mapRecordInfo,
             Vector2 _minPos, Vector2 _size, BuildingType _buildingType, int _buildingIndex,
             string _taskID, TaskTargetType _taskTargetType, bool _isTaskTargetBuilding, int _targetsCount, string _targetName,
-            int _groundID = -1) {
-            FileEvent tmp_fe = FileEvent.Fail;
-            tmp_fe = LoadBuildingPrefabsData(ref _mapBackgroundLayerInfo,
+            int _groupID = -1) {
+            return LoadBuildingPrefabsData(ref _mapBackgroundLayerInfo,
                 ref _mapStaticLayerInfo, ref _mapDynamicLayerInfo, ref _mapRecordInfo,
-                _minPos, _size, _buildingType, _buildingIndex, _taskID, _taskTargetType, _isTaskTargetBuilding, _targetsCount, _targetName, _groundID);
-            return tmp_fe;
+                _minPos, _size, _buildingType, _buildingIndex, _taskID, _taskTargetType, _isTaskTargetBuilding, _targetsCount, _targetName, _groupID);
         }
 
         /// <summary>
@@ -212,27 +210,23 @@ namespace Multiverse.LORLEDOR.Map {
         /// <param name="_minPos"></param>
         /// <param name="_size"></param>
         /// <param name="_buildingConfig"></param>
-        /// <param name="_groundID"></param>
+        /// <param name="_groupID"></param>
         /// <returns></returns>
         public FileEvent LoadBuildingPrefabs(ref MapBackgroundLayerInfo _mapBackgroundLayerInfo,
             ref MapStaticLayerInfo _mapStaticLayerInfo, ref MapDynamicLayerInfo _mapDynamicLayerInfo, ref MapRecordInfo _mapRecordInfo,
             Vector2 _minPos, Vector2 _size, 
             BuildingConfig _buildingConfig,
-            int _groundID = -1) {
-            FileEvent tmp_fe = FileEvent.Fail;
-            tmp_fe = LoadBuildingPrefabsData(ref _mapBackgroundLayerInfo,
+            int _groupID = -1) {
+            return LoadBuildingPrefabsData(ref _mapBackgroundLayerInfo,
                 ref _mapStaticLayerInfo, ref _mapDynamicLayerInfo, ref _mapRecordInfo,
                 _minPos, _size,
                 _buildingConfig,
-                _groundID);
-            return tmp_fe;
+                _groupID);
         }
 
         public FileEvent DeleteMap(MapType _mapType, string _mapName, int _width = 0, int _height = 0,
             BuildingType _buildingType = BuildingType.Default, int _buildingNum = 0) {
-            FileEvent tmpFileEvent = FileEvent.Fail;
-            tmpFileEvent = DeleteData(_mapType, _mapName, _width, _height, _buildingType, _buildingNum);
-            return tmpFileEvent;
+            return DeleteData(_mapType, _mapName, _width, _height, _buildingType, _buildingNum);
         }
 
         /// <summary>

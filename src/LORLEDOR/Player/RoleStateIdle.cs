@@ -7,8 +7,6 @@ namespace Multiverse.LORLEDOR.Player
     /// </summary>
     public class RoleStateIdle : RoleStateAbstract
     {
-        private int m_dirToInt;
-
         public RoleStateIdle(RoleFSMManager roleFSMMgr)
             : base(roleFSMMgr)
         { }
@@ -16,11 +14,7 @@ namespace Multiverse.LORLEDOR.Player
         public override void OnEnter()
         {
             base.OnEnter();
-            m_dirToInt = (int)CurrRoleFSMMgr.CurrRoleCtrl.m_lastDir;
-
-            // The direction goes through int and back, so any value of m_lastDir is passed on
-            // unchanged.
-            CurrRoleFSMMgr.CurrRoleCtrl.AnimationController.SetAnimation(AnimationType.Idle, (CurrentDir)m_dirToInt, 0);
+            CurrRoleFSMMgr.CurrRoleCtrl.AnimationController.SetAnimation(AnimationType.Idle, CurrRoleFSMMgr.CurrRoleCtrl.m_lastDir, 0);
 
             // Zeroing velocity stops any drift left over from the previous state.
             CurrRoleFSMMgr.CurrRoleCtrl.Rigidbody.velocity = Vector3.zero;
