@@ -16,7 +16,7 @@ public class CameraBehaviour : MonoSingleton<CameraBehaviour>
     bool m_isFocusPlayer;
     Vector3 targetCamPos;
 
-    string m_event1 = "Attack";
+    string m_attackEventName = "Attack";
 
     void Start()
     {
@@ -26,8 +26,8 @@ public class CameraBehaviour : MonoSingleton<CameraBehaviour>
         }
         // Each "Attack" event triggers a shake. The listener is added even in Start_Scene, where
         // following is disabled.
-        EventManager.Instance.AddEvent(m_event1);
-        EventManager.Instance.AddEventListener(m_event1, CarmeraShake);
+        EventManager.Instance.AddEvent(m_attackEventName);
+        EventManager.Instance.AddEventListener(m_attackEventName, CarmeraShake);
     }
 
     void LateUpdate()

@@ -18,52 +18,52 @@ namespace Multiverse.LORLEDOR
 		{
 			if (other.transform.root != this.m_fireBullet.m_owner)
 			{
-				LORLEDOR_Object lorledor_Object = other.transform.GetComponent<LORLEDOR_Object>();
-				if (lorledor_Object == null)
+				LORLEDOR_Object hitObject = other.transform.GetComponent<LORLEDOR_Object>();
+				if (hitObject == null)
 				{
 					return;
 				}
-				if (lorledor_Object is Obj_Base_Wall || lorledor_Object is Obj_Base_Door)
+				if (hitObject is Obj_Base_Wall || hitObject is Obj_Base_Door)
 				{
-					if (lorledor_Object is ICombustible)
+					if (hitObject is ICombustible)
 					{
-						(lorledor_Object as ICombustible).ChangeStartTemperature(this.m_fireBullet.m_resultTemperature);
-						lorledor_Object.ChangeTemperature(this.m_fireBullet.m_temperatureChange);
+						(hitObject as ICombustible).ChangeStartTemperature(this.m_fireBullet.m_resultTemperature);
+						hitObject.ChangeTemperature(this.m_fireBullet.m_temperatureChange);
 						Debug.Log("oooooooo");
 						return;
 					}
 				}
 				else
 				{
-					Vector3 vector;
+					Vector3 toTarget;
 					if (other is BoxCollider)
 					{
 						// The collider centre's y is used as the world z offset.
-						vector = other.transform.position + new Vector3((other as BoxCollider).center.x, 0f, (other as BoxCollider).center.y) - base.transform.root.position;
+						toTarget = other.transform.position + new Vector3((other as BoxCollider).center.x, 0f, (other as BoxCollider).center.y) - base.transform.root.position;
 					}
 					else
 					{
-						vector = other.transform.position - base.transform.root.position;
+						toTarget = other.transform.position - base.transform.root.position;
 					}
-					vector.y = 0f;
+					toTarget.y = 0f;
 					RaycastHit raycastHit;
-					if (Physics.Raycast(this.m_fireBullet.m_owner.position, vector, out raycastHit, vector.magnitude, (1 << LayerMask.NameToLayer("Wall")) | (1 << LayerMask.NameToLayer("Wall"))))
+					if (Physics.Raycast(this.m_fireBullet.m_owner.position, toTarget, out raycastHit, toTarget.magnitude, (1 << LayerMask.NameToLayer("Wall")) | (1 << LayerMask.NameToLayer("Wall"))))
 					{
 						return;
 					}
-					if (lorledor_Object is ICombustible)
+					if (hitObject is ICombustible)
 					{
-						(lorledor_Object as ICombustible).ChangeStartTemperature(this.m_fireBullet.m_resultTemperature);
-						lorledor_Object.ChangeTemperature(this.m_fireBullet.m_temperatureChange);
+						(hitObject as ICombustible).ChangeStartTemperature(this.m_fireBullet.m_resultTemperature);
+						hitObject.ChangeTemperature(this.m_fireBullet.m_temperatureChange);
 					}
 					// NPCs flagged m_isGod take no knockback or damage.
-					if (lorledor_Object is Obj_Base_NPC && !(lorledor_Object as Obj_Base_NPC).m_isGod)
+					if (hitObject is Obj_Base_NPC && !(hitObject as Obj_Base_NPC).m_isGod)
 					{
-						Vector3 vector2 = lorledor_Object.transform.position - this.m_boxCollider.transform.TransformPoint(this.m_boxCollider.center);
-						vector2.Normalize();
-						Debug.Log("dir" + vector2.ToString());
-						(lorledor_Object as Obj_Base_NPC).DoKnockBack(this.m_knockBackPower, vector2);
-						(lorledor_Object as Obj_Base_NPC).DoDamage(this.m_fireBullet.m_damage, vector2, 0f, 0f);
+						Vector3 knockBackDir = hitObject.transform.position - this.m_boxCollider.transform.TransformPoint(this.m_boxCollider.center);
+						knockBackDir.Normalize();
+						Debug.Log("dir" + knockBackDir.ToString());
+						(hitObject as Obj_Base_NPC).DoKnockBack(this.m_knockBackPower, knockBackDir);
+						(hitObject as Obj_Base_NPC).DoDamage(this.m_fireBullet.m_damage, knockBackDir, 0f, 0f);
 					}
 				}
 			}

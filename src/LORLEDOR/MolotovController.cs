@@ -112,15 +112,15 @@ namespace Multiverse.LORLEDOR
                 Vector3 pos = new Vector3(Random.Range(transform.position.x - range, transform.position.x + range), 0, Random.Range(transform.position.z - range, transform.position.z + range));
 
                 // get fire and fly away
-                GameObject game = Instantiate(_fire, pos, _fire.transform.rotation,transform);
+                GameObject firePiece = Instantiate(_fire, pos, _fire.transform.rotation,transform);
 
                 // Each piece gets a random horizontal velocity of up to 5 units a second per axis.
                 // After 0.2 s it freezes in place as a kinematic body.
                 Vector3 vel = new Vector3(Random.Range(-500, 500) / 100f, 0, Random.Range(-500, 500) / 100f);
-                game.GetComponent<Rigidbody>().velocity = vel;
+                firePiece.GetComponent<Rigidbody>().velocity = vel;
                 StartCoroutine(TimeManager.Instance.DelayToInvokeDo(() =>
                 {
-                    game.GetComponent<Rigidbody>().isKinematic = true;
+                    firePiece.GetComponent<Rigidbody>().isKinematic = true;
                     transform.GetComponent<SphereCollider>().enabled = false;
                 }
              , 0.2f));

@@ -264,26 +264,26 @@ namespace Multiverse.LORLEDOR
             Collider[] players = Physics.OverlapSphere(transform.position, 1.0f, (1 << LayerMask.NameToLayer("Player")));
             for (int i = 0; i < players.Length; i++)
             {
-                Vector3 dirt = players[i].transform.root.position - transform.position;
+                Vector3 pushDirection = players[i].transform.root.position - transform.position;
                 Debug.Log(doorType);
                 if (doorType.Equals(DoorType.Vertical))
                 {
                     // A vertical door pushes along x only: 0.5 units to the side the player is on,
                     // plus 0.3 units toward +z.
-                    dirt = new Vector3(dirt.x, 0, 0);
-                    dirt.Normalize();
-                    dirt *= 0.5f;
-                    dirt += Vector3.forward * 0.3f;
-                    players[i].transform.root.position = transform.position + dirt;
+                    pushDirection = new Vector3(pushDirection.x, 0, 0);
+                    pushDirection.Normalize();
+                    pushDirection *= 0.5f;
+                    pushDirection += Vector3.forward * 0.3f;
+                    players[i].transform.root.position = transform.position + pushDirection;
                 }
                 else
                 {
                     // A horizontal door pushes 0.5 units along z only; a player exactly on the
                     // door line gets a zero vector and stays put.
-                    dirt = new Vector3(0, 0, dirt.z);
-                    dirt.Normalize();
+                    pushDirection = new Vector3(0, 0, pushDirection.z);
+                    pushDirection.Normalize();
 
-                    players[i].transform.root.position = transform.position + 0.5f * dirt;
+                    players[i].transform.root.position = transform.position + 0.5f * pushDirection;
                 }
             }
             MonoSingleton<AudioManager>.Instance.PlaySound("CloseDoor");

@@ -224,10 +224,10 @@ namespace Multiverse.LORLEDOR {
 								MonoSingleton<UI.UIManager>.Instance.m_playerController.ChangeHp((int)(damage * 0.5f + 1), true);
 							}
 							MonoSingleton<AudioManager>.Instance.PlaySound(((IWeapon)this).Name + "Hit");
-							float temp2 = UnityEngine.Random.value * 360;
-							Quaternion rotation = Quaternion.Euler(90, temp2, 0);
-							GameObject temp3 = GameObject.Instantiate(m_hitEffect, other.transform.position, rotation, other.transform);
-							Destroy(temp3, 1f);
+							float angle = UnityEngine.Random.value * 360;
+							Quaternion rotation = Quaternion.Euler(90, angle, 0);
+							GameObject hitEffect = GameObject.Instantiate(m_hitEffect, other.transform.position, rotation, other.transform);
+							Destroy(hitEffect, 1f);
 							MonoSingleton<AudioManager>.Instance.PlaySound("HurtBody");
 							if (m_attackEffect == AttackEffect.KnockBack) {
 								temp = (new Vector3(temp.x, 0, temp.z)).normalized;
@@ -252,8 +252,8 @@ namespace Multiverse.LORLEDOR {
 						if (lorledor_obj is Obj_Base_Decorator_Breakable) {
 							Vector3 temp = other.transform.position - transform.root.position;
 							Vector2 knockBackDir = new Vector2(temp.x, temp.z);
-							GameObject temp2 = GameObject.Instantiate(m_hitEffect, other.transform.position, m_hitEffect.transform.rotation);
-							Destroy(temp2, 1f);
+							GameObject hitEffect = GameObject.Instantiate(m_hitEffect, other.transform.position, m_hitEffect.transform.rotation);
+							Destroy(hitEffect, 1f);
 							(lorledor_obj as Obj_Base_Decorator_Breakable).DoDamageToSelf(m_maxDamage);
 							Hashtable args = new Hashtable();
 							args.Add("Direction", knockBackDir);

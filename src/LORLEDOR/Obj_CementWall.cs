@@ -26,39 +26,39 @@ namespace Multiverse.LORLEDOR
 			Vector3 position = base.transform.position;
 			position.z += 0.5f;
 			position.x += 1f;
-			LORLEDOR_Object objectByLocateRay_FivePointSamplingDetection = MonoSingleton<ObjectManager>.Instance.GetObjectByLocateRay_FivePointSamplingDetection(position, this);
-			if (objectByLocateRay_FivePointSamplingDetection != null)
+			LORLEDOR_Object neighbour = MonoSingleton<ObjectManager>.Instance.GetObjectByLocateRay_FivePointSamplingDetection(position, this);
+			if (neighbour != null)
 			{
-				(objectByLocateRay_FivePointSamplingDetection as Obj_Base_Wall).m_left.sortingOrder = (objectByLocateRay_FivePointSamplingDetection as Obj_Base_Wall).GetComponentInParent<SpriteRenderer>().sortingOrder;
-				(objectByLocateRay_FivePointSamplingDetection as Obj_Base_Wall).m_left.sprite = MonoSingleton<SpriteManager>.Instance.GetSpriteByName("Wall", "wall_broken_left");
+				(neighbour as Obj_Base_Wall).m_left.sortingOrder = (neighbour as Obj_Base_Wall).GetComponentInParent<SpriteRenderer>().sortingOrder;
+				(neighbour as Obj_Base_Wall).m_left.sprite = MonoSingleton<SpriteManager>.Instance.GetSpriteByName("Wall", "wall_broken_left");
 			}
 			position = base.transform.position;
 			position.z += 0.5f;
 			position.x -= 1f;
-			objectByLocateRay_FivePointSamplingDetection = MonoSingleton<ObjectManager>.Instance.GetObjectByLocateRay_FivePointSamplingDetection(position, this);
-			if (objectByLocateRay_FivePointSamplingDetection != null)
+			neighbour = MonoSingleton<ObjectManager>.Instance.GetObjectByLocateRay_FivePointSamplingDetection(position, this);
+			if (neighbour != null)
 			{
-				(objectByLocateRay_FivePointSamplingDetection as Obj_Base_Wall).m_right.sortingOrder = (objectByLocateRay_FivePointSamplingDetection as Obj_Base_Wall).GetComponentInParent<SpriteRenderer>().sortingOrder;
-				(objectByLocateRay_FivePointSamplingDetection as Obj_Base_Wall).m_right.sprite = MonoSingleton<SpriteManager>.Instance.GetSpriteByName("Wall", "wall_broken_right");
+				(neighbour as Obj_Base_Wall).m_right.sortingOrder = (neighbour as Obj_Base_Wall).GetComponentInParent<SpriteRenderer>().sortingOrder;
+				(neighbour as Obj_Base_Wall).m_right.sprite = MonoSingleton<SpriteManager>.Instance.GetSpriteByName("Wall", "wall_broken_right");
 			}
 			// The tile below (z + 1.5, one unit past the centre offset) gets its bottom edge
 			// replaced.
 			position = base.transform.position;
 			position.z += 1.5f;
-			objectByLocateRay_FivePointSamplingDetection = MonoSingleton<ObjectManager>.Instance.GetObjectByLocateRay_FivePointSamplingDetection(position, this);
-			if (objectByLocateRay_FivePointSamplingDetection != null)
+			neighbour = MonoSingleton<ObjectManager>.Instance.GetObjectByLocateRay_FivePointSamplingDetection(position, this);
+			if (neighbour != null)
 			{
-				(objectByLocateRay_FivePointSamplingDetection as Obj_Base_Wall).m_bottom.sortingOrder = (objectByLocateRay_FivePointSamplingDetection as Obj_Base_Wall).GetComponentInParent<SpriteRenderer>().sortingOrder;
-				(objectByLocateRay_FivePointSamplingDetection as Obj_Base_Wall).m_bottom.sprite = MonoSingleton<SpriteManager>.Instance.GetSpriteByName("Wall", "wall_broken_bottom");
+				(neighbour as Obj_Base_Wall).m_bottom.sortingOrder = (neighbour as Obj_Base_Wall).GetComponentInParent<SpriteRenderer>().sortingOrder;
+				(neighbour as Obj_Base_Wall).m_bottom.sprite = MonoSingleton<SpriteManager>.Instance.GetSpriteByName("Wall", "wall_broken_bottom");
 			}
 			// The tile above (z - 0.5) gets its top edge replaced.
 			position = base.transform.position;
 			position.z -= 0.5f;
-			objectByLocateRay_FivePointSamplingDetection = MonoSingleton<ObjectManager>.Instance.GetObjectByLocateRay_FivePointSamplingDetection(position, this);
-			if (objectByLocateRay_FivePointSamplingDetection != null)
+			neighbour = MonoSingleton<ObjectManager>.Instance.GetObjectByLocateRay_FivePointSamplingDetection(position, this);
+			if (neighbour != null)
 			{
-				(objectByLocateRay_FivePointSamplingDetection as Obj_Base_Wall).m_top.sortingOrder = (objectByLocateRay_FivePointSamplingDetection as Obj_Base_Wall).GetComponentInParent<SpriteRenderer>().sortingOrder;
-				(objectByLocateRay_FivePointSamplingDetection as Obj_Base_Wall).m_top.sprite = MonoSingleton<SpriteManager>.Instance.GetSpriteByName("Wall", "wall_broken_top");
+				(neighbour as Obj_Base_Wall).m_top.sortingOrder = (neighbour as Obj_Base_Wall).GetComponentInParent<SpriteRenderer>().sortingOrder;
+				(neighbour as Obj_Base_Wall).m_top.sprite = MonoSingleton<SpriteManager>.Instance.GetSpriteByName("Wall", "wall_broken_top");
 			}
 			MonoSingleton<AudioManager>.Instance.PlaySound("StoneWallBreak");
 			MonoSingleton<FXManager>.Instance.CreateFX("WallBroken", base.transform.position);

@@ -50,22 +50,22 @@ namespace Multiverse.LORLEDOR
                 if (transform.root.gameObject.CompareTag("Player"))
                 {
                     RaycastHit _hitInfo;
-                    Vector3 _tempVector3;
+                    Vector3 _toTarget;
                     if (other is BoxCollider)
                     {
                         // The BoxCollider centre's y is used as the world z offset. The result
                         // aims the ray at that point.
-                        _tempVector3 = other.transform.position + new Vector3((other as BoxCollider).center.x, 0, (other as BoxCollider).center.y) - transform.root.position;
+                        _toTarget = other.transform.position + new Vector3((other as BoxCollider).center.x, 0, (other as BoxCollider).center.y) - transform.root.position;
                     }
                     else
                     {
-                        _tempVector3 = other.transform.position - transform.root.position;
+                        _toTarget = other.transform.position - transform.root.position;
                     }
 
-                    _tempVector3.y = 0;
+                    _toTarget.y = 0;
                     // A wall between the player and the target blocks the hit. m_canHitWall limits
                     // this to one wall effect until it is set again.
-                    if (Physics.Raycast(transform.root.position, _tempVector3, out _hitInfo, _tempVector3.magnitude, 1 << LayerMask.NameToLayer("Wall")))
+                    if (Physics.Raycast(transform.root.position, _toTarget, out _hitInfo, _toTarget.magnitude, 1 << LayerMask.NameToLayer("Wall")))
                     {
                         if (_lorledorObj is Obj_Base_Wall && m_canHitWall)
                         {

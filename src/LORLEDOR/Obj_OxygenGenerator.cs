@@ -98,8 +98,8 @@ namespace Multiverse.LORLEDOR
 		private void UpdateBloodUI()
 		{
 			// Bar width is the remaining fraction: 20 of 50 left gives a scale of 0.4.
-			float num = (float)this.m_currDurability / (float)this.m_durability;
-			this.m_bloodBar.localScale = new Vector3(num, 1f, 1f);
+			float bloodScaleX = (float)this.m_currDurability / (float)this.m_durability;
+			this.m_bloodBar.localScale = new Vector3(bloodScaleX, 1f, 1f);
 		}
 
 		private IEnumerator ResetHurtMaterial(float _second)

@@ -53,19 +53,19 @@ namespace Multiverse.LORLEDOR
 		/// </summary>
 		public LORLEDOR_Object DoReact(IReact _other)
 		{
-			string text = MonoSingleton<ReactManager>.Instance.ReactProcess(this, _other);
-			if (text != null)
+			string _react = MonoSingleton<ReactManager>.Instance.ReactProcess(this, _other);
+			if (_react != null)
 			{
-				if (text.Equals("Empty"))
+				if (_react.Equals("Empty"))
 				{
 					Destroy(base.gameObject);
 					Destroy(((_other as LORLEDOR_Object).gameObject));
 					return null;
 				}
-				LORLEDOR_Object lorledor_Object = MonoSingleton<ObjectManager>.Instance.GenerateStaticObjectAndGet(text, base.transform.position, "null");
+				LORLEDOR_Object _obj = MonoSingleton<ObjectManager>.Instance.GenerateStaticObjectAndGet(_react, base.transform.position, "null");
 				Destroy(base.gameObject);
 				Destroy(((_other as LORLEDOR_Object).gameObject));
-				return lorledor_Object;
+				return _obj;
 			}
 			return null;
 		}

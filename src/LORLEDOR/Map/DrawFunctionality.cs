@@ -665,8 +665,8 @@ namespace Multiverse.LORLEDOR.Map
                 // Packs the sides into decimal digits: top 1000, right 100, bottom 10, left 1. For
                 // example, walls above and below give 1010, so "A_Wall_B" becomes
                 // "BWhole_Wall_B_Vertical".
-                var num = _surroundRoadArray[0] * 1000 + _surroundRoadArray[1] * 100 + _surroundRoadArray[2] * 10 + _surroundRoadArray[3];
-                switch (num)
+                var _neighbourMask = _surroundRoadArray[0] * 1000 + _surroundRoadArray[1] * 100 + _surroundRoadArray[2] * 10 + _surroundRoadArray[3];
+                switch (_neighbourMask)
                 {
                     case 0:
                         _currentSpriteName = m_spriteNameArray[2] + "Half_" + m_spriteNameArray[1] + "_" + m_spriteNameArray[2] + "_Single";

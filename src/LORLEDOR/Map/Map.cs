@@ -35,14 +35,14 @@ namespace Multiverse.LORLEDOR.Map
         /// </summary>
         public void EnterNode()
         {
-            bool flag = selectNodeIsAvailableMove;
+            bool canMove = selectNodeIsAvailableMove;
 
             if (selectNodePosition.x < currentNodePosition.x)
             {
-                flag = false;
+                canMove = false;
             }
 
-            if (flag)
+            if (canMove)
             {
                 UIManager.Instance.OpenDragViewArea();
                 UIManager.Instance.OpenMinimap();

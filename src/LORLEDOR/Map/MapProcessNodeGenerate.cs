@@ -35,7 +35,7 @@ namespace Multiverse.LORLEDOR.Map
             int mapHeight = nodeDataMap.mapHeight;
             // Only inner nodes count; start and end keep their types.
             int allExistsNodeCount = allNodes.Count(node => node.nodeType != SceneType.None && node.nodeType != SceneType.StartLand && node.nodeType != SceneType.EndLand);
-            int while1Flowerpot = 0;
+            int loopGuard = 0;
             // Targets round up. Example: 23 inner nodes give 3 peaceful, 5 event and 5 random.
             int peaceLandCount = Mathf.CeilToInt(allExistsNodeCount * 0.1f);
             int eventLandCount = Mathf.CeilToInt(allExistsNodeCount * 0.2f);
@@ -60,7 +60,7 @@ namespace Multiverse.LORLEDOR.Map
             {
                 // Each loop stops after about 1000 passes, so a target that cannot be met still
                 // ends.
-                if (while1Flowerpot++ > 1000)
+                if (loopGuard++ > 1000)
                 {
                     break;
                 }
@@ -69,8 +69,8 @@ namespace Multiverse.LORLEDOR.Map
                 // A route already holding two peaceful nodes leaves the draw for good.
                 foreach (var route in tempRoutes)
                 {
-                    int rlc = route.Value.routeNodeData.nodesData.Count(n => n.nodeType == SceneType.PeacefulLand);
-                    if (rlc >= 2)
+                    int peacefulCount = route.Value.routeNodeData.nodesData.Count(n => n.nodeType == SceneType.PeacefulLand);
+                    if (peacefulCount >= 2)
                     {
                         removeRouteKey.Add(route.Key);
                     }
@@ -125,11 +125,11 @@ namespace Multiverse.LORLEDOR.Map
             }
 
             repNodeCount    = 0;
-            while1Flowerpot = 0;
+            loopGuard = 0;
             // Although the loop counts against randomLandCount, it creates EventLand nodes.
             while (repNodeCount < randomLandCount)
             {
-                if (while1Flowerpot++ > 1000)
+                if (loopGuard++ > 1000)
                 {
                     break;
                 }
@@ -162,12 +162,12 @@ namespace Multiverse.LORLEDOR.Map
             }
 
             repNodeCount    = 0;
-            while1Flowerpot = 0;
+            loopGuard = 0;
             // Counts against eventLandCount but creates RandomLand nodes; the same rules as the
             // pass above apply.
             while (repNodeCount < eventLandCount)
             {
-                if (while1Flowerpot++ > 1000)
+                if (loopGuard++ > 1000)
                 {
                     break;
                 }

@@ -14,12 +14,12 @@ namespace Multiverse.LORLEDOR.Map
         /// </summary>
         public void PopupWindow(Transform _parent, string _text, float _second = 5)
         {
-            GameObject m_popupWindowClone;
+            GameObject popupWindowClone;
             
-            m_popupWindowClone = Instantiate(m_popupWindow, _parent).gameObject;
-            m_popupWindowClone.transform.Find("Text").GetComponent<Text>().text = _text;
+            popupWindowClone = Instantiate(m_popupWindow, _parent);
+            popupWindowClone.transform.Find("Text").GetComponent<Text>().text = _text;
             
-            Destroy(m_popupWindowClone, _second);
+            Destroy(popupWindowClone, _second);
         }
     }
 }

@@ -377,11 +377,11 @@ namespace Multiverse.LORLEDOR.Map
 				// 图块页百分比尺寸
 				int size = 5;
 				// 获得图块集的所有精灵
-				List<Sprite> test = m_mapEditor.m_tileSetManager.GetSpritesInTileSet(tileSet);
+				List<Sprite> sprites = m_mapEditor.m_tileSetManager.GetSpritesInTileSet(tileSet);
 
 				// Buttons are laid out in sprite-name order, and the comparer only reduces
 				// CompareTo to -1, 0 or 1.
-				test.Sort(delegate (Sprite left, Sprite right) {
+				sprites.Sort(delegate (Sprite left, Sprite right) {
 					int i = left.name.CompareTo(right.name);
 					if (i > 0)
 					{
@@ -394,7 +394,7 @@ namespace Multiverse.LORLEDOR.Map
 					return -1;
 				});
 
-				foreach (Sprite sprite in test)
+				foreach (Sprite sprite in sprites)
 				{
 					// Sprites whose name has no underscore get no button and do not add to the
 					// page height.
@@ -415,9 +415,9 @@ namespace Multiverse.LORLEDOR.Map
 					targetTransform.GetComponentInChildren<Image>().sprite = sprite;
 					// The longer side is scaled to 80 and the aspect ratio is kept, so bounds of
 					// 2×1 give a button of 80×40.
-					float SizeFuck = sprite.bounds.size.x > sprite.bounds.size.y ? sprite.bounds.size.x : sprite.bounds.size.y;
-					targetTransform.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, sprite.bounds.size.x / SizeFuck * 80);
-					targetTransform.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, sprite.bounds.size.y / SizeFuck * 80);
+					float longerSide = sprite.bounds.size.x > sprite.bounds.size.y ? sprite.bounds.size.x : sprite.bounds.size.y;
+					targetTransform.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, sprite.bounds.size.x / longerSide * 80);
+					targetTransform.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, sprite.bounds.size.y / longerSide * 80);
 					// 添加按钮点击事件监听器
 					tileButtonObject.GetComponent<Button>().onClick.AddListener(() => m_mapEditor.SetSelectTile(tileSet, sprite, true, true));
 				}
