@@ -75,11 +75,11 @@ namespace Multiverse.LORLEDOR
                 float minAngle = Mathf.Infinity;
                 for (int i = 0; i < colliders.Length; i++)
                 {
-                    float tempRadian;
+                    float tempAngle;
                     GameObject temreturnedObject;
-                    if ((temreturnedObject = WithinSight(transform, fieldOfViewAngle.Value, viewDistance.Value, colliders[i].gameObject, out tempRadian, ignoreLayerMask)) != null && tempRadian < minAngle)
+                    if ((temreturnedObject = WithinSight(transform, fieldOfViewAngle.Value, viewDistance.Value, colliders[i].gameObject, out tempAngle, ignoreLayerMask)) != null && tempAngle < minAngle)
                     {
-                        minAngle = tempRadian;
+                        minAngle = tempAngle;
                         _returnedObject = temreturnedObject;
                     }
                 }

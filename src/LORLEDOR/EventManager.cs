@@ -108,12 +108,12 @@ namespace Multiverse.LORLEDOR
         /// <summary>
         /// Remove Event
         /// </summary>
-        /// <param name="m_eventType">Event Key</param>
-        public void RemoveEvent(string m_eventType)
+        /// <param name="_eventKey">Event Key</param>
+        public void RemoveEvent(string _eventKey)
         {
-            if (m_listenerDictionary.ContainsKey(m_eventType))
+            if (m_listenerDictionary.ContainsKey(_eventKey))
             {
-                m_listenerDictionary.Remove(m_eventType);
+                m_listenerDictionary.Remove(_eventKey);
             }
         }
 

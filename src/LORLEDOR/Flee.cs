@@ -87,16 +87,16 @@ namespace Multiverse.LORLEDOR
             else
             {
                 //移动中
-                float velocity = navMeshAgent.velocity.sqrMagnitude;
+                float sqrSpeed = navMeshAgent.velocity.sqrMagnitude;
                 // Having moved and then reporting zero velocity means the agent is blocked, and
                 // that counts as a failed flee.
-                if (hasMoved && velocity <= 0)
+                if (hasMoved && sqrSpeed <= 0)
                 {
                     fleeHP.Value -= 20;
                     return TaskStatus.Failure;
                 }
 
-                hasMoved = velocity > 0;
+                hasMoved = sqrSpeed > 0;
             }
 
             // 每0.5秒换一个逃跑点

@@ -20,7 +20,7 @@ namespace Multiverse.LORLEDOR
         Color defaultColor;
         System.DateTime m_startTime;
         Obj_Base_NPC npc;
-        EnemyAttackEvent eae;
+        EnemyAttackEvent enemyAttackEvent;
 
         #region 降温相关参数
         private float m_temperature;  //向环境温度冷却时的物体温度
@@ -38,9 +38,9 @@ namespace Multiverse.LORLEDOR
 
         void Awake()
         {
-            // Needs Obj_Base_NPC on the same object. eae may be null; Update guards it.
+            // Needs Obj_Base_NPC on the same object. enemyAttackEvent may be null; Update guards it.
             npc = GetComponent<Obj_Base_NPC>();
-            eae = npc.GetComponent<EnemyAttackEvent>();
+            enemyAttackEvent = npc.GetComponent<EnemyAttackEvent>();
             // The material captured here is what Exit puts back on every child sprite.
             defaultMaterial = GetComponent<SpriteRenderer>().material;
             m_materialFreeze = new Material(Shader.Find("Custom/Mask"));
@@ -55,29 +55,29 @@ namespace Multiverse.LORLEDOR
         {
             if (npc.m_isSlowDown)
             {
-                if (eae != null && eae.m_hand != null)
+                if (enemyAttackEvent != null && enemyAttackEvent.m_hand != null)
                 {
-                    eae.m_rightHand.GetComponent<SpriteRenderer>().material = m_materialSlow;
-                    eae.m_leftHand.GetComponent<SpriteRenderer>().material = m_materialSlow;
-                    eae.m_hand.GetComponent<SpriteRenderer>().material = m_materialSlow;
+                    enemyAttackEvent.m_rightHand.GetComponent<SpriteRenderer>().material = m_materialSlow;
+                    enemyAttackEvent.m_leftHand.GetComponent<SpriteRenderer>().material = m_materialSlow;
+                    enemyAttackEvent.m_hand.GetComponent<SpriteRenderer>().material = m_materialSlow;
                 }
             }
             else if (npc.m_isFreeze)
             {
-                if (eae != null && eae.m_hand != null)
+                if (enemyAttackEvent != null && enemyAttackEvent.m_hand != null)
                 {
-                    eae.m_rightHand.GetComponent<SpriteRenderer>().material = m_materialFreeze;
-                    eae.m_leftHand.GetComponent<SpriteRenderer>().material = m_materialFreeze;
-                    eae.m_hand.GetComponent<SpriteRenderer>().material = m_materialFreeze;
+                    enemyAttackEvent.m_rightHand.GetComponent<SpriteRenderer>().material = m_materialFreeze;
+                    enemyAttackEvent.m_leftHand.GetComponent<SpriteRenderer>().material = m_materialFreeze;
+                    enemyAttackEvent.m_hand.GetComponent<SpriteRenderer>().material = m_materialFreeze;
                 }
             }
             else
             {
-                if (eae != null && eae.m_hand != null)
+                if (enemyAttackEvent != null && enemyAttackEvent.m_hand != null)
                 {
-                    eae.m_rightHand.GetComponent<SpriteRenderer>().material = defaultMaterial;
-                    eae.m_leftHand.GetComponent<SpriteRenderer>().material = defaultMaterial;
-                    eae.m_hand.GetComponent<SpriteRenderer>().material = defaultMaterial;
+                    enemyAttackEvent.m_rightHand.GetComponent<SpriteRenderer>().material = defaultMaterial;
+                    enemyAttackEvent.m_leftHand.GetComponent<SpriteRenderer>().material = defaultMaterial;
+                    enemyAttackEvent.m_hand.GetComponent<SpriteRenderer>().material = defaultMaterial;
                 }
             }
 
@@ -132,7 +132,7 @@ namespace Multiverse.LORLEDOR
                 npc.PauseBehavior();
                 GetComponent<UnityEngine.AI.NavMeshAgent>().speed = 0f;
                 GetComponent<AnimationController>().SetAnimation(AnimationType.Idle, GetComponent<AnimationController>().GetAnimationDirection());
-                InvokeRepeating("ColdDownAndHurt", 0, 0.5f);
+                InvokeRepeating("WarmUp", 0, 0.5f);
             }
         }
 
@@ -163,14 +163,14 @@ namespace Multiverse.LORLEDOR
         /// <summary>
         /// 升温
         /// </summary>
-        private void ColdDownAndHurt()
+        private void WarmUp()
         {
             // Equality relies on ComputeHeatTemperature returning the ambient value itself past
             // the edge.
             if (m_temperature == Common.Instance.currEnvironmentTemperature)
             {
                 Exit();
-                CancelInvoke("ColdDownAndHurt");
+                CancelInvoke("WarmUp");
             }
             //温度升高
             m_temperature = ComputeHeatTemperature(m_lastTime, m_startTemperature);

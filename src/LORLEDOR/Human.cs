@@ -183,44 +183,44 @@ namespace Multiverse.LORLEDOR
             m_armAnimator.SetInteger("Attack", -1);
 
             // Aims at a point 0.1 units below the target's position.
-            Vector3 v2Dir = _vTarget - transform.position + new Vector3(0, -0.1f, 0);
+            Vector3 toTarget = _vTarget - transform.position + new Vector3(0, -0.1f, 0);
 
             // With the sword used up, a foe within range stops and punches; the branches below
             // still set its animation.
-            if (v2Dir.magnitude <= m_arriveDistance)
+            if (toTarget.magnitude <= m_arriveDistance)
             {
                 if (m_swordsDur <= 0)
                 {
                     m_navMeshAgent.isStopped = true;
 
-                    Punch(v2Dir.normalized);
+                    Punch(toTarget.normalized);
                 }
             }
 
             // With sword durability left, being strictly inside range switches to Attack; m_name
             // records the clip that Attack waits for.
-            if (v2Dir.magnitude < m_arriveDistance && m_swordsDur > 0)
+            if (toTarget.magnitude < m_arriveDistance && m_swordsDur > 0)
             {
-                v2Dir.Normalize();
+                toTarget.Normalize();
 
-                m_lastDir = CalculateDirection(v2Dir);
-                m_name = "Attack_Arm_" + CalculateDirection(v2Dir).ToString();
+                m_lastDir = CalculateDirection(toTarget);
+                m_name = "Attack_Arm_" + CalculateDirection(toTarget).ToString();
 
                 if (m_swordsDur > 0)
                 {
                     m_state = AIStatus.Attack;
                 }
             }
-            else if(v2Dir.magnitude > m_arriveDistance)
+            else if(toTarget.magnitude > m_arriveDistance)
             {
                 // Out of range: the agent chases the target's actual position, and facing comes
                 // from the sprite direction, not agent rotation.
                 m_navMeshAgent.SetDestination(m_target.position);
                 m_navMeshAgent.updateRotation = false;
 
-                v2Dir.Normalize();
+                toTarget.Normalize();
 
-                m_lastDir = CalculateDirection(v2Dir);
+                m_lastDir = CalculateDirection(toTarget);
 
                 int LasterDirNum = (int)m_lastDir;
 
@@ -360,7 +360,7 @@ namespace Multiverse.LORLEDOR
             }
             else
             {
-                Vector3 v2Dir = _vTarget - transform.position;
+                Vector3 toTarget = _vTarget - transform.position;
 
                 AnimatorStateInfo aniStateInfo = m_armAnimator.GetCurrentAnimatorStateInfo(0);
 
@@ -372,9 +372,9 @@ namespace Multiverse.LORLEDOR
                     {
                         // After a swing, go back to Seek if out of range, else re-aim and swing
                         // again.
-                        if (v2Dir.magnitude > m_arriveDistance)
+                        if (toTarget.magnitude > m_arriveDistance)
                         {
-                            m_lastDir = CalculateDirection(v2Dir);
+                            m_lastDir = CalculateDirection(toTarget);
 
                             m_armAnimator.SetInteger("Attack", -1);
 
@@ -384,9 +384,9 @@ namespace Multiverse.LORLEDOR
                         }
                         else
                         {
-                            m_lastDir = CalculateDirection(v2Dir);
+                            m_lastDir = CalculateDirection(toTarget);
 
-                            m_name = "Attack_Arm_" + CalculateDirection(v2Dir).ToString();
+                            m_name = "Attack_Arm_" + CalculateDirection(toTarget).ToString();
 
                             int LasterDirNum = (int)m_lastDir;
 
@@ -397,21 +397,21 @@ namespace Multiverse.LORLEDOR
                     }
                     else
                     {
-                        v2Dir.Normalize();
+                        toTarget.Normalize();
 
                         // Lunges during the swing at half speed scaled by frame time: speed 80 at
                         // 0.02 s per frame gives 0.8 units per second.
-                        m_rigidbody.velocity = v2Dir * _trackingSpeed * Time.deltaTime * 0.5f;
+                        m_rigidbody.velocity = toTarget * _trackingSpeed * Time.deltaTime * 0.5f;
                     }
                 }
                 else
                 {
                     // Clip not yet playing: start it if in range, otherwise return to Seek.
-                    if (v2Dir.magnitude < m_arriveDistance)
+                    if (toTarget.magnitude < m_arriveDistance)
                     {
-                        m_lastDir = CalculateDirection(v2Dir);
+                        m_lastDir = CalculateDirection(toTarget);
 
-                        m_name = "Attack_Arm_" + CalculateDirection(v2Dir).ToString();
+                        m_name = "Attack_Arm_" + CalculateDirection(toTarget).ToString();
 
                         int LasterDirNum = (int)m_lastDir;
 
@@ -421,7 +421,7 @@ namespace Multiverse.LORLEDOR
                     }
                     else
                     {
-                        m_lastDir = CalculateDirection(v2Dir);
+                        m_lastDir = CalculateDirection(toTarget);
 
                         m_armAnimator.SetInteger("Attack", -1);
 

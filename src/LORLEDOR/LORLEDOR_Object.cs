@@ -107,11 +107,11 @@ namespace Multiverse.LORLEDOR
         /// <summary>
         /// The order is applied only once a sprite exists, so set the sprite first.
         /// </summary>
-        public virtual void SetSpriteOrderInLayer(int _layer)
+        public virtual void SetSpriteOrderInLayer(int _orderInLayer)
         {
             if (m_spriteRenderer.sprite != null)
             {
-                m_spriteRenderer.sortingOrder = _layer;
+                m_spriteRenderer.sortingOrder = _orderInLayer;
             }
             else
             {

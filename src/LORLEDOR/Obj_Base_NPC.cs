@@ -578,12 +578,12 @@ namespace Multiverse.LORLEDOR
 			{
 			    // Stagger seconds are (stiffness - resistance) / 100, e.g. 70 against 20 gives 0.5
 			    // s; zero or less means no stagger.
-			    float isSuperArmorTime = (_stiffness - StiffnessResistance) / 100.0f;
-				Debug.Log(isSuperArmorTime);
-			    if (isSuperArmorTime > 0)
+			    float stiffnessTime = (_stiffness - StiffnessResistance) / 100.0f;
+				Debug.Log(stiffnessTime);
+			    if (stiffnessTime > 0)
 			    {
 			        
-			        DoStiffness(isSuperArmorTime);
+			        DoStiffness(stiffnessTime);
 			    }
 			}
 			else if (Toughness <= 0 && !IsSuperArmor)			// 霸体判定

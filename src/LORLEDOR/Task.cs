@@ -218,13 +218,13 @@ namespace Multiverse.LORLEDOR
                 // The literal string "null" marks a condition with no tracked target object.
                 if (target != "null")
                 {
-                    int targetID = int.Parse(((XmlAttribute)_conditionsNode[i].Attributes.GetNamedItem("targetNumber")).Value);
+                    int targetCount = int.Parse(((XmlAttribute)_conditionsNode[i].Attributes.GetNamedItem("targetNumber")).Value);
                     string _objType = ((XmlAttribute)_conditionsNode[i].Attributes.GetNamedItem("targetType")).Value;
                     string _inRoomStr = ((XmlAttribute)_conditionsNode[i].Attributes.GetNamedItem("inRoom")).Value;
                     // Only the exact lowercase "true" counts as true.
-                    bool _isOutRoom = GetBoolByString(_inRoomStr);
+                    bool _isInRoom = GetBoolByString(_inRoomStr);
                     TaskTargetType t = GetTargetTypeByString(_objType);
-                    TaskTarget obj = new TaskTarget(Id, target, t, _isOutRoom, targetID, amount);
+                    TaskTarget obj = new TaskTarget(Id, target, t, _isInRoom, targetCount, amount);
                     MonoSingleton<TaskManager>.Instance.m_targetList.Add(obj);
                 }
                 string conditionName = ((XmlAttribute)_conditionsNode[i].Attributes.GetNamedItem("conditionName")).Value;

@@ -12,7 +12,7 @@ namespace Multiverse.LORLEDOR
     public class TaskManager : MonoSingleton<TaskManager>, IDistributor
     {
         //读取归属权xml文件的字符串
-        private string m_dialogueXml;
+        private string m_taskXml;
         public  XmlDocument xmlDoc;
 
         public Dictionary<string, Task> m_taskDictionary = new Dictionary<string, Task>();  //任务列表<任务ID，对应任务>
@@ -35,9 +35,9 @@ namespace Multiverse.LORLEDOR
 		void Start () 
 		{	
 			//读取xml文件
-            m_dialogueXml = Resources.Load(MonoSingleton<Common>.Instance.taskXmlPath).ToString();  //将xml读到字符串
+            m_taskXml = Resources.Load(MonoSingleton<Common>.Instance.taskXmlPath).ToString();  //将xml读到字符串
             xmlDoc = new XmlDocument();  //申明一个实例
-            xmlDoc.LoadXml(m_dialogueXml); //将xml的内容加载到xml的实例当中
+            xmlDoc.LoadXml(m_taskXml); //将xml的内容加载到xml的实例当中
 
             // "Clearance" is registered here and dispatched from FinishTask. RemoveDistributor
             // must use the same event name.
@@ -192,13 +192,13 @@ namespace Multiverse.LORLEDOR
             MonoSingleton<UI.UIManager>.Instance.m_taskTable.RemoveItem();
             m_targetList.Clear();
             m_taskDictionary.Clear();
-            bool emptyInd;
+            bool taskAdded;
             do
             {
                 int mapId = UnityEngine.Random.Range(0, 2);
-                emptyInd = GetRandomMainTask(mapId);
+                taskAdded = GetRandomMainTask(mapId);
 
-            } while (!emptyInd);
+            } while (!taskAdded);
         }
 
         /// <summary>
@@ -209,13 +209,13 @@ namespace Multiverse.LORLEDOR
             MonoSingleton<UI.UIManager>.Instance.m_taskTable.RemoveItem();
             m_targetList.Clear();
             m_taskDictionary.Clear();
-            bool emptyInd;
+            bool taskAdded;
             do
             {
-                emptyInd = GetRandomBossTask(1);
+                taskAdded = GetRandomBossTask(1);
 
-            } while (!emptyInd);
-            emptyInd = false;
+            } while (!taskAdded);
+            taskAdded = false;
 
         }
 

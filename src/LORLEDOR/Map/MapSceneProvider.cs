@@ -43,17 +43,17 @@ namespace Multiverse.LORLEDOR.Map
         {
             m_objectManager.m_backgroundObjectInfoArray = new BackgroundObjectInfo[_mapGlobalModel.m_mapWidth, _mapGlobalModel.m_mapHeight];
 
-            // Loop y runs over width and x over height, matching the array's [width, height]
-            // order; swapping bounds breaks non-square maps.
-            for (int y = 0; y < _mapGlobalModel.m_mapWidth; y++)
+            // x runs over the width and y over the height, matching the array's [width, height]
+            // order; swapping the bounds breaks non-square maps.
+            for (int x = 0; x < _mapGlobalModel.m_mapWidth; x++)
             {
-                for (int x = 0; x < _mapGlobalModel.m_mapHeight; x++)
+                for (int y = 0; y < _mapGlobalModel.m_mapHeight; y++)
                 {
                     // A cell may hold a linked list of stacked background nodes, each built in
                     // order.
-                    for (MapBackgroundObjectNode item = _mapGlobalModel.m_mapBackgroundLayerInfo.m_mapBackgroundObjectNodesArray[y, x]; item != null; item = item.m_next)
+                    for (MapBackgroundObjectNode item = _mapGlobalModel.m_mapBackgroundLayerInfo.m_mapBackgroundObjectNodesArray[x, y]; item != null; item = item.m_next)
                     {
-                        Vector3 _position3D = new Vector3(y, 0, x); //生成位置
+                        Vector3 _position3D = new Vector3(x, 0, y); //生成位置
                         SpriteType _spriteType = item.m_cellType;
 
                         //判断是否为可变地表
@@ -61,7 +61,7 @@ namespace Multiverse.LORLEDOR.Map
                         {
                             // The seed passed here is not used by the lookup; variants come from
                             // Unity's global random state.
-                            _spriteType = RandomSearchTable.GetRandomCellType(_spriteType, y * _mapGlobalModel.m_mapWidth * x);
+                            _spriteType = RandomSearchTable.GetRandomCellType(_spriteType, x * _mapGlobalModel.m_mapWidth * y);
                         }
 
                         LORLEDOR_Object obj = m_objectManager.GenerateBackgroundObjectAndGet(_spriteType.ToString(), _position3D);

@@ -83,36 +83,35 @@ namespace Multiverse.LORLEDOR.Map
             {
                 for (int i = 0; i < route.routeNodeData.nodesData.Count - 1; i++)
                 {
-                    var node0 = route.routeNodeData.nodesData[i];
-                    var node1 = route.routeNodeData.nodesData[i + 1];
-                    // node1MapPosition is node0's position and node2MapPosition is node1's. Lines
-                    // run from the earlier to the later node of the route.
-                    var node1MapPosition = node0.mapPosition;
-                    var node2MapPosition = node1.mapPosition;
+                    var fromNode = route.routeNodeData.nodesData[i];
+                    var toNode = route.routeNodeData.nodesData[i + 1];
+                    // Lines run from the earlier to the later node of the route.
+                    var fromMapPosition = fromNode.mapPosition;
+                    var toMapPosition = toNode.mapPosition;
 
-                    // node1初始化
-                    if (pointLiningDic.ContainsKey(node1MapPosition)) {
-                        // 如果包含node2的信息(在当前路线 or 其他路线画过线了), 跳过
-                        if (pointLiningDic[node1MapPosition].Any(position => Vector2IntExtension.Same(position, node2MapPosition))) {
+                    // fromNode初始化
+                    if (pointLiningDic.ContainsKey(fromMapPosition)) {
+                        // 如果包含toNode的信息(在当前路线 or 其他路线画过线了), 跳过
+                        if (pointLiningDic[fromMapPosition].Any(position => Vector2IntExtension.Same(position, toMapPosition))) {
                             continue;
                         }
-                        else { //没有画过线且缓存过 node1 信息的, 添加到字典中
-                            pointLiningDic[node1MapPosition].Add(node2MapPosition);
+                        else { //没有画过线且缓存过 fromNode 信息的, 添加到字典中
+                            pointLiningDic[fromMapPosition].Add(toMapPosition);
                         }
                     }
                     else { //没有缓存过, 添加到字典中
-                        pointLiningDic.Add(node1MapPosition, new List<Vector2Int>());
-                        pointLiningDic[node1MapPosition].Add(node2MapPosition);
+                        pointLiningDic.Add(fromMapPosition, new List<Vector2Int>());
+                        pointLiningDic[fromMapPosition].Add(toMapPosition);
                     }
 
-                    Vector3 node1Position = mapDataManager.nodes[node0.mapPosition].transform.position;
-                    Vector3 node2Position = mapDataManager.nodes[node1.mapPosition].transform.position;
+                    Vector3 fromPosition = mapDataManager.nodes[fromNode.mapPosition].transform.position;
+                    Vector3 toPosition = mapDataManager.nodes[toNode.mapPosition].transform.position;
 
-                    Vector2 v1 = RectTransformUtility.WorldToScreenPoint(null, node1Position);  //空代表相机认知的坐标(转换到屏幕上的坐标-相对于左下角),直接传world就好了
-                    Vector2 v2 = RectTransformUtility.WorldToScreenPoint(null, node2Position);
+                    Vector2 v1 = RectTransformUtility.WorldToScreenPoint(null, fromPosition);  //空代表相机认知的坐标(转换到屏幕上的坐标-相对于左下角),直接传world就好了
+                    Vector2 v2 = RectTransformUtility.WorldToScreenPoint(null, toPosition);
 
                     GameObject line = GameObject.Instantiate(Resources.Load<GameObject>("Node Line"), lineRoot);
-                    line.transform.position = Center(node1Position, node2Position);
+                    line.transform.position = Center(fromPosition, toPosition);
                     // Both points are in screen pixels, so the angle and length match what is
                     // shown. The line image is rotated so its long axis lies along the segment.
                     line.transform.localEulerAngles = new Vector3(0, 0, Vector2.SignedAngle(Vector2.right, (v1 - v2).normalized)); //旋转;
@@ -120,17 +119,17 @@ namespace Multiverse.LORLEDOR.Map
                     // The length is the screen distance between the nodes; 10 is the thickness.
                     rect.sizeDelta = new Vector2(Vector2.Distance(v1, v2), 10); //设置长度，它是相对缩放为1，也就是相对父物体的尺寸来说的（rect）
                     NodeLine nodeLine = line.GetComponent<NodeLine>();
-                    nodeLine.fromMapPosition = node1MapPosition;
-                    nodeLine.toMapPosition = node2MapPosition;
+                    nodeLine.fromMapPosition = fromMapPosition;
+                    nodeLine.toMapPosition = toMapPosition;
                     // The lookup by start and end position that PresentNode uses to recolour
                     // lines.
-                    if (!nodeConnectingLine.ContainsKey(node1MapPosition))
+                    if (!nodeConnectingLine.ContainsKey(fromMapPosition))
                     {
-                        nodeConnectingLine.Add(node1MapPosition, new Dictionary<Vector2Int, NodeLine> { { node2MapPosition, nodeLine } });
+                        nodeConnectingLine.Add(fromMapPosition, new Dictionary<Vector2Int, NodeLine> { { toMapPosition, nodeLine } });
                     }
-                    else if (!nodeConnectingLine[node1MapPosition].ContainsKey(node2MapPosition))
+                    else if (!nodeConnectingLine[fromMapPosition].ContainsKey(toMapPosition))
                     {
-                        nodeConnectingLine[node1MapPosition].Add(node2MapPosition, nodeLine);
+                        nodeConnectingLine[fromMapPosition].Add(toMapPosition, nodeLine);
                     }
                 }
             }

@@ -192,7 +192,7 @@ namespace Multiverse.LORLEDOR.Map
             }
             else if (_acceptType == 2)//表示只需要在区域内每个小格子都存在一个或者多个检测类型，那么就认为可以包容！
             {
-                bool haveOtherType;
+                bool hasDetectType;
                 MapBackgroundObjectNode tmpBackgroundPositionNode;
                 for (int i = _x; i < (_x + _width); i += _increment)
                 {
@@ -211,18 +211,18 @@ namespace Multiverse.LORLEDOR.Map
                         {
                             // Mode 2: the cell passes when any node in it matches a detect type.
                             // Other types may also be present.
-                            haveOtherType = false;
+                            hasDetectType = false;
                             while (tmpBackgroundPositionNode != null)
                             {
                                 foreach (var detectCellType in _detectCellTypeArray)
                                 {
                                     if (detectCellType == tmpBackgroundPositionNode.m_cellType)
                                     {
-                                        haveOtherType = true;
+                                        hasDetectType = true;
                                         break;
                                     }
                                 }
-                                if (haveOtherType)
+                                if (hasDetectType)
                                 {
                                     break;
                                 }
@@ -231,7 +231,7 @@ namespace Multiverse.LORLEDOR.Map
                                     tmpBackgroundPositionNode = tmpBackgroundPositionNode.m_next;
                                 }
                             }
-                            if (!haveOtherType)
+                            if (!hasDetectType)
                             {
                                 return false;
                             }

@@ -92,25 +92,25 @@ namespace Multiverse.LORLEDOR.Map
         /// <returns></returns>
         public static Vector2 MoveDirectionIfConflictWithOtherBuilding(List<BuildingModel> _buildingModelList, BuildingModel _selfBuildingModel, int _spaceBetweenBuildings, Vector2 _originPos)
         {
-            Vector2 selfLBPos, otherLBPos;//Left-Bottom pos of self building and other building
+            Vector2 selfCenter, otherCenter;//Center pos of self building and other building
             //Direction where this building should move to(at least 1 block)!!!
             List<Vector2> selfMoveDirectionList = new List<Vector2>();
             Vector2 tempMinDistance = new Vector2();
 
-            // selfLBPos and otherLBPos hold the center of each building (min corner plus half the
-            // size), not the bottom-left corner. The quadrant tests below compare these centers.
-            selfLBPos = _selfBuildingModel.m_minPos + _selfBuildingModel.m_size / 2;
+            // The quadrant tests below compare the centers of the two buildings (min corner plus
+            // half the size).
+            selfCenter = _selfBuildingModel.m_minPos + _selfBuildingModel.m_size / 2;
 
             foreach (var buildingModel in _buildingModelList)
             {
                 if (_selfBuildingModel != buildingModel)
                 {
-                    otherLBPos = buildingModel.m_minPos + buildingModel.m_size / 2;
+                    otherCenter = buildingModel.m_minPos + buildingModel.m_size / 2;
 
                     // Each branch picks the pair of facing edges for one relative placement of the
                     // centers. The gap on each axis is the distance between those edges, clamped
                     // to 0 when the rectangles overlap on that axis.
-                    if (selfLBPos.x > otherLBPos.x && selfLBPos.y > otherLBPos.y)
+                    if (selfCenter.x > otherCenter.x && selfCenter.y > otherCenter.y)
                     {
                         tempMinDistance.x = _selfBuildingModel.m_minPos.x - (buildingModel.m_minPos.x + buildingModel.m_size.x);
                         tempMinDistance.y = _selfBuildingModel.m_minPos.y - (buildingModel.m_minPos.y + buildingModel.m_size.y);
@@ -124,12 +124,12 @@ namespace Multiverse.LORLEDOR.Map
                             // Each push vector points from the other building's center to this
                             // one's, so a nearer center gives a shorter vector and adds less to
                             // the sum.
-                            selfMoveDirectionList.Add(new Vector2(selfLBPos.x - otherLBPos.x, selfLBPos.y - otherLBPos.y));
+                            selfMoveDirectionList.Add(new Vector2(selfCenter.x - otherCenter.x, selfCenter.y - otherCenter.y));
                         }
 
 
                     }
-                    else if (selfLBPos.x <= otherLBPos.x && selfLBPos.y > otherLBPos.y)
+                    else if (selfCenter.x <= otherCenter.x && selfCenter.y > otherCenter.y)
                     {
                         tempMinDistance.x = buildingModel.m_minPos.x - (_selfBuildingModel.m_minPos.x + _selfBuildingModel.m_size.x);
                         tempMinDistance.y = _selfBuildingModel.m_minPos.y - (buildingModel.m_minPos.y + buildingModel.m_size.y);
@@ -137,10 +137,10 @@ namespace Multiverse.LORLEDOR.Map
 
                         if (tempMinDistance.x * tempMinDistance.x + tempMinDistance.y * tempMinDistance.y < _spaceBetweenBuildings * _spaceBetweenBuildings)
                         {
-                            selfMoveDirectionList.Add(new Vector2(selfLBPos.x - otherLBPos.x, selfLBPos.y - otherLBPos.y));
+                            selfMoveDirectionList.Add(new Vector2(selfCenter.x - otherCenter.x, selfCenter.y - otherCenter.y));
                         }
                     }
-                    else if (selfLBPos.x <= otherLBPos.x && selfLBPos.y <= otherLBPos.y)
+                    else if (selfCenter.x <= otherCenter.x && selfCenter.y <= otherCenter.y)
                     {
                         tempMinDistance.x = buildingModel.m_minPos.x - (_selfBuildingModel.m_minPos.x + _selfBuildingModel.m_size.x);
                         tempMinDistance.y = buildingModel.m_minPos.y - (_selfBuildingModel.m_minPos.y + _selfBuildingModel.m_size.y);
@@ -148,7 +148,7 @@ namespace Multiverse.LORLEDOR.Map
 
                         if (tempMinDistance.x * tempMinDistance.x + tempMinDistance.y * tempMinDistance.y < _spaceBetweenBuildings * _spaceBetweenBuildings)
                         {
-                            selfMoveDirectionList.Add(new Vector2(selfLBPos.x - otherLBPos.x, selfLBPos.y - otherLBPos.y));
+                            selfMoveDirectionList.Add(new Vector2(selfCenter.x - otherCenter.x, selfCenter.y - otherCenter.y));
                         }
                     }
                     else
@@ -158,7 +158,7 @@ namespace Multiverse.LORLEDOR.Map
                         tempMinDistance.x = tempMinDistance.x > 0 ? tempMinDistance.x : 0; tempMinDistance.y = tempMinDistance.y > 0 ? tempMinDistance.y : 0;
                         if (tempMinDistance.x * tempMinDistance.x + tempMinDistance.y * tempMinDistance.y < _spaceBetweenBuildings * _spaceBetweenBuildings)
                         {
-                            selfMoveDirectionList.Add(new Vector2(selfLBPos.x - otherLBPos.x, selfLBPos.y - otherLBPos.y));
+                            selfMoveDirectionList.Add(new Vector2(selfCenter.x - otherCenter.x, selfCenter.y - otherCenter.y));
                         }
                     }
                 }
@@ -184,7 +184,7 @@ namespace Multiverse.LORLEDOR.Map
 
                 // Flips the direction when it points within 45 degrees of _originPos, so the move
                 // never heads back toward the origin.
-                if (Vector2.Angle(vectorSum, _originPos - selfLBPos) < 45)
+                if (Vector2.Angle(vectorSum, _originPos - selfCenter) < 45)
                 {
                     vectorSum = -vectorSum;
                 }
@@ -249,32 +249,32 @@ namespace Multiverse.LORLEDOR.Map
         /// <returns></returns>
         public static bool CheckIfConflictWithOtherBuilding(List<BuildingModel> _buildingModelList, BuildingModel _selfBuildingModel, int _spaceBetweenBuildings)
         {
-            Vector2 selfLBPos, otherLBPos;//Left-Bottom pos of self building and other building
+            Vector2 selfCenter, otherCenter;//Center pos of self building and other building
             Vector2 tempMinDistance = new Vector2();
 
             // As in the move method, these positions are building centers. The spacing should be
             // at least 1, because with 0 the strict less-than test never reports a conflict, not
             // even for overlapping buildings.
-            selfLBPos = _selfBuildingModel.m_minPos + _selfBuildingModel.m_size / 2;
+            selfCenter = _selfBuildingModel.m_minPos + _selfBuildingModel.m_size / 2;
 
             foreach (var buildingModel in _buildingModelList)
             {
                 if (_selfBuildingModel != buildingModel)
                 {
-                    otherLBPos = buildingModel.m_minPos + buildingModel.m_size / 2;
+                    otherCenter = buildingModel.m_minPos + buildingModel.m_size / 2;
 
-                    if (selfLBPos.x > otherLBPos.x && selfLBPos.y > otherLBPos.y)
+                    if (selfCenter.x > otherCenter.x && selfCenter.y > otherCenter.y)
                     {
                         tempMinDistance.x = _selfBuildingModel.m_minPos.x - (buildingModel.m_minPos.x + buildingModel.m_size.x);
                         tempMinDistance.y = _selfBuildingModel.m_minPos.y - (buildingModel.m_minPos.y + buildingModel.m_size.y);
                     }
-                    else if (selfLBPos.x <= otherLBPos.x && selfLBPos.y > otherLBPos.y)
+                    else if (selfCenter.x <= otherCenter.x && selfCenter.y > otherCenter.y)
                     {
                         tempMinDistance.x = buildingModel.m_minPos.x - (_selfBuildingModel.m_minPos.x + _selfBuildingModel.m_size.x);
                         tempMinDistance.y = _selfBuildingModel.m_minPos.y - (buildingModel.m_minPos.y + buildingModel.m_size.y);
 
                     }
-                    else if (selfLBPos.x <= otherLBPos.x && selfLBPos.y <= otherLBPos.y)
+                    else if (selfCenter.x <= otherCenter.x && selfCenter.y <= otherCenter.y)
                     {
                         tempMinDistance.x = buildingModel.m_minPos.x - (_selfBuildingModel.m_minPos.x + _selfBuildingModel.m_size.x);
                         tempMinDistance.y = buildingModel.m_minPos.y - (_selfBuildingModel.m_minPos.y + _selfBuildingModel.m_size.y);

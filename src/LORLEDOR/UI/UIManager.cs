@@ -654,14 +654,14 @@ namespace Multiverse.LORLEDOR.UI
 
         public void CreateOptionButton(string _text, Action _action)
         {
-            var skillButton = Pooly.Spawn("OptionButton", m_optionsGroup.position, Quaternion.identity, m_optionsGroup);
-            skillButton.GetComponent<OptionButton>().InitOptionButton(_text, _action);
+            var optionButton = Pooly.Spawn("OptionButton", m_optionsGroup.position, Quaternion.identity, m_optionsGroup);
+            optionButton.GetComponent<OptionButton>().InitOptionButton(_text, _action);
         }
 
         public void CreateOptionButton(string _text, Action<Task> _action, Task _task)
         {
-            var skillButton = Pooly.Spawn("OptionButton", m_optionsGroup.position, Quaternion.identity, m_optionsGroup);
-            skillButton.GetComponent<OptionButton>().InitOptionButton(_text, _action, _task);
+            var optionButton = Pooly.Spawn("OptionButton", m_optionsGroup.position, Quaternion.identity, m_optionsGroup);
+            optionButton.GetComponent<OptionButton>().InitOptionButton(_text, _action, _task);
         }
 
         /// <summary>

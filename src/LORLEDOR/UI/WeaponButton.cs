@@ -161,10 +161,10 @@ namespace Multiverse.LORLEDOR.UI
                 else
                 {
                     //脱手
-                    float _distance = GetComponent<RectTransform>().position.x;
+                    float _slotX = GetComponent<RectTransform>().position.x;
                     // Only horizontal distance counts: the drag must end over 50 units left or
                     // right of the slot to drop the weapon.
-                    if ((Mathf.Abs(_distance - m_draggingImage.rectTransform.position.x) > 50))
+                    if ((Mathf.Abs(_slotX - m_draggingImage.rectTransform.position.x) > 50))
                     {
                         // The drop can be refused by the object; the slot then keeps its weapon
                         // and shows a notice.

@@ -188,30 +188,30 @@ namespace Multiverse.LORLEDOR.Map.Village {
                     _height = (int)islandStartPos.y - 2;
                 }
                 //生成地面
-                for (int y = _x; y < _width_max; y++) {
+                for (int x = _x; x < _width_max; x++) {
                     // The strip grows from the island edge at islandStartPos.y + islandSize.y
                     // outward by _height rows.
-                    for (int x = (int)(islandStartPos.y + islandSize.y); x < islandStartPos.y + islandSize.y + _height; x++) {
-                        m_villageMapGlobalModel.m_mapBackgroundLayerInfo.Add_MapBackgroundObjectNode(new MapBackgroundObjectNode(SpriteType.Ground_Ground_Ground_Earth), y, x);
-                        m_villageMapGlobalModel.m_mapBackgroundLayerInfo.Add_MapBackgroundObjectNode(new MapBackgroundObjectNode(SpriteType.Ground_Grass_Grass), y, x);
+                    for (int y = (int)(islandStartPos.y + islandSize.y); y < islandStartPos.y + islandSize.y + _height; y++) {
+                        m_villageMapGlobalModel.m_mapBackgroundLayerInfo.Add_MapBackgroundObjectNode(new MapBackgroundObjectNode(SpriteType.Ground_Ground_Ground_Earth), x, y);
+                        m_villageMapGlobalModel.m_mapBackgroundLayerInfo.Add_MapBackgroundObjectNode(new MapBackgroundObjectNode(SpriteType.Ground_Grass_Grass), x, y);
 
 
-                        if (y == _x && x == (int)(islandStartPos.y + islandSize.y) + _height - 1) {
-                            m_villageMapGlobalModel.m_mapBackgroundEdgeDetectHashSet.Add(new Vector2(y - 1, x + 1));
+                        if (x == _x && y == (int)(islandStartPos.y + islandSize.y) + _height - 1) {
+                            m_villageMapGlobalModel.m_mapBackgroundEdgeDetectHashSet.Add(new Vector2(x - 1, y + 1));
                         }
-                        if (y == _width_max - 1 && x == (int)(islandStartPos.y + islandSize.y) + _height - 1) {
-                            m_villageMapGlobalModel.m_mapBackgroundEdgeDetectHashSet.Add(new Vector2(y + 1, x + 1));
-                        }
-
-                        if (y == _x) {
-                            m_villageMapGlobalModel.m_mapBackgroundEdgeDetectHashSet.Add(new Vector2(y - 1, x));
-                        }
-                        if (y == _width_max - 1) {
-                            m_villageMapGlobalModel.m_mapBackgroundEdgeDetectHashSet.Add(new Vector2(y + 1, x));
+                        if (x == _width_max - 1 && y == (int)(islandStartPos.y + islandSize.y) + _height - 1) {
+                            m_villageMapGlobalModel.m_mapBackgroundEdgeDetectHashSet.Add(new Vector2(x + 1, y + 1));
                         }
 
-                        if (x == (int)(islandStartPos.y + islandSize.y) + _height - 1) {
-                            m_villageMapGlobalModel.m_mapBackgroundEdgeDetectHashSet.Add(new Vector2(y, x + 1));
+                        if (x == _x) {
+                            m_villageMapGlobalModel.m_mapBackgroundEdgeDetectHashSet.Add(new Vector2(x - 1, y));
+                        }
+                        if (x == _width_max - 1) {
+                            m_villageMapGlobalModel.m_mapBackgroundEdgeDetectHashSet.Add(new Vector2(x + 1, y));
+                        }
+
+                        if (y == (int)(islandStartPos.y + islandSize.y) + _height - 1) {
+                            m_villageMapGlobalModel.m_mapBackgroundEdgeDetectHashSet.Add(new Vector2(x, y + 1));
                         }
                     }
                 }
@@ -324,27 +324,27 @@ namespace Multiverse.LORLEDOR.Map.Village {
                     _height = (int)islandStartPos.y - 2;
                 }
                 //生成地面
-                for (int y = _x - 1; y >= _width_max; y--) {
+                for (int x = _x - 1; x >= _width_max; x--) {
                     // The strip grows downwards from islandStartPos.y - 1 by _height rows.
-                    for (int x = (int)islandStartPos.y - 1; x >= islandStartPos.y - _height; x--) {
-                        m_villageMapGlobalModel.m_mapBackgroundLayerInfo.Add_MapBackgroundObjectNode(new MapBackgroundObjectNode(SpriteType.Ground_Ground_Ground_Earth), y, x);
-                        m_villageMapGlobalModel.m_mapBackgroundLayerInfo.Add_MapBackgroundObjectNode(new MapBackgroundObjectNode(SpriteType.Ground_Grass_Grass), y, x);
+                    for (int y = (int)islandStartPos.y - 1; y >= islandStartPos.y - _height; y--) {
+                        m_villageMapGlobalModel.m_mapBackgroundLayerInfo.Add_MapBackgroundObjectNode(new MapBackgroundObjectNode(SpriteType.Ground_Ground_Ground_Earth), x, y);
+                        m_villageMapGlobalModel.m_mapBackgroundLayerInfo.Add_MapBackgroundObjectNode(new MapBackgroundObjectNode(SpriteType.Ground_Grass_Grass), x, y);
 
 
-                        if (y == _x - 1 && x == (int)islandStartPos.y - _height) {
-                            m_villageMapGlobalModel.m_mapBackgroundEdgeDetectHashSet.Add(new Vector2(y + 1, x - 1));
+                        if (x == _x - 1 && y == (int)islandStartPos.y - _height) {
+                            m_villageMapGlobalModel.m_mapBackgroundEdgeDetectHashSet.Add(new Vector2(x + 1, y - 1));
                         }
-                        if (y == _width_max && x == (int)islandStartPos.y - _height) {
-                            m_villageMapGlobalModel.m_mapBackgroundEdgeDetectHashSet.Add(new Vector2(y - 1, x - 1));
+                        if (x == _width_max && y == (int)islandStartPos.y - _height) {
+                            m_villageMapGlobalModel.m_mapBackgroundEdgeDetectHashSet.Add(new Vector2(x - 1, y - 1));
                         }
-                        if (y == _x - 1) {
-                            m_villageMapGlobalModel.m_mapBackgroundEdgeDetectHashSet.Add(new Vector2(y + 1, x));
+                        if (x == _x - 1) {
+                            m_villageMapGlobalModel.m_mapBackgroundEdgeDetectHashSet.Add(new Vector2(x + 1, y));
                         }
-                        if (y == _width_max) {
-                            m_villageMapGlobalModel.m_mapBackgroundEdgeDetectHashSet.Add(new Vector2(y - 1, x));
+                        if (x == _width_max) {
+                            m_villageMapGlobalModel.m_mapBackgroundEdgeDetectHashSet.Add(new Vector2(x - 1, y));
                         }
-                        if (x == (int)islandStartPos.y - _height) {
-                            m_villageMapGlobalModel.m_mapBackgroundEdgeDetectHashSet.Add(new Vector2(y, x - 1));
+                        if (y == (int)islandStartPos.y - _height) {
+                            m_villageMapGlobalModel.m_mapBackgroundEdgeDetectHashSet.Add(new Vector2(x, y - 1));
                         }
                     }
                 }
@@ -439,7 +439,7 @@ namespace Multiverse.LORLEDOR.Map.Village {
             BuildingModel.m_existBuildingRecordHashSet = new HashSet<string>();
 
             // 加载uniqueBuilding
-            int num = 0;
+            int taskTargetCount = 0;
             foreach (BuildingConfig config in m_villageMapGenerateConfig.CustomBuilding) {
                 for (int index = 0; index < config.GenerateNum; ++index) {
                     BuildingModel model = new BuildingModel();
@@ -466,19 +466,19 @@ namespace Multiverse.LORLEDOR.Map.Village {
                     model.m_taskID = config.TaskId;
                     model.m_taskTargetType = config.TaskTargetType;
 
-                    // num counts the task-target buildings across all configs.
+                    // Task-target buildings are counted across all configs, not per config.
                     if (model.m_isTaskTargetBuilding) {
-                        ++num;
+                        ++taskTargetCount;
                     }
 
                     tmp.Add(model);
                 }
             }
             // When there is at least one task target and more models than that, the last task
-            // target building (index num - 1) is moved to the front. Index 0 is the one placed at
-            // the map centre.
-            if (num > 0 && num < tmp.Count) {
-                BuildingModel taskTargetBuilding = tmp[num - 1];
+            // target building (index taskTargetCount - 1) is moved to the front. Index 0 is the one
+            // placed at the map centre.
+            if (taskTargetCount > 0 && taskTargetCount < tmp.Count) {
+                BuildingModel taskTargetBuilding = tmp[taskTargetCount - 1];
                 tmp.Remove(taskTargetBuilding);
                 tmp.Insert(0, taskTargetBuilding);
             }
@@ -536,22 +536,22 @@ namespace Multiverse.LORLEDOR.Map.Village {
 
             // 去除占用了关键资源的建筑
             SpriteType[] detectedSpriteType = { SpriteType.Ground_Grass_Grass, SpriteType.Ground_Ground_Ground_Earth };
-            List<BuildingModel> truly_insert_building = new List<BuildingModel>();
+            List<BuildingModel> rejectedBuildings = new List<BuildingModel>();
             foreach (BuildingModel model in tmp) {
-                // This list collects models whose footprint fails CanContain, despite its name.
-                // They are removed afterwards.
+                // This list collects models whose footprint fails CanContain. They are removed
+                // afterwards.
                 if (!m_villageMapGlobalModel.CanContain((int)model.m_minPos.x, (int)model.m_minPos.y,
                                 (int)model.m_size.x, (int)model.m_size.y, detectedSpriteType, 1, 3)) {
-                    truly_insert_building.Add(model);
+                    rejectedBuildings.Add(model);
                 }
             }
 
             // The removal runs as a separate pass because changing tmp inside its own foreach
             // would throw.
-            foreach (BuildingModel model in truly_insert_building) {
+            foreach (BuildingModel model in rejectedBuildings) {
                 tmp.Remove(model);
             }
-            truly_insert_building = null;
+            rejectedBuildings = null;
 
             // 加载建筑物预制体
             int buildingID = 0;
