@@ -1,8 +1,8 @@
 // Main_Scene: a level. Main_SceneAwake (built last, so its Awake runs after the managers' own Awake,
-// MapManagement's included) generates the level for Map.Instance.currentSceneType: J5 (generated) or
-// J6 (a custom level). The scene holds the bootstrap (LoadResources with the camera and canvas prefabs,
+// MapManagement's included) generates the level for Map.Instance.currentSceneType: generated or a custom
+// level. The scene holds the bootstrap (LoadResources with the camera and canvas prefabs,
 // whose static flags keep the persistent ones of a run) and the level's managers (Host/Prefabs/Level.cs).
-// Coming from the world map (J3: Loading_Scene loads it), the run brings the player (CharacterManager.
+// Coming from the world map (Loading_Scene loads it), the run brings the player (CharacterManager.
 // GeneratePlayer in Start_Scene, DontDestroyOnLoad) and the Map with the entered node's scene type.
 // Started directly, nothing brings either, and the game has no other way to make them: Main_SceneAwake
 // reads Map.Instance unconditionally, so the scene then holds a bare "Map" (currentSceneType keeps its

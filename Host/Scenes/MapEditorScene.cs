@@ -1,4 +1,4 @@
-// MapEditor_Scene: the tile map editor (J9-J15). MapEditor in edit mode (m_editPattern) starts the editor in
+// MapEditor_Scene: the tile map editor. MapEditor in edit mode (m_editPattern) starts the editor in
 // its Awake (InitMapEditor: tile sets, layers, the grid on the camera, undo stacks, drawing, selection, the
 // user interface under "Canvas", the preview tile, a 10 x 10 map), so the scene's other objects are built
 // first and MapEditor last:
