@@ -76,15 +76,15 @@ namespace Multiverse.LORLEDOR
 
         public void GeneratePlayer()
         {
-            GameObject m_player = Instantiate(Character[m_character]);
+            GameObject player = Instantiate(Character[m_character]);
             // The spawn point always comes from "Character_Vampire", whichever character was
             // chosen, and only that preview object is hidden.
             m_characterPrefab = GameObject.Find("Character_Vampire").GetComponent<CharacterPrefab>();
-            m_player.transform.position = m_characterPrefab.transform.position;
+            player.transform.position = m_characterPrefab.transform.position;
             m_characterPrefab.gameObject.SetActive(false);
-            UI.UIManager.Instance.SetPlayer(m_player.transform);
-            DontDestroyOnLoad(m_player);
-            CameraBehaviour.Instance.EnableCameraBehaviour(m_player.transform);
+            UI.UIManager.Instance.SetPlayer(player.transform);
+            DontDestroyOnLoad(player);
+            CameraBehaviour.Instance.EnableCameraBehaviour(player.transform);
             // Disabling this component stops the touch selection from running during gameplay,
             // until Init turns it back on.
             enabled = false;

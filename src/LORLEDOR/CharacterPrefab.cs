@@ -35,16 +35,16 @@ namespace Multiverse.LORLEDOR
             {
                 // The camera keeps its own height above this character, so only the horizontal
                 // offset and the orthographic size are animated.
-                Vector3 m_targetPos = new Vector3(transform.position.x, m_camera.transform.position.y, transform.position.z);
-                m_camera.transform.position = Vector3.Lerp(m_camera.transform.position, m_targetPos, m_positionSmoothing * Time.deltaTime);
+                Vector3 targetPos = new Vector3(transform.position.x, m_camera.transform.position.y, transform.position.z);
+                m_camera.transform.position = Vector3.Lerp(m_camera.transform.position, targetPos, m_positionSmoothing * Time.deltaTime);
                 m_camera.orthographicSize = Mathf.Lerp(m_camera.orthographicSize, m_targetSize, m_positionSmoothing * Time.deltaTime);
 
                 // Lerp alone never reaches the target. Once both position and size are within 0.1,
                 // they are snapped exactly and focusing stops.
-                if (Vector3.Distance(m_camera.transform.position, m_targetPos) < 0.1f &&
+                if (Vector3.Distance(m_camera.transform.position, targetPos) < 0.1f &&
                    Mathf.Abs(m_camera.orthographicSize - m_targetSize) < 0.1f)
                 {
-                    m_camera.transform.position = m_targetPos;
+                    m_camera.transform.position = targetPos;
                     m_camera.orthographicSize = m_targetSize;
                     m_isFocuse = false;
 

@@ -22,27 +22,27 @@ namespace Multiverse.LORLEDOR
 
             width = Screen.width;
             height = Screen.height;
-            float m_Scale = defaultWidth / defaultHeight;
+            float defaultScale = defaultWidth / defaultHeight;
 
             float rateScale = width / height;
 
-            if (rateScale < m_Scale)
+            if (rateScale < defaultScale)
             {
                 // Only screens narrower than 1.5 give a non-zero scale; for 4:3 this is 1.5 /
                 // 1.333, about 1.125.
-                c_scale = m_Scale / rateScale;
+                c_scale = defaultScale / rateScale;
             }
-            CanvasScaler m_Scaler = transform.GetComponent<CanvasScaler>();
+            CanvasScaler scaler = transform.GetComponent<CanvasScaler>();
             // Screens of 1.5 or wider match height, narrower ones match width, so the reference
             // layout always fits.
             if (c_scale == 0)
             {
-                m_Scaler.matchWidthOrHeight = 1;
+                scaler.matchWidthOrHeight = 1;
 
             }
             else
             {
-                m_Scaler.matchWidthOrHeight = 0;
+                scaler.matchWidthOrHeight = 0;
             }
         }
     }

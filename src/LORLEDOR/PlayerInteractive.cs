@@ -18,45 +18,45 @@ namespace Multiverse.LORLEDOR
         /// <param name="other"></param>
         void OnTriggerEnter(Collider other)
         {
-            LORLEDOR_Object m_collideObj = other.transform.GetComponent<LORLEDOR_Object>();
+            LORLEDOR_Object collideObj = other.transform.GetComponent<LORLEDOR_Object>();
             // An object already in the list is removed and re-added below. Re-entering moves it to
             // the end, making it the current target.
-            if (m_collideObj != null && !m_interactiveObj.Contains(m_collideObj))
+            if (collideObj != null && !m_interactiveObj.Contains(collideObj))
             {
                 // Goods are only listed while m_isInteractive is true, pickables while not yet
                 // picked, and other interactables while active.
-                if (m_collideObj is Obj_Goods && (m_collideObj as Obj_Goods).m_isInteractive)
+                if (collideObj is Obj_Goods && (collideObj as Obj_Goods).m_isInteractive)
                 {
-                    m_interactiveObj.Add(m_collideObj);
+                    m_interactiveObj.Add(collideObj);
                     UpdateInteractUI();
                 }
-                else if (m_collideObj is IPickable && !(m_collideObj as IPickable).hasPicked)
+                else if (collideObj is IPickable && !(collideObj as IPickable).hasPicked)
                 {
-                    m_interactiveObj.Add(m_collideObj);
+                    m_interactiveObj.Add(collideObj);
                     UpdateInteractUI();
                 }
-                else if (m_collideObj is IInteract && (m_collideObj as IInteract).isActive)
+                else if (collideObj is IInteract && (collideObj as IInteract).isActive)
                 {
-                    m_interactiveObj.Add(m_collideObj);
+                    m_interactiveObj.Add(collideObj);
                     UpdateInteractUI();
                 }
             }
-            else if (m_collideObj != null && m_interactiveObj.Contains(m_collideObj))
+            else if (collideObj != null && m_interactiveObj.Contains(collideObj))
             {
-                m_interactiveObj.Remove(m_collideObj);
-                if (m_collideObj is Obj_Goods && (m_collideObj as Obj_Goods).m_isInteractive)
+                m_interactiveObj.Remove(collideObj);
+                if (collideObj is Obj_Goods && (collideObj as Obj_Goods).m_isInteractive)
                 {
-                    m_interactiveObj.Add(m_collideObj);
+                    m_interactiveObj.Add(collideObj);
                     UpdateInteractUI();
                 }
-                else if (m_collideObj is IPickable && !(m_collideObj as IPickable).hasPicked)
+                else if (collideObj is IPickable && !(collideObj as IPickable).hasPicked)
                 {
-                    m_interactiveObj.Add(m_collideObj);
+                    m_interactiveObj.Add(collideObj);
                     UpdateInteractUI();
                 }
-                else if (m_collideObj is IInteract && (m_collideObj as IInteract).isActive)
+                else if (collideObj is IInteract && (collideObj as IInteract).isActive)
                 {
-                    m_interactiveObj.Add(m_collideObj);
+                    m_interactiveObj.Add(collideObj);
                     UpdateInteractUI();
                 }
             }
@@ -64,24 +64,24 @@ namespace Multiverse.LORLEDOR
 
         public void OnTriggerExit(Collider other)
         {
-            LORLEDOR_Object m_collideObj = other.transform.GetComponent<LORLEDOR_Object>();
+            LORLEDOR_Object collideObj = other.transform.GetComponent<LORLEDOR_Object>();
 
-            if (m_collideObj is Obj_Goods || m_collideObj is IInteract || m_collideObj is IPickable)
+            if (collideObj is Obj_Goods || collideObj is IInteract || collideObj is IPickable)
             {
                 // Resets the glow before removal, because UpdateInteractUI only touches objects
                 // still in the list.
-                m_collideObj.GetSpriteRenderer().material = FXManager.Instance.defaultMaterial;
-                m_interactiveObj.Remove(m_collideObj);
+                collideObj.GetSpriteRenderer().material = FXManager.Instance.defaultMaterial;
+                m_interactiveObj.Remove(collideObj);
 
-                if (obj == m_collideObj)
+                if (obj == collideObj)
                 {
                     // The dialog field is cleared before despawning, so any re-entrant call cannot
                     // despawn the same pooled transform twice.
-                    Transform m_diag = m_dialog;
+                    Transform dialog = m_dialog;
                     m_dialog = null;
-                    if (m_diag != null)
+                    if (dialog != null)
                     {
-                        Pooly.Despawn(m_diag);
+                        Pooly.Despawn(dialog);
                     }
                     obj = null;
                 }
@@ -98,11 +98,11 @@ namespace Multiverse.LORLEDOR
             // removal applies in every case.
             if (obj == _obj)
             {
-                Transform m_diag = m_dialog;
+                Transform dialog = m_dialog;
                 m_dialog = null;
-                if (m_diag != null)
+                if (dialog != null)
                 {
-                    Pooly.Despawn(m_diag);
+                    Pooly.Despawn(dialog);
                 }
                 obj = null;
             }
@@ -145,8 +145,8 @@ namespace Multiverse.LORLEDOR
                     // at most one price dialog exists at a time.
                     if (m_dialog)
                     {
-                            Transform m_diag = m_dialog;
-                            Pooly.Despawn(m_diag);
+                            Transform dialog = m_dialog;
+                            Pooly.Despawn(dialog);
                             m_dialog = MonoSingleton<HUDManager>.Instance.GenerateDialog((obj as Obj_Goods).m_HUDTransform, "\n价格：" + (obj as Obj_Goods).m_price);                            
                     }
                     else
@@ -156,9 +156,9 @@ namespace Multiverse.LORLEDOR
                 }
                 else if (m_dialog)
                 {
-                    Transform m_diag = m_dialog;
+                    Transform dialog = m_dialog;
                     m_dialog = null;
-                    Pooly.Despawn(m_diag);
+                    Pooly.Despawn(dialog);
                 }
 
                 // Only the current target glows, and every other listed object gets the default
@@ -205,9 +205,9 @@ namespace Multiverse.LORLEDOR
                 obj = null;
                 if (m_dialog)
                 {
-                    Transform m_diag = m_dialog;
+                    Transform dialog = m_dialog;
                     m_dialog = null;
-                    Pooly.Despawn(m_diag);
+                    Pooly.Despawn(dialog);
                 }
                 UIManager.Instance.HidePickButton();
             }

@@ -23,8 +23,8 @@ namespace Multiverse.LORLEDOR.Map
         /// </summary>
         public void RandomLocatePlayer()
         {
-            Transform m_player = UI.UIManager.Instance.m_player;
-            if (null != m_player)
+            Transform player = UI.UIManager.Instance.m_player;
+            if (null != player)
             {
                 NavMeshHit hit;
                 hit = new NavMeshHit();
@@ -44,13 +44,13 @@ namespace Multiverse.LORLEDOR.Map
                     {
                         if (MapGlobalModelBase.Instance.CanContain((int)_temp.x, (int)_temp.z, 1, 1, new SpriteType[2] { SpriteType.Ground_Grass_Grass, SpriteType.Ground_Ground_Ground_Earth }, 1))
                         {
-                            m_player.position = _temp;
+                            player.position = _temp;
                             return;
                         }
                     }
                 }
                 // The fallback skips the tile check, so the center may be on an unsuitable tile.
-                m_player.position = new Vector3(_mapWidth / 2, 0, _mapHeigth / 2);
+                player.position = new Vector3(_mapWidth / 2, 0, _mapHeigth / 2);
                 Debug.LogError("Can't locate player");
             }
         }
