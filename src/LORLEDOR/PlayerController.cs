@@ -129,12 +129,7 @@ namespace Multiverse.LORLEDOR
             m_lastDir = CurrentDir.Down;
 
             //绑定UI事件
-            UIManager.Instance.AttachEvent(UIEvent.Move, new UIManager.EventHandler(ToMove));
-            // Each handler attached here is detached in OnDisable with a new delegate for the same
-            // method.
-            UIManager.Instance.AttachEvent(UIEvent.Fire, new UIManager.EventHandler(ToAttack));
-            UIManager.Instance.AttachEvent(UIEvent.Dodge, new UIManager.EventHandler(ToDodge));
-            UIManager.Instance.AttachEvent(UIEvent.Charge, new UIManager.EventHandler(ToCharge));
+            AttachUIEvents();
 
             //初始化状态机,进入站立状态
             CurrRoleFSMMgr = new Player.RoleFSMManager(this);
@@ -1232,11 +1227,18 @@ namespace Multiverse.LORLEDOR
             // disable.
             if (CurrRoleFSMMgr != null && UIManager.Instance != null)
             {
-                UIManager.Instance.AttachEvent(UIEvent.Move, new UIManager.EventHandler(ToMove));
-                UIManager.Instance.AttachEvent(UIEvent.Fire, new UIManager.EventHandler(ToAttack));
-                UIManager.Instance.AttachEvent(UIEvent.Dodge, new UIManager.EventHandler(ToDodge));
-                UIManager.Instance.AttachEvent(UIEvent.Charge, new UIManager.EventHandler(ToCharge));
+                AttachUIEvents();
             }
+        }
+
+        private void AttachUIEvents()
+        {
+            UIManager.Instance.AttachEvent(UIEvent.Move, new UIManager.EventHandler(ToMove));
+            // Each handler attached here is detached in OnDisable with a new delegate for the same
+            // method.
+            UIManager.Instance.AttachEvent(UIEvent.Fire, new UIManager.EventHandler(ToAttack));
+            UIManager.Instance.AttachEvent(UIEvent.Dodge, new UIManager.EventHandler(ToDodge));
+            UIManager.Instance.AttachEvent(UIEvent.Charge, new UIManager.EventHandler(ToCharge));
         }
 
         private void OnDisable()
