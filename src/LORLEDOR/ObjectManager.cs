@@ -218,8 +218,8 @@ namespace Multiverse.LORLEDOR {
                     m_objectPrefabDictionary.TryGetValue(_spriteInfo[0], out go) ||
                     WeaponManager.Instance.m_weaponPrefabDictionary.TryGetValue(_spriteInfo[0], out go))
                 {
-                    // The height comes from the prefab's own z position, not from the caller's y.
-                    _position.y = go.transform.position.z;
+                    // The height comes from the prefab's own y position, not from the caller's y.
+                    _position.y = go.transform.position.y;
 
                     obj = GameObject.Instantiate(go, _position, transform.rotation, m_staticLayer).GetComponent<LORLEDOR_Object>();
                     // Obj_Gold never gets a sprite assigned here, whatever sprite its prefab has.
