@@ -563,10 +563,9 @@ namespace Multiverse.LORLEDOR
 		BossCloseDoorTrigger_Function_CloseDoor = 511,
 		BossAppearTrigger_Function_Appear = 512,
 		/// <summary>
-		/// Item_Bottle is pinned to 500. That value falls inside the implicitly numbered range
-		/// above, where Edge_SE_NE also evaluates to 500, so the two names share one underlying
-		/// value.
+		/// Item_Bottle follows the triggers, outside the implicitly numbered range above, so no
+		/// other name shares its value.
 		/// </summary>
-		Item_Bottle = 500,
+		Item_Bottle = 513,
 	}
 }
