@@ -122,7 +122,7 @@ namespace Multiverse.LORLEDOR.Map
         /// 建造静态物体.
         /// </summary>
         /// <param name="_staticObjectNode">物体结构树</param>
-        public void BuildStaticObject(MapStaticObjectNode _staticObjectNode)
+        public LORLEDOR_Object BuildStaticObject(MapStaticObjectNode _staticObjectNode)
         {
             LORLEDOR_Object obj = m_objectManager.GenerateStaticObjectAndGet( _staticObjectNode.m_spriteType.ToString(), 
                 new Vector3(_staticObjectNode.m_position.x, 0, _staticObjectNode.m_position.y));
@@ -152,6 +152,7 @@ namespace Multiverse.LORLEDOR.Map
                 }
                 m_objectManager.m_staticObjectList.Add(obj);
             }
+            return obj;
         }
 
         /// <summary>
@@ -197,7 +198,7 @@ namespace Multiverse.LORLEDOR.Map
         /// 建造动态物体.
         /// </summary>
         /// <param name="_mapDynamicObjectNode">物体结构树</param>
-        public void BuildDynamicObject(MapDynamicObjectNode _mapDynamicObjectNode)
+        public LORLEDOR_Object BuildDynamicObject(MapDynamicObjectNode _mapDynamicObjectNode)
         {
             //生成动态物体
             LORLEDOR_Object obj = m_objectManager.GenerateDynamicObjectAndGet(
@@ -218,6 +219,7 @@ namespace Multiverse.LORLEDOR.Map
                 }
                 m_objectManager.m_dynamicObjectList.Add(obj);
             }
+            return obj;
         }
     }
 }

@@ -938,28 +938,28 @@ namespace Multiverse.LORLEDOR.Map.Village {
                         // NavMesh.Raycast returns true when the path between the two points is cut
                         // before it reaches the end. An area mask of -1 means all areas.
                         if (UnityEngine.AI.NavMesh.Raycast(_pos, _bias, out _navMeshHit, -1)) {
-                            if (m_villageMapGlobalModel.CanContain((int)_pos.x, (int)_pos.y, 1, 1, new[] { SpriteType.Ground_Ground_Ground_Earth, SpriteType.Ground_Grass_Grass }, 1, 1)) {
+                            if (m_villageMapGlobalModel.CanContain((int)_pos.x, (int)_pos.z, 1, 1, new[] { SpriteType.Ground_Ground_Ground_Earth, SpriteType.Ground_Grass_Grass }, 1, 1)) {
                                 switch (_taskTargetInfo.m_taskTargetType) {
                                     case TaskTargetType.Item: {
                                         MapStaticObjectNode _taskItem = new MapStaticObjectNode(
                                                                                 (SpriteType)Enum.Parse(typeof(SpriteType), _taskTargetInfo.m_targetName),
-                                                                                _pos,
-                                                                                Mathf.FloorToInt((m_mapHeight - _pos.y) * 5),
+                                                                                new Vector2(_pos.x, _pos.z),
+                                                                                Mathf.FloorToInt((m_mapHeight - _pos.z) * 5),
                                                                                 -1);
                                         _taskItem.m_isTaskTarget = true;
                                         _taskItem.m_taskId = _taskTargetInfo.m_taskId;
-                                        MonoSingleton<MapSceneProvider>.Instance.BuildStaticObject(_taskItem);
+                                        _lorledor_object = MonoSingleton<MapSceneProvider>.Instance.BuildStaticObject(_taskItem);
                                     }
                                     break;
                                     case TaskTargetType.NPC_Dispatch:
                                     case TaskTargetType.NPC_Target: {
                                         MapDynamicObjectNode _taskNPC = new MapDynamicObjectNode(
                                                                                 (SpriteType)Enum.Parse(typeof(SpriteType), _taskTargetInfo.m_targetName),
-                                                                                _pos,
+                                                                                new Vector2(_pos.x, _pos.z),
                                                                                 -1);
                                         _taskNPC.m_isTaskTarget = true;
                                         _taskNPC.m_taskId = _taskTargetInfo.m_taskId;
-                                        MonoSingleton<MapSceneProvider>.Instance.BuildDynamicObject(_taskNPC);
+                                        _lorledor_object = MonoSingleton<MapSceneProvider>.Instance.BuildDynamicObject(_taskNPC);
                                     }
                                     break;
                                 }
