@@ -193,12 +193,11 @@ namespace Multiverse.LORLEDOR
         void KnockDoorReact(Hashtable _args)
         {
             Obj_Base_Door door = (Obj_Base_Door)_args["Door"];
-            // Only reacts to knocks within 10 units, and goes to targetObject's position rather
-            // than the door's.
+            // Only reacts to knocks within 10 units, and goes to the knocked door.
             if (Vector3.Distance(door.transform.position, transform.position) <= 10)
             {
                 behavior.SetVariableValue("isKnockDoor", true);
-                behavior.SetVariableValue("seekDoorPosition", targetObject.transform.position);
+                behavior.SetVariableValue("seekDoorPosition", door.transform.position);
             }
         }
 

@@ -165,7 +165,7 @@ namespace Multiverse.LORLEDOR
             if (Vector3.Distance(_door.transform.position, transform.position) <= 10)
             {
                 behavior.SetVariableValue("isKnockDoor", true);
-                behavior.SetVariableValue("seekDoorPosition", targetObject.transform.position);
+                behavior.SetVariableValue("seekDoorPosition", _door.transform.position);
             }
         }
         private void DoHeal()

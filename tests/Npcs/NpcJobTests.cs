@@ -232,12 +232,12 @@ namespace LORLEDOR.Tests.Npcs {
             pc.transform.position = door.transform.position + new Vector3(0, 0, -0.8f);   // its box fills its tile (z to z + 1), as a wall's
             Run.Type("frames 40", "drag MoveTouchArea 0 400", "tap NormalAttack", "frames 1");   // knock, knock
             Assert.True((bool)doctor.Var("isKnockDoor"));
+            Assert.Equal(door.transform.position, (Vector3)doctor.Var("seekDoorPosition"));   // the knocked door, not the knocker
             Assert.InRange(door.m_currDurability, 25, 27);      // 30, less the punch's 3-5
-            Vector3 knock = pc.transform.position;
             pc.transform.position += new Vector3(0, 0, -1.5f);   // out of the held punch's reach
             Run.Type("frames 300");
             Assert.False((bool)doctor.Var("isKnockDoor"));      // it came to the knock, and greets
-            Assert.InRange(Vector3.Distance(doctor.transform.position, knock), 0.9f, 1.1f);
+            Assert.InRange(Vector3.Distance(doctor.transform.position, door.transform.position), 0.9f, 1.1f);
             Assert.Equal("需要看病吗？二十个金币。", Line(doctor));
             Assert.Empty(Run.Exceptions());
         }
