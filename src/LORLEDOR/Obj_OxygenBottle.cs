@@ -28,13 +28,14 @@ namespace Multiverse.LORLEDOR
 
         Hashtable m_eventArgs;
         /// <summary>
-        /// Every bottle gets the same range, damage and durability here, so values set in the
+        /// Every bottle gets the same range, damage, push and durability here, so values set in the
         /// inspector are overwritten.
         /// </summary>
         public void Start()
         {
             m_range = 3f;
             m_explosionDamge = 50;
+            m_explosionForce = 5f;
             m_durability = 30;
             m_currDurability = 30;
             hasPicked = true;
@@ -168,8 +169,6 @@ namespace Multiverse.LORLEDOR
                     Rigidbody rigi;
                     if (rigi = lorleDor_Object.GetComponent<Rigidbody>())
                     {
-                        // m_explosionForce is never assigned here, so the push uses whatever
-                        // default the field holds.
                         Vector3 forceDirection = direction * m_explosionForce;
                         rigi.AddForce(forceDirection, ForceMode.Impulse);
                         if (lorleDor_Object is Multiverse.LORLEDOR.PlayerController)

@@ -74,8 +74,10 @@ namespace LORLEDOR.Tests.Items {
             bottle.DoDamageToSelf(30);
             Run.Type("frames 170");
             Assert.Equal(50 - farLoss, Hp(far));         // 3 s to go off
+            Vector3 px = pc.transform.position;
             Run.Type("frames 15");
             Assert.True(bottle == null);
+            Assert.InRange(pc.transform.position.z - px.z, 0.1f, 0.5f);   // and pushed away from it, in z as well
             Assert.Equal(50 - farLoss - 25, Hp(far));    // 50 × (1 - 1.5 / 3)
         }
 
