@@ -7,7 +7,7 @@ using static LORLEDOR.Tests.Npcs.NpcStage;
 
 namespace LORLEDOR.Tests.Npcs {
     /// <summary>The rules the NPCs' jobs rest on: damage and toughness, the alarm levels, the buffs' ticks,
-    /// the senses of the tree's conditions.</summary>
+    /// the senses of the tree's conditions, a reward task's "Or" conditions.</summary>
     public class NpcRuleTests : World {
         static string Shader(Obj_Base_NPC npc) { return npc.transform.Find("Body").GetComponent<SpriteRenderer>().material.shader.name; }
         static bool Stopped(Obj_Base_NPC npc) { return !(bool)Host.Build.Get(npc.Tree(), "m_running"); }
@@ -135,6 +135,21 @@ namespace LORLEDOR.Tests.Npcs {
             LORLEDOR_Object weapon = ObjectManager.Instance.GenerateStaticObjectAndGet("Tachi", new Vector3(4, 0, 15), "null");
             Assert.Equal(TaskStatus.Success, farmer.Tick(sense, 0));
             Assert.Same(weapon.gameObject, sense.m_btTargetItem.Value);
+            Assert.Empty(Run.Exceptions());
+        }
+
+        [Fact]
+        public void AnOrRewardTask_OneFinishedConditionFinishesItForItsPublisher() {
+            Random.InitState(1);
+            PlayerController pc = Run.EnterLevel(Multiverse.LORLEDOR.Map.SceneType.EventLand);
+            Farmer farmer = Object.FindObjectsOfType<Farmer>().Single(f => f.IsPublisher);
+            Approach(pc, farmer, new Vector3(-0.8f, 0, 0));
+            Run.Type("tap PickButton");
+            Choose(0);
+            TaskManager.Instance.m_taskDictionary.Values.Single(t => t.TaskType == TaskType.Reward).conditionsRelationship = "Or";
+            Object.FindObjectsOfType<Believer>().Single(b => b.IsTarget).DoDamage(100, Vector2.up, 0, 0);
+            Run.Type("frames 2");
+            Assert.Equal(TaskState.Finish, farmer.CurrentTaskState);
             Assert.Empty(Run.Exceptions());
         }
     }

@@ -53,6 +53,28 @@ namespace Multiverse.LORLEDOR.UI
         }
 
         /// <summary>
+        /// The "Or" form: i picks the finished condition's talk line, and the publisher is told as
+        /// in the "And" form.
+        /// </summary>
+        public override void Finish(bool isFinish, Task _task, int i)
+        {
+            base.Finish(isFinish, _task, i);
+            if (isFinish)
+            {
+                if (m_task.m_taskPublisher != null)
+                {
+                    //执行奖励任务完成接口
+                    (m_task.m_taskPublisher as ITaskPublisher).FinishRewardTask();
+                }
+                else
+                {
+                    m_taskProcess = "任务发布者已死亡，该任务已无法完成！！！";
+                    SetTaskLabel();
+                }
+            }
+        }
+
+        /// <summary>
         /// Grants the reward, removes this row from the table and raises "FinishTask".
         /// TaskManager.FinishTask does not cover Reward tasks.
         /// </summary>
