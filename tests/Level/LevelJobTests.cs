@@ -69,6 +69,11 @@ namespace LORLEDOR.Tests.Level {
             Assert.Contains(Level, o => o is Farmer);
             Assert.Empty(TaskManager.Instance.m_taskDictionary);
             Assert.True(Inside(player.transform.position) && Om.CheckIsEarthByPosition(player.transform.position));
+
+            // As TestSceneMain's generation again, on a map less than 4 times its irregularity wide.
+            Object.FindObjectOfType<Multiverse.LORLEDOR.Map.Village.VillageMapGenerateConfig>().MapIrregularityDegree = 15;
+            Assert.True(System.Threading.Tasks.Task.Run(() => MapManagement.Instance.GenerateScene(true)).Wait(20000));   // not stuck
+            Assert.InRange(Om.m_mapWidth, 50, 59);
             Assert.Empty(Run.Exceptions());
         }
 

@@ -146,8 +146,9 @@ namespace Multiverse.LORLEDOR.Map.Village {
             _x = (int)islandStartPos.x;
             // Each strip is _width to just under twice that wide. For example, width 100 with
             // irregularity 5 gives _width = 100/5/4 = 5, and a strip width from Random.Range(5,
-            // 10), that is 5 to 9.
-            _width = m_mapWidth / mapIrregularityDegree / 4;
+            // 10), that is 5 to 9. A strip is at least 1 wide, so each pass moves on when the map
+            // is less than 4 times the irregularity wide.
+            _width = Mathf.Max(1, m_mapWidth / mapIrregularityDegree / 4);
             // The starting strip height for the first pass is derived from the map height, the
             // irregularity, the island size and the island start.
             _height = (int)(m_mapHeight - m_mapHeight / mapIrregularityDegree - islandSize.y - islandStartPos.y);
@@ -226,7 +227,7 @@ namespace Multiverse.LORLEDOR.Map.Village {
             // The second pass walks downwards in y from the island's far y edge, laying strips
             // outward from the far x edge of the island.
             _x = (int)(islandStartPos.y + islandSize.y);
-            _width = m_mapHeight / mapIrregularityDegree / 4;
+            _width = Mathf.Max(1, m_mapHeight / mapIrregularityDegree / 4);
             _height = _offset;
             do {
                 _width_max = _x - UnityEngine.Random.Range(_width, m_mapHeight / mapIrregularityDegree / 2);
@@ -291,7 +292,7 @@ namespace Multiverse.LORLEDOR.Map.Village {
             // The third pass walks backwards in x from the far x edge, laying strips below
             // islandStartPos.y.
             _x = (int)(islandStartPos.x + islandSize.x);
-            _width = m_mapWidth / mapIrregularityDegree / 4;
+            _width = Mathf.Max(1, m_mapWidth / mapIrregularityDegree / 4);
             _height = _offset;
             do {
                 _width_max = _x - UnityEngine.Random.Range(_width, m_mapWidth / mapIrregularityDegree / 2);
@@ -356,7 +357,7 @@ namespace Multiverse.LORLEDOR.Map.Village {
             // The fourth pass walks upwards in y from islandStartPos.y, laying strips left of
             // islandStartPos.x.
             _x = (int)islandStartPos.y;
-            _width = m_mapHeight / mapIrregularityDegree / 4;
+            _width = Mathf.Max(1, m_mapHeight / mapIrregularityDegree / 4);
             _height = _offset;
             do {
                 _width_max = _x + UnityEngine.Random.Range(_width, m_mapHeight / mapIrregularityDegree / 2);
