@@ -125,7 +125,7 @@ namespace Multiverse.LORLEDOR.Map
         public LORLEDOR_Object BuildStaticObject(MapStaticObjectNode _staticObjectNode)
         {
             LORLEDOR_Object obj = m_objectManager.GenerateStaticObjectAndGet( _staticObjectNode.m_spriteType.ToString(), 
-                new Vector3(_staticObjectNode.m_position.x, 0, _staticObjectNode.m_position.y));
+                new Vector3(_staticObjectNode.m_position.x, 0, _staticObjectNode.m_position.y), false);
             //生成静态物体
             if (obj)
             {
